@@ -1,0 +1,14 @@
+using UnityEngine;
+using Stores;
+using System.Collections.Generic;
+
+namespace RaceCentral.UI
+{
+    /// <summary>
+    /// A list that holds the prefab used to create clan items.
+    /// </summary>
+    public class ClanList : List
+    {
+        public GameObject ClanItemPrefab;
+    }
+}

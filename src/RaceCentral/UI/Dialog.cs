@@ -1,0 +1,14 @@
+using UnityEngine;
+using Stores;
+using RaceCentral.Enums;
+
+namespace RaceCentral.UI
+{
+    /// <summary>
+    /// An empty component, kept so dialogs can be referenced by this type.
+    /// </summary>
+    public class Dialog : MonoBehaviour
+    {
+    
+    }
+}
