@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral;
-using RaceCentral.Track;
 
 
 public class BlockBarControl : MonoBehaviour {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
 
 /// <summary>
 /// Handles selecting and changing car preview objects inside UI.

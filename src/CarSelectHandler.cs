@@ -5,7 +5,7 @@ using Bellaria.AnalyticsSystem;
 using Bellaria.Azure;
 using RaceCentral.Azure.Models;
 using RaceCentral.Azure;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 
 /// <summary>

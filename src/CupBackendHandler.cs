@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Bellaria.Azure;
-using Bellaria.UnityUtils;
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
-using RaceCentral.Events;
-using RaceCentral.Helpers;
+using static RaceCentral.Enums;
 using RaceCentral.System;
 using RaceCentral.UI;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Bellaria.Azure;
 using Bellaria.Facebook;
-using Bellaria.LanguageManagement;
-using Bellaria.Pooling;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

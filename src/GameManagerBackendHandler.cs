@@ -1,22 +1,15 @@
 using System.Collections.Generic;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral;
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
 using Bellaria;
 using Bellaria.Azure;
 using Bellaria.Facebook;
-using Bellaria.ManagedConfigurations;
 using Bellaria.GhostSystem;
-using Bellaria.InAppPurchases;
-using Bellaria.SaveSystem;
-using Bellaria.Network;
-using Bellaria.SmartLocalizationSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine;
 using UI = UnityEngine.UI;
-using Event = Bellaria.AnalyticsSystem.Event;
-using AnalyticsEventParameter = Bellaria.AnalyticsSystem.EventParameter;
 using CustomAnalytics = Bellaria.AnalyticsSystem.CustomAnalyticEvents;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using FMOD.Studio;
 using Bellaria.FMOD;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 public class GameSoundManager : SoundManager {
 
 	private static GameSoundManager _instance;

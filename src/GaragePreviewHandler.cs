@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using System.Linq;
 
 /// <summary>

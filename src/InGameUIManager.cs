@@ -3,21 +3,17 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Linq;
-using ArabicSupport;
 using DG.Tweening;
 using RaceCentral;
 using RaceCentral.UI;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using Bellaria;
 using Bellaria.Azure;
 using Bellaria.AnalyticsSystem;
 using Bellaria.AdsSystem;
 using SmartLocalization;
-using RaceCentral.Model;
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
-using RaceCentral.Azure.Api;
-using RaceCentral.Localization;
 
 public class InGameUIManager : MonoBehaviour {
 

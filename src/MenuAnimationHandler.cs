@@ -1,5 +1,4 @@
 using UnityEngine;
-using RaceCentral.Enums;
 
 public class MenuAnimationHandler : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using RaceCentral.Azure.Models;
 using System;
 using UnityEngine;
 using Bellaria.Azure;
-using RaceCentral.Azure.RaceCentralClient;
 
 /// <summary>
 /// Holds up to five online tracks in parallel static arrays, where one index i describes one track

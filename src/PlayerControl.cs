@@ -1,5 +1,5 @@
 using DG.Tweening;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 

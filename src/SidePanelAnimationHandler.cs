@@ -1,6 +1,5 @@
-using RaceCentral.Azure.Controllers;
 using RaceCentral.Azure.Models;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using UnityEngine;
 
 public class SidePanelAnimationHandler : MonoBehaviour

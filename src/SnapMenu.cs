@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using RaceCentral;
 using RaceCentral.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RaceCentral.Enums;
 
 public static class TrackBlockSpriteHandler
 {

@@ -1,12 +1,9 @@
 using UnityEngine;
 using DG.Tweening;
 using Bellaria.Azure;
-using RepositoryLib.Azure.Core;
 using RaceCentral.Azure;
 using UnityEngine.UI;
 using Bellaria;
-using Bellaria.GooglePlay;
-using RaceCentral.Azure.Dto;
 using RaceCentral.Azure.Models;
 using RaceCentral.UI;
 using RaceCentral.System;

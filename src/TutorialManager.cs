@@ -1,13 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Linq;
 using UnityEngine.Events;
-using RaceCentral.ControllerData;
-using RaceCentral.Azure.RaceCentralClient;
+using RaceCentral.Azure;
 
 /// <summary>
 /// Persists across scenes and drives both the forced tutorial (GameStart, TimeAttack, Driving,
@@ -28,7 +27,8 @@ public class TutorialManager : MonoBehaviour
         TimeAttack,
         Driving,
         Garage,
-        Done
+        Done,
+        FirstPopup
     }
 
     public enum SingleTutorialStages

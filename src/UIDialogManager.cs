@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using RaceCentral.Enums;
+using static RaceCentral.Enums;
 
 public class TutorialStep
 {

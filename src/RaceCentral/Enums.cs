@@ -343,16 +343,19 @@ namespace RaceCentral
 			Trim
 		}
 
+		public enum RoadTypes { Asphalt, Gravel, Trim, Sand, Grass, Oil, SpeedArrow }
+
 		public enum SurfaceAction {
 			Normal, //On the ground
 			Drift, //Drift Boost
 			Air, //Jumping
+			Forward
 		}
 
 		#endregion
 
 		#region Track Block Category
-		public enum TrackBlockCategory				{	Asphalt, Gravel, Decoration 	}
+		public enum TrackBlockCategory				{	Asphalt, Gravel, Decoration, Tarmac = Asphalt 	}
 
 		#endregion
 		public enum AdTypeAndPlacement {
@@ -378,7 +381,8 @@ namespace RaceCentral
 			TimeAttackScoreboards,
 			TrackTest,
 			Offline,
-			LevelUp
+			LevelUp,
+			Win
 		}
 		#endregion
 

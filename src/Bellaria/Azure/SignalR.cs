@@ -9,10 +9,8 @@ using System.Security.Authentication;
 using BestHTTP.SignalR.Messages;
 using UnityEngine;
 using BestHTTP;
-using BestHTTP.SignalR.JsonEncoders;
-using BestHTTP.SignalR.Transports;
 using System.Diagnostics;
-using RaceCentral.Azure.RaceCentralClient;
+using static RaceCentral.Azure.RaceCentralClient;
 using BestHTTP.SignalR.Authentication;
 
 namespace Bellaria.Azure

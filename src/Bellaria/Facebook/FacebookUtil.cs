@@ -554,7 +554,7 @@ namespace Bellaria.Facebook
         /// Polls once per frame until the download finishes. The texture is created at size x size
         /// and then filled with the downloaded image.
         /// </summary>
-        private System.Collections.IEnumerator FetchPicture(GlobalUser user, string url, int size)
+        private global::System.Collections.IEnumerator FetchPicture(GlobalUser user, string url, int size)
         {
             WWW fetchPicture = new WWW(url);
 

@@ -2,7 +2,6 @@ using BestHTTP.SignalR;
 using Bellaria;
 using Bellaria.AnalyticsSystem;
 using Bellaria.Azure;
-using Bellaria.Azure.SignalR;
 using Bellaria.Facebook;
 using Bellaria.GhostSystem;
 using Bellaria.System;

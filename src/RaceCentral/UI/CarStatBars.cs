@@ -37,7 +37,7 @@ namespace RaceCentral.UI
 		/// Resets all three targets to zero before choosing new ones, so an upgraded call leaves
 		/// every bar where it is.
 		/// </summary>
-		public void SetBar(float turnSpeed, float topSpeed, float grip, bool upgraded)
+		public void SetBar(float turnSpeed, float topSpeed, float grip, bool upgraded = false)
 		{
 			animate = true;
 

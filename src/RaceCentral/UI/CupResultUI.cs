@@ -1,13 +1,10 @@
 using Bellaria.Azure;
-using Bellaria.UnityUtils;
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.SceneManagement;
-using ActionTracking;
-using RaceCentral.Enums;
 
 namespace RaceCentral.UI
 {

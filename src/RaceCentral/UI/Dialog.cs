@@ -1,6 +1,4 @@
 using UnityEngine;
-using Stores;
-using RaceCentral.Enums;
 
 namespace RaceCentral.UI
 {

@@ -4,8 +4,6 @@ using Bellaria.Facebook;
 using RaceCentral.Azure.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using RaceCentral.Assets.SimpleJSON;
-using RaceCentral.Base.DataModels;
 
 namespace RaceCentral.UI
 {

@@ -1,6 +1,6 @@
 namespace RaceCentral.UI {
 	using RaceCentral.Azure.Models;
-	using System.Collections.Generic;
+	using global::System.Collections.Generic;
 	using UnityEngine;
 
 	public class LevelUpScreenUI : MonoBehaviour {

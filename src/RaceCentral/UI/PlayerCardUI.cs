@@ -1,10 +1,7 @@
 namespace RaceCentral.UI {
 	using RaceCentral.Azure.Models;
 	using Bellaria.Azure;
-	using Bellaria.Azure.Handlers;
-	using Bellaria.Local;
 	using UnityEngine;
-	using UnityEngine.Purchasing;
 	using UnityEngine.UI;
 
 	public class PlayerCardUI : MonoBehaviour {

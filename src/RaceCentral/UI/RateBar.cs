@@ -1,6 +1,6 @@
 using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
-using RaceCentral.Azure.RaceCentralClient;
+using static RaceCentral.Azure.RaceCentralClient;
 using Bellaria.Azure;
 using UnityEngine;
 using UnityEngine.UI;

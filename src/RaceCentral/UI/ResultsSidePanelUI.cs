@@ -3,7 +3,6 @@ namespace RaceCentral.UI {
 	using UnityEngine.UI;
 	using DG.Tweening;
 	using RaceCentral.Azure.Models;
-	using Bellaria.Efficiency;
 	using Bellaria.Facebook;
 
 	public class ResultsSidePanelUI : MonoBehaviour {

@@ -3,7 +3,6 @@ namespace RaceCentral.UI {
 	using UnityEngine;
 	using UnityEngine.UI;
 	using DG.Tweening;
-	using Bellaria.Efficiency;
 
 	public class TimeAttackResultUI : MonoBehaviour {
 
