@@ -84,7 +84,7 @@ namespace UnityEngine
             Object o = value as Object;
             if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : o; }
             Type type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || value is string || depth > 8) return value;
+            if (type.IsPrimitive || type.IsEnum || value is string || value is Delegate || depth > 8) return value;
             Array array = value as Array;
             if (array != null)
             {

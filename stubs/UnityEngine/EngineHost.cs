@@ -86,7 +86,7 @@ namespace UnityEngine
         public static void Pointer(GameObject target, string kind)
         {
             if (target == null || !target.activeInHierarchy || Blocked(target)) return;
-            PointerEventData data = new PointerEventData(null) { position = Input.mousePosition, pointerPress = target };
+            PointerEventData data = new PointerEventData(null) { position = Input.mousePosition, delta = Input.MouseDelta, pointerPress = target };
             switch (kind)
             {
                 case "down": Dispatch<IPointerDownHandler>(target, h => h.OnPointerDown(data)); break;
@@ -136,7 +136,7 @@ namespace UnityEngine
                 for (Type t = mb.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)f.GetValue(mb) != null) continue;
+                        if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (Object)f.GetValue(mb) != null) continue;
                         if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
                         Object value = null;
                         if (f.FieldType == typeof(Sprite)) value = Sprite.Blank(f.Name);

@@ -43,6 +43,8 @@ namespace UnityEngine
             return 0;
         }
 
+        internal static Vector2 MouseDelta { get { return mousePosition - lastMouse; } }
+
         internal static void BeginFrame()
         {
             for (int i = 0; i < held.Length; i++)

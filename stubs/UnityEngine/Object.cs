@@ -20,7 +20,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !IsNull(o); }
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
-        public override bool Equals(object other) { return other is Object ? this == (Object)other : other == null && destroyed; }
+        public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public int GetInstanceID() { return base.GetHashCode(); }
