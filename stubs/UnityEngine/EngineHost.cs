@@ -61,6 +61,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Physics2D.Reset();
+            PlayerPrefs.Forget();
             OpenedUrls.Clear();
             QuitRequested = quitting = false;
         }

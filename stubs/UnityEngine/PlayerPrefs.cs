@@ -10,6 +10,8 @@ namespace UnityEngine
         static Dictionary<string, object> values;
         static string loadedFrom;
 
+        internal static void Forget() { values = null; }
+
         static string FilePath { get { return Path.Combine(EngineHost.DataPath, "PlayerPrefs.json"); } }
 
         static Dictionary<string, object> Values

@@ -169,20 +169,23 @@ namespace UnityEngine.UI
         public MovementType movementType { get; set; } = MovementType.Elastic;
         public Vector2 velocity { get; set; }
 
+        [NonSerialized] bool dragging;
         public void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         public void OnDrag(PointerEventData eventData)
         {
             if (!IsActive() || content == null) return;
+            dragging = true;
             Vector2 d = new Vector2(horizontal ? eventData.delta.x : 0, vertical ? eventData.delta.y : 0);
             content.anchoredPosition += d;
             if (Time.unscaledDeltaTime > 0) velocity = d / Time.unscaledDeltaTime;
         }
-        public void OnEndDrag(PointerEventData eventData) { }
+        public void OnEndDrag(PointerEventData eventData) { dragging = false; }
         public bool IsActive() { return isActiveAndEnabled; }
 
         // Inertia: the content keeps moving after a drag and slows down (Unity's default deceleration rate 0.135).
         void LateUpdate()
         {
+            if (dragging) return;
             if (content == null || !inertia || velocity.sqrMagnitude < 1) { velocity = Vector2.zero; return; }
             float dt = Time.unscaledDeltaTime;
             content.anchoredPosition += velocity * dt;
