@@ -61,7 +61,11 @@ namespace GameServer
             var routes = Routes(store);
             app.Run(ctx => Serve(ctx, store, hub, routes));
             app.StartAsync().GetAwaiter().GetResult();
-            timer = new Timer(_ => { lock (store) store.Tick(); hub.Sweep(); }, null, 1000, 1000);
+            timer = new Timer(_ =>
+            {
+                try { lock (store) store.Tick(); hub.Sweep(); }
+                catch (Exception e) { Console.Error.WriteLine("game server tick: " + e.Message); }
+            }, null, 1000, 1000);
             return app.Urls.First().TrimEnd('/');
         }
 
