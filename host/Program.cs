@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: plays the engine player's part. Registers the scenes, loads scene 0 and runs the
+    /// frame loop in real time, taking text commands from stdin between frames.
+    /// </summary>
+    public static class Program
+    {
+        const float FRAME = 1f / 60f;
+
+        public static void Main()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            BlockingCollection<string> lines = new BlockingCollection<string>();
+            Thread reader = new Thread(delegate ()
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                    lines.Add(line);
+                lines.CompleteAdding();
+            });
+            reader.IsBackground = true;
+            reader.Start();
+
+            Stopwatch clock = Stopwatch.StartNew();
+            double next = 0, resume = 0;
+            while (true)
+            {
+                string line;
+                if (clock.Elapsed.TotalSeconds >= resume && lines.TryTake(out line))
+                {
+                    if (line.Trim() == "quit")
+                        break;
+                    resume = clock.Elapsed.TotalSeconds + Command(line.Trim());
+                }
+                else if (lines.IsCompleted && clock.Elapsed.TotalSeconds >= resume)
+                    break;
+                EngineHost.Frame();
+                next += FRAME;
+                double wait = next - clock.Elapsed.TotalSeconds;
+                if (wait > 0)
+                    Thread.Sleep(TimeSpan.FromSeconds(wait));
+            }
+            EngineHost.Quit();
+        }
+
+        /// <summary>
+        /// Runs one command; answers how many seconds the next command waits.
+        /// </summary>
+        static double Command(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, 2);
+            string rest = words.Length > 1 ? words[1].Trim() : "";
+            try
+            {
+                switch (words[0])
+                {
+                    case "":
+                        break;
+                    case "screen":
+                        Console.Write(Screen());
+                        break;
+                    case "click":
+                        Click(rest);
+                        break;
+                    case "type":
+                        string[] pathText = rest.Split(new[] { ' ' }, 2);
+                        Type(pathText[0], pathText.Length > 1 ? pathText[1] : "");
+                        break;
+                    case "call":
+                        Call(rest);
+                        break;
+                    case "down":
+                    case "up":
+                    case "drag":
+                    case "drop":
+                        EngineHost.Pointer(Find(rest), words[0]);
+                        break;
+                    case "wait":
+                        return double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+                    default:
+                        Console.WriteLine("Commands: screen, click PATH, type PATH TEXT, call Type.Method [arg], down|up|drag|drop PATH, wait SECONDS, quit");
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("! " + e.Message);
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// The active UI, one line each: path, then the Text's content, the button (and whether it
+        /// takes clicks) or the input field.
+        /// </summary>
+        public static string Screen()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (GameObject root in EngineHost.Roots)
+                Describe(root.transform, root.name, text);
+            return text.ToString();
+        }
+
+        static void Describe(Transform t, string path, StringBuilder text)
+        {
+            if (!t.gameObject.activeInHierarchy)
+                return;
+            Text label = t.GetComponent<Text>();
+            Button button = t.GetComponent<Button>();
+            InputField input = t.GetComponent<InputField>();
+            if (input != null)
+                text.AppendLine(path + " <input \"" + input.text + "\">");
+            else if (button != null)
+                text.AppendLine(path + (button.interactable ? " [button]" : " [button, not interactable]"));
+            else if (label != null && label.enabled)
+                text.AppendLine(path + " \"" + label.text.Replace("\n", "\\n") + "\"");
+            foreach (Transform child in t)
+            {
+                if (input == null || child.gameObject != input.textComponent.gameObject)
+                    Describe(child, path + "/" + child.name, text);
+            }
+        }
+
+        static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+                throw new ArgumentException("no active object at " + path);
+            return go;
+        }
+
+        public static void Click(string path)
+        {
+            Button button = Find(path).GetComponent<Button>();
+            if (button == null || !button.interactable)
+                throw new ArgumentException("no button to click at " + path);
+            button.onClick.Invoke();
+        }
+
+        public static void Type(string path, string text)
+        {
+            InputField input = Find(path).GetComponent<InputField>();
+            if (input == null)
+                throw new ArgumentException("no input field at " + path);
+            input.text = text;
+            input.onEndEdit.Invoke(text);
+        }
+
+        /// <summary>
+        /// "Type.Method [arg]": the public method of the active component of that type, as a button
+        /// wired in the scene would call it.
+        /// </summary>
+        public static void Call(string command)
+        {
+            string[] words = command.Split(new[] { ' ' }, 2);
+            int dot = words[0].LastIndexOf('.');
+            string typeName = words[0].Substring(0, dot), methodName = words[0].Substring(dot + 1);
+            Component target = null;
+            foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
+            {
+                if (c.GetType().Name == typeName || c.GetType().FullName == typeName)
+                {
+                    target = c;
+                    break;
+                }
+            }
+            if (target == null)
+                throw new ArgumentException("no active " + typeName);
+            List<object> args = new List<object>();
+            foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))
+            {
+                ParameterInfo[] ps = m.GetParameters();
+                if (m.Name != methodName || ps.Length != (words.Length > 1 ? 1 : 0))
+                    continue;
+                if (ps.Length == 1)
+                {
+                    System.Type p = ps[0].ParameterType;
+                    args.Add(p.IsEnum ? Enum.Parse(p, words[1], true) : Convert.ChangeType(words[1], p, System.Globalization.CultureInfo.InvariantCulture));
+                }
+                object result = m.Invoke(m.IsStatic ? null : target, args.ToArray());
+                if (result != null)
+                    Console.WriteLine(result);
+                return;
+            }
+            throw new ArgumentException("no public " + typeName + "." + methodName + " taking " + (words.Length - 1) + " argument(s)");
+        }
+    }
+}

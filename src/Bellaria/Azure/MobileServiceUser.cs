@@ -1,0 +1,10 @@
+namespace Bellaria.Azure
+{
+    /// <summary>
+    /// The user the sign-in gave.
+    /// </summary>
+    public class MobileServiceUser
+    {
+        public string UserId { get; set; }
+    }
+}

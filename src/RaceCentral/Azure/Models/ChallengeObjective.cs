@@ -1,0 +1,6 @@
+namespace RaceCentral.Azure.Models
+{
+    public enum ChallengeObjective
+    {
+    }
+}

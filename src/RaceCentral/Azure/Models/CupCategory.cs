@@ -1,0 +1,7 @@
+namespace RaceCentral.Azure.Models
+{
+    public enum CupCategory
+    {
+        Daily, ThreeDay, Custom
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaceCentral.Azure.Models
+{
+    public enum MailPreviewType
+    {
+        CupResult, Message, Challenge
+    }
+}

@@ -1,0 +1,7 @@
+namespace RaceCentral.Azure.Models
+{
+    public enum RewardTier
+    {
+        First, Second, Third, Fourth
+    }
+}
