@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Window = RaceCentral.Enums.Window;
+using PlayerData = BaseData;
 
 namespace RaceCentral.System
 {

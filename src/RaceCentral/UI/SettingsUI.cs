@@ -228,7 +228,8 @@ namespace RaceCentral.UI
 
     private void OnChangeNicknameClick()
     {
-
+      RaceCentralClient.PlayerApi.UpdatePublicProfile(NicknameInputField.text, AvatarManager.instance.CurrentAvatar.name);
+      ToggleNameChangeDialog(false);
     }
 
     public void ToggleNameChangeDialog(bool open)
