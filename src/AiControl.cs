@@ -33,7 +33,7 @@ public class AiControl : MonoBehaviour {
 			turn = sideTracker.isTurningLeft() ? 90 : (sideTracker.isTurningRight() ? -90 : 0);
 		} else {
 			Vector3 target = currentAiPoint.transform.Find("AICheckPoint").position - transform.position;
-			turn = Mathf.DeltaAngle(transform.eulerAngles.z, Mathf.Atan2(target.y, target.x) * Mathf.Rad2Deg);
+			turn = Mathf.Repeat(Mathf.Atan2(target.y, target.x) * Mathf.Rad2Deg - transform.eulerAngles.z + 180, 360) - 180;
 		}
 
 		if (turn > STRAIGHT_ANGLE) {

@@ -82,8 +82,8 @@ public static class AiUtil
             trackPiece.Exits = new TrackPieceExits();
             trackPiece.Exits.TrackType = blockNum;
             trackPiece.Exits.TrackRotation = rotation;
-            // A curve joins Right and Down, every other 1x1 block Right and Left.
-            trackPiece.Exits.Exits = new bool[] { true, blockNum == CURVE_BLOCK, blockNum != CURVE_BLOCK, false };
+            // A curve joins Right and Up, every other 1x1 block Right and Left.
+            trackPiece.Exits.Exits = new bool[] { true, false, blockNum != CURVE_BLOCK, blockNum == CURVE_BLOCK };
             trackPiece.Exits.RotatePieceTo(rotation);
         }
         cells[Get1DCoordinate(x, y, GRID_WIDTH)] = trackPiece;

@@ -146,7 +146,7 @@ namespace Bellaria.GhostSystem{
 			DataPoint to = DataPoints [next];
 			float t = to.Time > from.Time ? Mathf.Clamp01 ((time - from.Time) / (to.Time - from.Time)) : 1;
 			TempPosition = Vector3.Lerp (from.Position, to.Position, t);
-			TempRotation = new Vector3 (0, 0, Mathf.LerpAngle (from.Rotation.z, to.Rotation.z, t));
+			TempRotation = new Vector3 (0, 0, from.Rotation.z + (Mathf.Repeat (to.Rotation.z - from.Rotation.z + 180, 360) - 180) * t);
 			myTransform.position = TempPosition;
 			myTransform.eulerAngles = TempRotation;
 		}
