@@ -19,6 +19,7 @@ namespace Host
             Scene(3, "TrackTest", TrackTestScene.Build);
             Scene(4, "GameScene", GameScene.Build);
             Scene(5, "preloader", Preloader.Build);
+            Blocks.Register();
             EngineHost.RegisterResource("GameManager", GameManagerPrefab());
         }
 
@@ -45,6 +46,7 @@ namespace Host
             gm.AddComponent<GameManagerBackendHandler>();
             gm.AddComponent<CupBackendHandler>();
             gm.AddComponent<OnlineTrackHandler>();
+            GameScene.AddRaceManagers(gm);
             return gm;
         }
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Bellaria.Azure;
+using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
 
 /// <summary>

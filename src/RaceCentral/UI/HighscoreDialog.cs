@@ -456,7 +456,7 @@ namespace RaceCentral.UI
                         {
                             laps++;
 
-                            GameObject.Find("Trophy").SetActive(false);
+                            GameObject.Find("Trophy")?.SetActive(false);
                             TimeAttackScorePrefab.GetComponent<HighscoreItem>().TimeText.text = GameManager.FloatToTime(GameManager.RaceHighScore[i].bestSingleLapTime, "#0:00.00");
                             ShowTimeDifferences(i);
                             GameManager.instance.IsShowingRaceResults = true;
