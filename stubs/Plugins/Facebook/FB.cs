@@ -3,6 +3,7 @@
 // game's main thread in the next frame, as the SDK's answers arrive later.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -115,7 +116,7 @@ namespace Facebook.Unity
                     case "birthday": value = user.Birthday; break;
                     case "email": value = user.Email; break;
                     case "installed": value = true; break;
-                    case "picture": value = Picture(user.Id, field); break;
+                    case "picture": value = Picture(field); break;
                 }
                 if (value != null)
                     values[name] = value;
@@ -123,15 +124,17 @@ namespace Facebook.Unity
             return values;
         }
 
-        /// <summary>picture.width(w).height(h): {"data": {"url", "width", "height", "is_silhouette"}}; the url names
-        /// no image, so the engine's WWW gives its blank placeholder.</summary>
-        static Dictionary<string, object> Picture(string id, string field)
+        /// <summary>picture.width(w).height(h): {"data": {"url", "width", "height", "is_silhouette"}}; the url is a
+        /// file: URL of an empty placeholder file, which the engine's WWW loads as a blank picture.</summary>
+        static Dictionary<string, object> Picture(string field)
         {
-            int width = Size(field, "width"), height = Size(field, "height");
+            string placeholder = Path.Combine(Path.GetTempPath(), "facebook-stand-in-picture.png");
+            if (!File.Exists(placeholder))
+                File.WriteAllBytes(placeholder, new byte[0]);
             var data = new Dictionary<string, object>
             {
-                { "url", "file:///facebook-stand-in/" + id + "/picture?width=" + width + "&height=" + height },
-                { "width", width }, { "height", height }, { "is_silhouette", true }
+                { "url", new Uri(placeholder).AbsoluteUri },
+                { "width", Size(field, "width") }, { "height", Size(field, "height") }, { "is_silhouette", true }
             };
             return new Dictionary<string, object> { { "data", data } };
         }
