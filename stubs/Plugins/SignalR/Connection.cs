@@ -3,6 +3,7 @@
 // main thread (EngineHost.Post).
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using BestHTTP.SignalR.Authentication;
 using BestHTTP.SignalR.Hubs;
 using Microsoft.AspNet.SignalR.Client;
@@ -48,11 +49,7 @@ namespace BestHTTP.SignalR
             connection.Closed += () => Raise(OnClosed);
             connection.Reconnecting += () => Raise(OnReconnecting);
             connection.Reconnected += () => Raise(OnReconnected);
-            connection.Error += error => EngineHost.Post(() =>
-            {
-                if (OnError != null)
-                    OnError(this, error.Message);
-            });
+            connection.Error += RaiseError;
             connection.Received += data =>
             {
                 if (IsHubMessage(data))
@@ -103,12 +100,22 @@ namespace BestHTTP.SignalR
                 connection.Headers[header.Key] = header.Value;
             connection.TransportConnectTimeout = request.Timeout;
             opened = true;
-            connection.Start(new LongPollingTransport());
+            // A start that fails (server down, refused) only closes the connection; the reason goes to OnError.
+            connection.Start(new LongPollingTransport()).ContinueWith(start => RaiseError(start.Exception.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void Close()
         {
             connection.Stop();
+        }
+
+        void RaiseError(Exception error)
+        {
+            EngineHost.Post(() =>
+            {
+                if (OnError != null)
+                    OnError(this, error.Message);
+            });
         }
 
         void Raise(OnConnectedDelegate handler)
