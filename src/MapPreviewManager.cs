@@ -197,13 +197,12 @@ public class MapPreviewManager : MonoBehaviour
             coll++;
 
             // At the end of a cropped row, wrap to the crop's first column of the next row and
-            // recompute the flat index; the loop's l++ then runs once more, so the wrap lands on
-            // the second cropped column.
+            // recompute the flat index, one less for the loop's l++.
             if(coll >= collLength+offSetColl)
             {
                 coll = offSetColl;
                 row++;
-                l = AiUtil.Get1DCoordinate(coll, row, 14);
+                l = AiUtil.Get1DCoordinate(coll, row, 14)-1;
                 
             }
 
