@@ -35,7 +35,7 @@ namespace Host
 
         /// <summary>
         /// The GameManager prefab that StartManager instantiates: the managers that live from the
-        /// menu on.
+        /// menu on, and the values of the AI cars (AiCars.Cars is the race's to fill).
         /// </summary>
         static GameObject GameManagerPrefab()
         {
@@ -45,6 +45,11 @@ namespace Host
             gm.AddComponent<GameManagerBackendHandler>();
             gm.AddComponent<CupBackendHandler>();
             gm.AddComponent<OnlineTrackHandler>();
+            gm.AddComponent<TestSceneCreator>();
+            gm.AddComponent<CupManager>();
+            gm.AddComponent<AiCars>();
+            for (int i = 0; i < RaceCentral.Enums.MAXAI; i++)
+                Obj(RaceCentral.Enums.AICARVALUES + i, gm.transform).AddComponent<CarControl>();
             return gm;
         }
 

@@ -1,7 +1,9 @@
 using System;
+using RaceCentral;
+using RaceCentral.Azure;
 using RaceCentral.UI;
 
-namespace RaceCentral.Azure
+namespace Bellaria.Azure
 {
     public static class ErrorManager
     {
