@@ -149,7 +149,9 @@ namespace UnityEngine
         {
             this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-                task = client.GetByteArrayAsync(url);
+                // These machines reach no outside host: only this machine's addresses are fetched, any other
+                // address gives an empty answer, which an image load turns into the blank placeholder.
+                task = new Uri(url).IsLoopback ? client.GetByteArrayAsync(url) : Task.FromResult(new byte[0]);
             else
             {
                 string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? new Uri(url).LocalPath : url;
