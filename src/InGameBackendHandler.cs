@@ -1,7 +1,6 @@
 using UnityEngine;
 using Bellaria.Azure;
 using RaceCentral.Azure.Models;
-using RaceCentral.Azure;
 
 /// <summary>
 /// Answers of the ticket spends made from the race screen. A spend the server refuses starts no
