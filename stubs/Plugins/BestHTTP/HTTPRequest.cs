@@ -17,24 +17,23 @@ namespace BestHTTP
     {
         static readonly HttpClient client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
+        readonly Uri uri;
+        readonly HTTPMethods method;
         readonly OnRequestFinishedDelegate callback;
 
         public HTTPRequest(Uri uri, HTTPMethods method, OnRequestFinishedDelegate callback)
         {
-            Uri = uri;
-            MethodType = method;
+            this.uri = uri;
+            this.method = method;
             this.callback = callback;
             Timeout = TimeSpan.FromSeconds(60);
         }
 
-        public Uri Uri { get; private set; }
-        public HTTPMethods MethodType { get; private set; }
         public TimeSpan Timeout { get; set; }
         /// <summary>The request body (POST).</summary>
         public byte[] RawData { get; set; }
         /// <summary>Headers by name; AddHeader replaces a value of the same name.</summary>
-        public Dictionary<string, string> Headers { get; } = new Dictionary<string, string>();
-        public HTTPResponse Response { get; private set; }
+        internal Dictionary<string, string> Headers { get; } = new Dictionary<string, string>();
 
         public void AddHeader(string name, string value)
         {
@@ -50,9 +49,10 @@ namespace BestHTTP
         async Task Exchange()
         {
             HTTPResponse response = null;
+            string failure = null;
             try
             {
-                using (var message = new HttpRequestMessage(MethodType == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, Uri))
+                using (var message = new HttpRequestMessage(method == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, uri))
                 using (var timeout = new CancellationTokenSource(Timeout))
                 {
                     if (RawData != null)
@@ -66,11 +66,12 @@ namespace BestHTTP
             }
             catch (Exception e) when (e is HttpRequestException || e is OperationCanceledException)
             {
-                Debug.Log("HTTPRequest " + Uri + " failed: " + e.Message);
+                failure = "HTTPRequest " + uri + " failed: " + e.Message;
             }
             EngineHost.Post(() =>
             {
-                Response = response;
+                if (failure != null)
+                    Debug.Log(failure);
                 if (callback != null)
                     callback(this, response);
             });

@@ -27,13 +27,14 @@ namespace BestHTTP.SignalR
 
     public class Connection
     {
+        readonly Uri uri;
         readonly HubConnection connection;
         readonly Hub[] hubs;
         bool opened;
 
         public Connection(Uri uri, params Hub[] hubs)
         {
-            Uri = uri;
+            this.uri = uri;
             this.hubs = hubs;
             connection = new HubConnection(uri.ToString(), false);
             foreach (var hub in hubs)
@@ -62,7 +63,6 @@ namespace BestHTTP.SignalR
             };
         }
 
-        public Uri Uri { get; private set; }
         public IAuthenticationProvider AuthenticationProvider { get; set; }
         public OnPrepareRequestDelegate RequestPreparator { get; set; }
 
@@ -90,7 +90,7 @@ namespace BestHTTP.SignalR
         /// </summary>
         public void Open()
         {
-            var request = new HTTPRequest(Uri, HTTPMethods.Get, null);
+            var request = new HTTPRequest(uri, HTTPMethods.Get, null);
             if (RequestPreparator != null)
                 RequestPreparator(this, request, RequestTypes.Connect);
             if (AuthenticationProvider != null)

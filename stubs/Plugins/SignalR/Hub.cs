@@ -59,7 +59,8 @@ namespace BestHTTP.SignalR.Hubs
             {
                 if (t.Status != TaskStatus.RanToCompletion)
                 {
-                    Debug.Log("Hub call " + method + " failed: " + t.Exception.GetBaseException().Message);
+                    string reason = t.IsCanceled ? "canceled" : t.Exception.GetBaseException().Message;
+                    EngineHost.Post(() => Debug.Log("Hub call " + method + " failed: " + reason));
                     return;
                 }
                 var result = new ResultMessage(Plain(t.Result));
