@@ -36,7 +36,7 @@ namespace Host
 
         /// <summary>
         /// The GameManager prefab that StartManager instantiates: the managers that live from the
-        /// menu on.
+        /// menu on, and the values of the AI cars (AiCars.Cars is the race's to fill).
         /// </summary>
         static GameObject GameManagerPrefab()
         {
@@ -46,7 +46,12 @@ namespace Host
             gm.AddComponent<GameManagerBackendHandler>();
             gm.AddComponent<CupBackendHandler>();
             gm.AddComponent<OnlineTrackHandler>();
-            GameScene.AddRaceManagers(gm);
+            gm.AddComponent<TestSceneCreator>();
+            gm.AddComponent<CupManager>();
+            gm.AddComponent<AiCars>();
+            for (int i = 0; i < RaceCentral.Enums.MAXAI; i++)
+                Obj(RaceCentral.Enums.AICARVALUES + i, gm.transform).AddComponent<CarControl>();
+            GameScene.SetAiCars(gm.GetComponent<AiCars>());
             return gm;
         }
 

@@ -126,14 +126,10 @@ namespace Host
         }
 
         /// <summary>
-        /// What the GameManager prefab carries for races: the cups, and the AI cars of offline
-        /// races (the values of the cars in Enums' difficulty lists, and one "AiCarValues{n}"
-        /// child a car).
+        /// The cars of offline races' AI, by id (Enums' difficulty lists hold the ids).
         /// </summary>
-        public static void AddRaceManagers(GameObject gameManager)
+        public static void SetAiCars(AiCars aiCars)
         {
-            gameManager.AddComponent<CupManager>();
-            AiCars aiCars = gameManager.AddComponent<AiCars>();
             aiCars.Cars = new Car[Enums.AICARSNUM];
             for (int id = 1; id <= Enums.AICARSNUM; id++)
             {
@@ -144,8 +140,6 @@ namespace Host
                 car.DEF_DRIFT_SPEED = System.Array.IndexOf(Enums.hardCars, id) >= 0 ? 10 : System.Array.IndexOf(Enums.mediumCars, id) >= 0 ? 9 : 8;
                 aiCars.Cars[id - 1] = car;
             }
-            for (int i = 0; i < Enums.MAXAI; i++)
-                Scenes.Add<CarControl>(Enums.AICARVALUES + i, gameManager.transform);
         }
 
         /// <summary>
