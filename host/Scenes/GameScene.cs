@@ -57,6 +57,13 @@ namespace Host
             }
 
             Scenes.Add<InGameBackendHandler>("InGameBackendHandler");
+            AvatarManager avatars = Scenes.Add<AvatarManager>("AvatarManager");
+            avatars.Avatars = new Sprite[4];
+            for (int i = 0; i < avatars.Avatars.Length; i++)
+                avatars.Avatars[i] = Resources.Load<Sprite>("Avatar" + (i + 1));
+            avatars.LeagueIcons = new Sprite[20];
+            for (int i = 0; i < avatars.LeagueIcons.Length; i++)
+                avatars.LeagueIcons[i] = Resources.Load<Sprite>("League" + i);
             Scenes.Add<FXHandler>("FXHandler").RewardSystems = new ParticleSystem[0];
             GameSoundManager sound = Scenes.Add<GameSoundManager>("GameSoundManager");
             foreach (FieldInfo field in typeof(GameSoundManager).GetFields())

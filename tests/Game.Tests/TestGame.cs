@@ -128,6 +128,8 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            // As the app quits: the live connection is closed, so it reports nothing to the next test.
+            EngineHost.Quit();
             EngineHost.Reset();
             ServerHost.Stop();
             Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", null);

@@ -173,7 +173,7 @@ namespace RaceCentral.Azure
 
         private void OnApplicationQuit()
         {
-            if (RaceCentralClient.signalR != null)
+            if (SignalR.Instance != null)
             {
                 SignalR.Instance.Disconnect();
             }
