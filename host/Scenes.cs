@@ -45,6 +45,7 @@ namespace Host
             gm.AddComponent<GameManagerBackendHandler>();
             gm.AddComponent<CupBackendHandler>();
             gm.AddComponent<OnlineTrackHandler>();
+            gm.AddComponent<CupManager>();
             return gm;
         }
 

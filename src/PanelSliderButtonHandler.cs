@@ -1,8 +1,9 @@
+using RaceCentral.Azure;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The menu's button panel and top bar; the online modes can be entered only while connected.
+/// The menu's button panel and top bar; the online modes can be entered only once signed in.
 /// </summary>
 public class PanelSliderButtonHandler : MonoBehaviour
 {
@@ -31,7 +32,7 @@ public class PanelSliderButtonHandler : MonoBehaviour
     {
         for (int i = 0; i < OnlineButtons.Length; i++)
         {
-            OnlineButtons[i].interactable = GameManager.LogIn;
+            OnlineButtons[i].interactable = RaceCentralClient.IsLoggedIn;
         }
     }
 }

@@ -115,7 +115,8 @@ namespace UnityEngine
         public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 
-    // Unity's JsonUtility reads public and [SerializeField] fields only, never properties.
+    // Unity's JsonUtility reads public and [SerializeField] fields only, never properties, and a field read
+    // from JSON replaces the value the constructor gave it (a list is not appended to).
     public static class JsonUtility
     {
         class FieldsOnly : DefaultContractResolver
@@ -135,7 +136,7 @@ namespace UnityEngine
             }
         }
 
-        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly() };
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly(), ObjectCreationHandling = ObjectCreationHandling.Replace };
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
         public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, settings); }
         public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, settings); }
