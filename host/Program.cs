@@ -36,7 +36,7 @@ namespace Host
 
             Stopwatch clock = Stopwatch.StartNew();
             double next = 0, resume = 0;
-            while (true)
+            while (!EngineHost.QuitRequested)
             {
                 string line;
                 if (clock.Elapsed.TotalSeconds >= resume && lines.TryTake(out line))
@@ -97,7 +97,7 @@ namespace Host
             }
             catch (Exception e)
             {
-                Console.WriteLine("! " + e.Message);
+                Console.WriteLine("! " + (e is TargetInvocationException ? e.InnerException : e).Message);
             }
             return 0;
         }

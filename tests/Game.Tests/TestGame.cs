@@ -4,6 +4,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
 using System.Text;
 using System.Threading;
 using GameServer;
@@ -19,9 +21,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The game as the host joins it, for one test: a fresh server stand-in on a free loopback
-    /// port (or none), PlayerPrefs in a temp folder, the game's static state back to its start,
-    /// the host's scene contents, scene 0 loaded. Frames are stepped without waiting.
+    /// The game as the host joins it, for one test (TestGame.Play): a fresh server stand-in on a
+    /// free loopback port (or none), PlayerPrefs in a temp folder, the host's scene contents,
+    /// scene 0 loaded. Frames are stepped without waiting.
     /// </summary>
     public sealed class TestGame : IDisposable
     {
@@ -35,8 +37,6 @@ namespace Game.Tests
 
         public TestGame(bool startServer = true)
         {
-            ServerHost.Stop();
-            ResetStatics(typeof(GameManager).Assembly);
             EngineHost.Reset();
             Directory.CreateDirectory(dataPath);
             EngineHost.DataPath = dataPath;
@@ -147,22 +147,69 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Static fields as a fresh process has them: cleared, then the static initializers run
-        /// again. Read-only statics keep their values.
+        /// Runs body on a fresh load of the game, its stand-ins and the server stand-in (every
+        /// static as in a new process), with a TestGame made for it. body may not capture
+        /// variables.
         /// </summary>
-        static void ResetStatics(Assembly assembly)
+        public static void Play(Action<TestGame> body)
         {
-            foreach (Type type in assembly.GetTypes())
+            Play(true, body);
+        }
+
+        public static void Play(bool startServer, Action<TestGame> body)
+        {
+            if (body.Target != null && body.Target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Length > 0)
+                throw new ArgumentException("the test body may not capture variables");
+            FreshLoad context = new FreshLoad();
+            try
             {
-                if (type.ContainsGenericParameters)
-                    continue;
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                Type type = context.LoadFromAssemblyPath(typeof(TestGame).Assembly.Location).GetType(typeof(TestGame).FullName);
+                type.GetMethod("PlayHere", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { startServer, body.Method.DeclaringType.FullName, body.Method.Name });
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+            finally
+            {
+                context.Unload();
+            }
+        }
+
+        // In the fresh load: the body's own copy runs with a TestGame of this load.
+        static void PlayHere(bool startServer, string declaringType, string method)
+        {
+            Type type = typeof(TestGame).Assembly.GetType(declaringType);
+            MethodInfo body = type.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+            object target = body.IsStatic ? null : type.GetField("<>9", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            using (TestGame game = new TestGame(startServer))
+            {
+                try
                 {
-                    if (!field.IsLiteral && !field.IsInitOnly)
-                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    body.Invoke(target, new object[] { game });
                 }
-                if (type.TypeInitializer != null)
-                    type.TypeInitializer.Invoke(null, null);
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Loads the assemblies beside the tests anew; the framework and xunit stay shared.
+        /// </summary>
+        class FreshLoad : AssemblyLoadContext
+        {
+            public FreshLoad() : base(true)
+            {
+            }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                string path = Path.Combine(Path.GetDirectoryName(typeof(TestGame).Assembly.Location), name.Name + ".dll");
+                if (name.Name.StartsWith("xunit") || !File.Exists(path))
+                    return null;
+                return LoadFromAssemblyPath(path);
             }
         }
     }
