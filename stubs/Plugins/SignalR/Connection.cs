@@ -3,6 +3,7 @@
 // main thread (EngineHost.Post).
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using BestHTTP.SignalR.Authentication;
 using BestHTTP.SignalR.Hubs;
 using Microsoft.AspNet.SignalR.Client;
@@ -26,13 +27,14 @@ namespace BestHTTP.SignalR
 
     public class Connection
     {
+        readonly Uri uri;
         readonly HubConnection connection;
         readonly Hub[] hubs;
         bool opened;
 
         public Connection(Uri uri, params Hub[] hubs)
         {
-            Uri = uri;
+            this.uri = uri;
             this.hubs = hubs;
             connection = new HubConnection(uri.ToString(), false);
             foreach (var hub in hubs)
@@ -48,11 +50,7 @@ namespace BestHTTP.SignalR
             connection.Closed += () => Raise(OnClosed);
             connection.Reconnecting += () => Raise(OnReconnecting);
             connection.Reconnected += () => Raise(OnReconnected);
-            connection.Error += error => EngineHost.Post(() =>
-            {
-                if (OnError != null)
-                    OnError(this, error.Message);
-            });
+            connection.Error += RaiseError;
             connection.Received += data =>
             {
                 if (IsHubMessage(data))
@@ -65,7 +63,6 @@ namespace BestHTTP.SignalR
             };
         }
 
-        public Uri Uri { get; private set; }
         public IAuthenticationProvider AuthenticationProvider { get; set; }
         public OnPrepareRequestDelegate RequestPreparator { get; set; }
 
@@ -93,7 +90,7 @@ namespace BestHTTP.SignalR
         /// </summary>
         public void Open()
         {
-            var request = new HTTPRequest(Uri, HTTPMethods.Get, null);
+            var request = new HTTPRequest(uri, HTTPMethods.Get, null);
             if (RequestPreparator != null)
                 RequestPreparator(this, request, RequestTypes.Connect);
             if (AuthenticationProvider != null)
@@ -103,12 +100,22 @@ namespace BestHTTP.SignalR
                 connection.Headers[header.Key] = header.Value;
             connection.TransportConnectTimeout = request.Timeout;
             opened = true;
-            connection.Start(new LongPollingTransport());
+            // A start that fails (server down, refused) only closes the connection; the reason goes to OnError.
+            connection.Start(new LongPollingTransport()).ContinueWith(start => RaiseError(start.Exception.GetBaseException()), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public void Close()
         {
             connection.Stop();
+        }
+
+        void RaiseError(Exception error)
+        {
+            EngineHost.Post(() =>
+            {
+                if (OnError != null)
+                    OnError(this, error.Message);
+            });
         }
 
         void Raise(OnConnectedDelegate handler)
