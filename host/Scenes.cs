@@ -20,6 +20,7 @@ namespace Host
             Scene(4, "GameScene", GameScene.Build);
             Scene(5, "preloader", Preloader.Build);
             EngineHost.RegisterResource("GameManager", GameManagerPrefab());
+            TrackEditorScene.RegisterResources();
         }
 
         static readonly List<GameObject> roots = new List<GameObject>();
