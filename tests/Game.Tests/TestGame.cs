@@ -148,21 +148,31 @@ namespace Game.Tests
 
         /// <summary>
         /// Static fields as a fresh process has them: cleared, then the static initializers run
-        /// again. Read-only statics keep their values.
+        /// again (called directly: reflection does not run an initializer twice). Read-only statics
+        /// keep their values. ProgressionUnlocks reads the signed-in level table in its
+        /// initializer, which cannot run before a sign-in: once signed in, its tables are emptied.
         /// </summary>
         static void ResetStatics(Assembly assembly)
         {
+            bool signedIn = PlayerProgression.Initialized;
             foreach (Type type in assembly.GetTypes())
             {
                 if (type.ContainsGenericParameters)
                     continue;
+                if (type == typeof(ProgressionUnlocks))
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public))
+                        if (signedIn)
+                            ((System.Collections.IDictionary)field.GetValue(null)).Clear();
+                    continue;
+                }
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!field.IsLiteral && !field.IsInitOnly)
                         field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 }
                 if (type.TypeInitializer != null)
-                    type.TypeInitializer.Invoke(null, null);
+                    unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
             }
         }
     }
