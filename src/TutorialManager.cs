@@ -669,8 +669,6 @@ public class TutorialManager : MonoBehaviour
                 StartTutorial();
                 break;
             case ForcedTutorialStages.Garage:
-                // Coming back from a race, the garage is not opened here.
-                if(GameManager.PreviousWindow != Window.InGame)
                 {
                     UIManager.instance.ToggleGaragePanel();
                     ProgressForcedTutorial();
@@ -1011,7 +1009,6 @@ public class TutorialManager : MonoBehaviour
                 TrackEditorLeftPanelCanvas.blocksRaycasts = true;
                 BlocksCanvas.blocksRaycasts = true;
                 ScrollAreaCanvas.blocksRaycasts = true;
-                SaveTutorial();
 
                 break;
             case 6:
@@ -1044,6 +1041,7 @@ public class TutorialManager : MonoBehaviour
 
         TutorialCharacter.SetActive(true);
         UpdateTutorialScreen();
+        SaveTutorial();
     }
 
     public void GameStartTutorial()

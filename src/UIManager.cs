@@ -118,6 +118,11 @@ public class UIManager : MonoBehaviour
         GameManager.isCup = false;
         ShowMenu(Constants.MAIN_MENU);
         UIDialogManager.instance.ToggleAllDialogsOff();
+        // The forced tutorial resumes at its kept stage whenever the main menu opens.
+        if (TutorialManager.instance != null)
+        {
+            TutorialManager.instance.SetTutorialProgress();
+        }
     }
 
     public void ToggleGaragePanel()

@@ -79,6 +79,7 @@ namespace Host
             countdown.CountdownText = Scenes.Text("CountdownText", "", countdown.transform);
             countdown.CountdownText.gameObject.SetActive(false);
 
+            TutorialParts(ui);
             EngineHost.FillMissingFields(control.gameObject);
             // A second pass fills the fields of the components the first one made.
             EngineHost.FillMissingFields(ui.gameObject);
@@ -243,6 +244,24 @@ namespace Host
                 panel.gameObject.SetActive(false);
             return results;
         }
+
+        // ---- The tutorial's parts (TutorialManager.OnLevelWasLoaded and DrivingTutorial) ----
+
+        /// <summary>
+        /// The steering areas the driving tutorial shows one at a time, and the group that holds
+        /// the result side panel while the tutorial points at the menu button.
+        /// </summary>
+        static void TutorialParts(InGameUIManager ui)
+        {
+            Tutorials tutorials = ui.TutorialPanel.GetComponent<Tutorials>();
+            tutorials.LeftArea = Scenes.Obj("LeftArea", ui.TutorialPanel.transform);
+            tutorials.RightArea = Scenes.Obj("RightArea", ui.TutorialPanel.transform);
+            tutorials.LeftArea.SetActive(false);
+            tutorials.RightArea.SetActive(false);
+            ui.HighscoreDialog.ResultSidePanel.AddComponent<CanvasGroup>();
+        }
+
+        // ---- end of the tutorial's parts ----
 
         /// <summary>
         /// A list row prefab: the row component on an Image, its fields filled.

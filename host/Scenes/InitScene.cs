@@ -36,7 +36,7 @@ namespace Host
             GameObject tutorialCanvas = Scenes.Obj("TutorialCanvas");
             tutorialCanvas.AddComponent<Canvas>();
             TutorialManager tutorial = tutorialCanvas.AddComponent<TutorialManager>();
-            tutorial.TutorialCharacter = Scenes.Obj("TutorialCharacter", tutorialCanvas.transform);
+            tutorial.TutorialCharacter = Scenes.Add<RectTransform>("TutorialCharacter", tutorialCanvas.transform).gameObject;
             tutorial.Container = Scenes.Obj("Container", tutorial.TutorialCharacter.transform);
             tutorial.TextField = Scenes.Text("Text", "", tutorial.Container.transform);
             tutorial.TutorialButton = Scenes.Button("TutorialButton", null, tutorial.TutorialCharacter.transform).gameObject;
