@@ -27,7 +27,8 @@ namespace Game.Tests
     /// </summary>
     public sealed class TestGame : IDisposable
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        const string KEPT_DATA = "GAME_TESTS_KEPT_DATA";
+        readonly string dataPath = Environment.GetEnvironmentVariable(KEPT_DATA) ?? NewDataPath();
         readonly StringBuilder log = new StringBuilder();
 
         /// <summary>
@@ -131,7 +132,18 @@ namespace Game.Tests
             EngineHost.Reset();
             ServerHost.Stop();
             Environment.SetEnvironmentVariable("GAME_SERVER_ADDRESS", null);
-            try { Directory.Delete(dataPath, true); } catch (IOException) { }
+            if (Environment.GetEnvironmentVariable(KEPT_DATA) == null)
+                DeleteData(dataPath);
+        }
+
+        static string NewDataPath()
+        {
+            return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
+        static void DeleteData(string path)
+        {
+            try { Directory.Delete(path, true); } catch (IOException) { }
         }
 
         /// <summary>
@@ -154,6 +166,26 @@ namespace Game.Tests
         public static void Play(Action<TestGame> body)
         {
             Play(true, body);
+        }
+
+        /// <summary>
+        /// Runs body, then afterRestart on another fresh load that keeps body's PlayerPrefs folder:
+        /// the game quit and started again (with a new server stand-in).
+        /// </summary>
+        public static void Play(Action<TestGame> body, Action<TestGame> afterRestart)
+        {
+            string path = NewDataPath();
+            Environment.SetEnvironmentVariable(KEPT_DATA, path);
+            try
+            {
+                Play(true, body);
+                Play(true, afterRestart);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(KEPT_DATA, null);
+                DeleteData(path);
+            }
         }
 
         public static void Play(bool startServer, Action<TestGame> body)
