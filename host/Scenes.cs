@@ -19,7 +19,9 @@ namespace Host
             Scene(3, "TrackTest", TrackTestScene.Build);
             Scene(4, "GameScene", GameScene.Build);
             Scene(5, "preloader", Preloader.Build);
+            Blocks.Register();
             EngineHost.RegisterResource("GameManager", GameManagerPrefab());
+            TrackEditorScene.RegisterResources();
         }
 
         static readonly List<GameObject> roots = new List<GameObject>();
@@ -50,6 +52,7 @@ namespace Host
             gm.AddComponent<AiCars>();
             for (int i = 0; i < RaceCentral.Enums.MAXAI; i++)
                 Obj(RaceCentral.Enums.AICARVALUES + i, gm.transform).AddComponent<CarControl>();
+            GameScene.SetAiCars(gm.GetComponent<AiCars>());
             return gm;
         }
 
