@@ -246,7 +246,7 @@ namespace Host
                 car.TopSpeedUpgradeTimer = car.GripUpgradeTimer = car.TurnUpgradeTimer = (float)row[7];
                 car.Skins = new[] { skin };
                 car.PreviewImage = Resources.Load<Sprite>(code);
-                GameObject body = EngineHost.CreatePrefab(code);
+                GameObject body = GameScene.CarBody(code);
                 Obj("Special", body.transform);
                 Obj("Shadow", body.transform);
                 car.CarBody = body;
