@@ -141,8 +141,7 @@ public class UIManager : MonoBehaviour
         GameManager.isOnline = true;
         GameManager.isCup = true;
         OpenRaceMenu();
-        CupPanel.SetActive(true);
-        RaceMenuUI.TrackSelectLayout.SetActive(false);
+        ToggleCupRacePanels();
         CupBackendHandler.instance.GetOnlineCupTracks();
     }
 
