@@ -148,9 +148,8 @@ public class CupBackendHandler : MonoBehaviour
                 }
             }
 
-            // These steps also run after a successful response, so Error must be non-null even on
-            // success, and the failure icon and panel toggles are always applied.
-            ErrorManager.ShowUserError(response.Error.Message);
+            // The failure icon and panel toggles are always applied; the error only after a failure.
+            if (!response.Success) ErrorManager.ShowUserError(response.Error.Message);
             CupManager.instance.StartGetOnlineCups(false);
             UIManager.instance.FailLoadTracksIcon();
             UIManager.instance.HideTrackLoadingIcon();
