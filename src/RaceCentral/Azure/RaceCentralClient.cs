@@ -193,8 +193,8 @@ namespace RaceCentral.Azure
                 }
                 FacebookUtil.OnUserInfoReady += new FacebookUtil.UserInfoReadyEventHandler(RaceCentralClient.PlayerApi.ConnectedToFacebook);
                 FacebookUtil.OnLogout += new FacebookUtil.LogoutEventHandler(RaceCentralClient.PlayerApi.DisconnectFacebook);
-                SignalR.Instance.Connect(MobileServices.CurrentServerAddress);
             }
+            SignalR.Instance.Connect(MobileServices.CurrentServerAddress);
             // The remembered nickname is stored only when none is kept yet. It is the name
             // restored by DisconnectFacebook, so a Facebook-derived nickname must not overwrite
             // it.
