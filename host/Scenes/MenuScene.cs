@@ -84,7 +84,7 @@ namespace Host
 
             ui.LeaderboardPanel = Leaderboards(ui, root);
             Dialogs(dialogs, news, progression, stats, root);
-            Cars(ui, tuning, root);
+            Cars(ui.GarageMenuUI.CarBar.transform, root);
 
             EngineHost.FillMissingFields(gui);
             ui.ScoreLoadingIcon.gameObject.SetActive(false);
@@ -158,7 +158,17 @@ namespace Host
             Button("Previous", Obj("TrackView", ui.OnlineTrackSelect.transform).GetComponent<ScrollRectSnap>().PreviousButton, ui.OnlineTrackSelect.transform);
             ui.TrackPreviewPrefab = TrackPreview("TrackPreview", null).gameObject;
 
-            // Cars: the owned cars' previews, snapped under the car selector.
+            CarPreviews(menu);
+            ui.SelectedCarHolder = Obj("SelectedCar", menu).transform;
+            return race.gameObject;
+        }
+
+        /// <summary>
+        /// The owned cars' previews, snapped under the car selector (the race menu's and the track
+        /// editor's car pick).
+        /// </summary>
+        internal static CarPreviewHandler CarPreviews(Transform menu)
+        {
             CarPreviewHandler previews = Add<CarPreviewHandler>("CarPreview", menu);
             previews.transform.localPosition = new Vector3(0, -300, 0);
             previews.CarPanel = Add<RectTransform>("CarPanel", previews.transform).gameObject;
@@ -174,8 +184,7 @@ namespace Host
             ScrollRectSnap carSnap = Snap("CarPreview", menu, (RectTransform)previews.CarPanel.transform, carSelector, new RectTransform[0], false);
             Button("NextCar", carSnap.NextButton, previews.transform);
             Button("PreviousCar", carSnap.PreviousButton, previews.transform);
-            ui.SelectedCarHolder = Obj("SelectedCar", menu).transform;
-            return race.gameObject;
+            return previews;
         }
 
         static GameObject Garage(UIManager ui, TuningManager tuning, Transform root)
@@ -221,13 +230,12 @@ namespace Host
         }
 
         /// <summary>
-        /// The car table: a button per car in the garage's car bar (its child holds the Car), the
-        /// bodies and hats as prefabs.
+        /// The car table: a button per car in the car bar (its child holds the Car), the bodies and
+        /// hats as prefabs.
         /// </summary>
-        static void Cars(UIManager ui, TuningManager tuning, Transform root)
+        internal static void Cars(Transform bar, Transform root)
         {
             CarSelectHandler handler = root.gameObject.AddComponent<CarSelectHandler>();
-            Transform bar = ui.GarageMenuUI.CarBar.transform;
             Material skin = new Material((Shader)null) { name = "Default" };
             handler.CarValues = new Car[CarTable.Length];
             handler.Locks = new GameObject[CarTable.Length];

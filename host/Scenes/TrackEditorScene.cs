@@ -29,6 +29,7 @@ namespace Host
             bars.TurnBar = Scenes.Add<Image>("StatBars/Turn", gui.transform);
             bars.GripBar = Scenes.Add<Image>("StatBars/Grip", gui.transform);
             gui.AddComponent<BlockBarControl>();
+            gui.AddComponent<TuningManager>();
             Transform root = gui.transform;
 
             // The grid: cells named by index, each showing its block in child 0.
@@ -85,7 +86,11 @@ namespace Host
             Scenes.Button("GravelButton", delegate { ui.ChangeThemeButton(1); }, themes.transform);
 
             Popup(Enums.PopupTypes.BuyTrackpiece, "BuyTrackpiecePopup", Constants.TEXT_TRACKEDITOR_BUY_BLOCKS, root);
-            Popup(Enums.PopupTypes.CarSelect, "CarSelectPopup", Constants.TEXT_SELECT_CAR, root);
+            Transform carPick = Popup(Enums.PopupTypes.CarSelect, "CarSelectPopup", Constants.TEXT_SELECT_CAR, root).transform;
+            MenuScene.CarPreviews(carPick);
+            GameObject cars = Scenes.Obj("Cars", root);
+            MenuScene.Cars(cars.transform, root);
+            cars.SetActive(false);
         }
 
         /// <summary>

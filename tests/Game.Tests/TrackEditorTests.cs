@@ -1,4 +1,6 @@
 using System.Linq;
+using Bellaria.Serialization;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -27,8 +29,20 @@ namespace Game.Tests
             TestGame.Play(game =>
             {
                 TrackEditorManager editor = OpenEditor(game);
-                TestGame.Click("TrackBlocks/2");
-                TestGame.Click("Grid/30");
+                // The start line dragged out of the bar onto cell 50, then lifted and moved to 30.
+                Input.mousePosition = new Vector3(640, 400, 0);
+                EngineHost.Pointer(TestGame.Find("TrackBlocks/2"), "drag");
+                EngineHost.Pointer(TestGame.Find("Grid/50"), "drop");
+                EngineHost.Pointer(TestGame.Find("TrackBlocks/2"), "enddrag");
+                Assert.Equal(2, editor.track[50]);
+                Input.SetMouseButton(0, true);
+                EngineHost.Pointer(TestGame.Find("Grid/50"), "down");
+                game.Run(0.6f);
+                EngineHost.Pointer(TestGame.Find("Grid/30"), "drop");
+                Input.SetMouseButton(0, false);
+                EngineHost.Pointer(TestGame.Find("Grid/50"), "up");
+                game.Run(0.1f);
+                Assert.Equal(18, editor.track[50]);
                 TestGame.Click("TrackBlocks/1");
                 TestGame.Click("Grid/31");
                 TestGame.Click("Grid/31");
@@ -83,6 +97,69 @@ namespace Game.Tests
                 Assert.Equal(18, editor.track[40]);
                 Assert.Equal(Constants.TEXT_TRACKEDITOR_ONLY_ONE_STARTLINE, TestGame.TextAt("Notification/Text"));
             });
+        }
+
+        [Fact]
+        public void PublishingIsRefusedBeforeATestDriveAndAcceptedAfterIt()
+        {
+            TestGame.Play(game =>
+            {
+                // Slot 0 holds the short built-in track, saved untested.
+                EditorMapData saved = new EditorMapData { MapName = "Short", Slot = 0 };
+                string[] blocks = SinglePlayerMaps.TRACKS[0].Split(','), rotations = SinglePlayerMaps.TRACKSROTATION[0].Split(','), types = SinglePlayerMaps.TRACKSBLOCKTYPE[0].Split(',');
+                for (int i = 0; i < 196; i++)
+                {
+                    saved.TrackBlocks[i] = int.Parse(blocks[i]);
+                    saved.TrackRotations[i] = int.Parse(rotations[i]);
+                    saved.TrackTypes[i] = int.Parse(types[i]);
+                }
+                PlayerPrefs.SetString("0", JSON.SerializeObject(saved));
+                OpenEditor(game);
+
+                TestGame.Click("TrackSlotsMenuButton");
+                TestGame.Click("TrackSlotsMenu/Slot0/SendButton");
+                TestGame.Click("CarSelectPopup/YesButton");
+                Assert.Equal(Constants.TEXT_UPLOADING_TRACK_ONLINE, TestGame.TextAt("Confirmation/Text"));
+
+                // Yes drives it now: the test drive of slot 0, three laps, back to the editor.
+                TestGame.Click("Confirmation/YesButton");
+                Assert.True(game.RunUntil(() => TestGame.Find("RaceStartDialog/TapToStartButton") != null, 30), game.Log);
+                TestGame.Click("RaceStartDialog/TapToStartButton");
+                Assert.True(game.RunUntil(() => { Steer(); return TestGame.Find("TrackTestResultPanel/MenuButton") != null; }, 120), game.Log);
+                TestGame.Click("TrackTestResultPanel/MenuButton");
+                Assert.True(game.RunUntil(() => TestGame.Find("TrackEditorGUI") != null, 30), game.Log);
+                game.Run(0.1f);
+                EditorMapData tested = RaceCentral.System.DataUtils.LoadEditorMapData(0);
+                Assert.True(tested.isReadyToDrive);
+                Assert.Equal(saved.TrackBlocks, tested.TrackBlocks);
+
+                TestGame.Click("TrackSlotsMenuButton");
+                TestGame.Click("TrackSlotsMenu/Slot0/SendButton");
+                TestGame.Click("CarSelectPopup/YesButton");
+                Assert.True(game.RunUntil(() => TestGame.TextAt("Notification/Text") == Constants.TEXT_TRACKEDITOR_SUCCESSFULLY_SEND_TRACK, 20), game.Log);
+                EditorMapData published = RaceCentral.System.DataUtils.LoadEditorMapData(0);
+                Assert.True(published.isLock);
+                Assert.Equal(string.Join(",", saved.TrackBlocks), ServerHost.Store.GetMap(published.MapId).BlockCharacters);
+                Assert.False(TestGame.Find("TrackSlotsMenu/Slot0/SendButton").GetComponent<UnityEngine.UI.Button>().interactable);
+            });
+        }
+
+        /// <summary>
+        /// Turns the player's car toward its next checkpoint, the finish line after the last.
+        /// </summary>
+        static void Steer()
+        {
+            if (!GameManager.isRaceStart || GameManager.isRaceFinish)
+                return;
+            RaceHighScore me = GameManager.RaceHighScore[GameManager.RaceHighScore.Count - 1];
+            TrackManager track = TrackManager.instance;
+            Vector3 target = me.CurrentCheckpoint < track.CheckPoints.Length ? track.CheckPoints[me.CurrentCheckpoint].transform.position : GameObject.Find("Finishline").transform.position;
+            Transform car = GameObject.Find("Car").transform;
+            Vector3 d = target - car.position;
+            float turn = Mathf.Repeat(Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg - car.eulerAngles.z + 180, 360) - 180;
+            if (turn > 5) PlayerControl.instance.turnCarLeft();
+            else if (turn < -5) PlayerControl.instance.turnCarRight();
+            else PlayerControl.instance.DoNotTurn();
         }
     }
 }
