@@ -1,87 +1,165 @@
 using System.Linq;
-using RaceCentral.Azure;
+using Bellaria.Serialization;
+using GameServer;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// Issue 13: the track editor, opened from the main menu after sign-in.
+    /// </summary>
     public class TrackEditorTests
     {
         static TrackEditorManager OpenEditor(TestGame game)
         {
-            game.Run(0.5f);
-            if (GameObject.Find("GameManager") == null) Object.Instantiate(Resources.Load("GameManager")).name = "GameManager";
-            SceneManager.LoadScene("TrackEditor");
-            game.Run(0.2f);
+            PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_TRACKEDITOR_DONE, 1);
+            Assert.True(game.RunUntil(() => TestGame.TextAt("MainMenuGUI/StartMenu/LoadingText") == Constants.TAB_TO_CONTINUE, 30), game.Log);
+            TestGame.Click("MainMenuGUI/StartMenu/TapButton");
+            game.Run(0.1f);
+            TestGame.Click("MainMenuGUI/MainMenu/ButtonPanel/TrackEditorButton");
+            Assert.True(game.RunUntil(() => GameManager.IsActiveScene("TrackEditor") && TestGame.Find("TrackEditorGUI") != null, 30), game.Log);
+            game.Run(0.1f);
             return TrackEditorManager.instance;
-        }
-
-        static void Tap(string path)
-        {
-            TestGame.Click(path);
         }
 
         [Fact]
         public void TrackBuiltSavedAndLoadedBackUnchanged()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 TrackEditorManager editor = OpenEditor(game);
-                try {
-                Tap("TrackBlocks/2");
-                Tap("Grid/30");
-                Tap("TrackBlocks/1");
-                Tap("Grid/31");
-                Tap("Grid/31");
-                Tap("TrackBlocks/19");
-                Tap("Grid/45");
+                // The start line dragged out of the bar onto cell 50, then lifted and moved to 30.
+                Input.mousePosition = new Vector3(640, 400, 0);
+                EngineHost.Pointer(TestGame.Find("TrackBlocks/2"), "drag");
+                EngineHost.Pointer(TestGame.Find("Grid/50"), "drop");
+                EngineHost.Pointer(TestGame.Find("TrackBlocks/2"), "enddrag");
+                Assert.Equal(2, editor.track[50]);
+                Input.SetMouseButton(0, true);
+                EngineHost.Pointer(TestGame.Find("Grid/50"), "down");
+                game.Run(0.6f);
+                EngineHost.Pointer(TestGame.Find("Grid/30"), "drop");
+                Input.SetMouseButton(0, false);
+                EngineHost.Pointer(TestGame.Find("Grid/50"), "up");
+                game.Run(0.1f);
+                Assert.Equal(18, editor.track[50]);
+                TestGame.Click("TrackBlocks/1");
+                TestGame.Click("Grid/31");
+                TestGame.Click("Grid/31");
+                TestGame.Click("TrackBlocks/19");
+                TestGame.Click("Grid/45");
                 int[] built = editor.track.ToArray();
                 int[] rotations = editor.track_rotate.ToArray();
                 Assert.Equal(2, built[30]);
                 Assert.Equal(1, rotations[31]);
                 Assert.Equal(19, built[60]);
-                Tap("TrackSlotsMenuButton");
-                Tap("TrackSlotsMenu/Slot0/SaveButton");
-                Tap("ThemeButton");
-                Tap("ThemeMenu/GravelButton");
-                game.Run(0.1f);
+
+                TestGame.Click("TrackSlotsMenuButton");
+                TestGame.Click("TrackSlotsMenu/Slot0/SaveButton");
+                TestGame.Click("ThemeButton");
+                TestGame.Click("ThemeMenu/GravelButton");
                 Assert.Equal(18, editor.track[30]);
-                Tap("TrackSlotsMenuButton");
-                Tap("TrackSlotsMenu/Slot0/LoadButton");
+                TestGame.Click("TrackSlotsMenuButton");
+                TestGame.Click("TrackSlotsMenu/Slot0/LoadButton");
+
                 Assert.Equal(built, editor.track);
                 Assert.Equal(rotations, editor.track_rotate);
-                } finally { System.Console.WriteLine(game.Log); }
-            }
+                Assert.False(editor.isTrackChanged);
+            });
         }
 
         [Fact]
         public void PlacingPastABlocksStockIsRefused()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 TrackEditorManager editor = OpenEditor(game);
-                Tap("TrackBlocks/4");
-                Tap("Grid/10");
-                Tap("Grid/11");
+                TestGame.Click("TrackBlocks/4");
+                TestGame.Click("Grid/10");
+                TestGame.Click("Grid/11");
+
                 Assert.Equal(4, editor.track[10]);
                 Assert.Equal(18, editor.track[11]);
                 Assert.NotNull(TestGame.Find("BuyTrackpiecePopup"));
-            }
+            });
         }
 
         [Fact]
         public void ASecondStartLineIsRefused()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 TrackEditorManager editor = OpenEditor(game);
-                Tap("TrackBlocks/2");
-                Tap("Grid/10");
-                Tap("Grid/40");
+                TestGame.Click("TrackBlocks/2");
+                TestGame.Click("Grid/10");
+                TestGame.Click("Grid/40");
+
                 Assert.Equal(18, editor.track[40]);
                 Assert.Equal(Constants.TEXT_TRACKEDITOR_ONLY_ONE_STARTLINE, TestGame.TextAt("Notification/Text"));
-            }
+            });
+        }
+
+        [Fact]
+        public void PublishingIsRefusedBeforeATestDriveAndAcceptedAfterIt()
+        {
+            TestGame.Play(game =>
+            {
+                // Slot 0 holds the short built-in track, saved untested.
+                EditorMapData saved = new EditorMapData { MapName = "Short", Slot = 0 };
+                string[] blocks = SinglePlayerMaps.TRACKS[0].Split(','), rotations = SinglePlayerMaps.TRACKSROTATION[0].Split(','), types = SinglePlayerMaps.TRACKSBLOCKTYPE[0].Split(',');
+                for (int i = 0; i < 196; i++)
+                {
+                    saved.TrackBlocks[i] = int.Parse(blocks[i]);
+                    saved.TrackRotations[i] = int.Parse(rotations[i]);
+                    saved.TrackTypes[i] = int.Parse(types[i]);
+                }
+                PlayerPrefs.SetString("0", JSON.SerializeObject(saved));
+                OpenEditor(game);
+
+                TestGame.Click("TrackSlotsMenuButton");
+                TestGame.Click("TrackSlotsMenu/Slot0/SendButton");
+                TestGame.Click("CarSelectPopup/YesButton");
+                Assert.Equal(Constants.TEXT_UPLOADING_TRACK_ONLINE, TestGame.TextAt("Confirmation/Text"));
+
+                // Yes drives it now: the test drive of slot 0, three laps, back to the editor.
+                TestGame.Click("Confirmation/YesButton");
+                Assert.True(game.RunUntil(() => TestGame.Find("RaceStartDialog/TapToStartButton") != null, 30), game.Log);
+                TestGame.Click("RaceStartDialog/TapToStartButton");
+                Assert.True(game.RunUntil(() => { Steer(); return TestGame.Find("TrackTestResultPanel/MenuButton") != null; }, 120), game.Log);
+                TestGame.Click("TrackTestResultPanel/MenuButton");
+                Assert.True(game.RunUntil(() => TestGame.Find("TrackEditorGUI") != null, 30), game.Log);
+                game.Run(0.1f);
+                EditorMapData tested = RaceCentral.System.DataUtils.LoadEditorMapData(0);
+                Assert.True(tested.isReadyToDrive);
+                Assert.Equal(saved.TrackBlocks, tested.TrackBlocks);
+
+                TestGame.Click("TrackSlotsMenuButton");
+                TestGame.Click("TrackSlotsMenu/Slot0/SendButton");
+                TestGame.Click("CarSelectPopup/YesButton");
+                Assert.True(game.RunUntil(() => TestGame.TextAt("Notification/Text") == Constants.TEXT_TRACKEDITOR_SUCCESSFULLY_SEND_TRACK, 20), game.Log);
+                EditorMapData published = RaceCentral.System.DataUtils.LoadEditorMapData(0);
+                Assert.True(published.isLock);
+                Assert.Equal(string.Join(",", saved.TrackBlocks), ServerHost.Store.GetMap(published.MapId).BlockCharacters);
+                Assert.False(TestGame.Find("TrackSlotsMenu/Slot0/SendButton").GetComponent<UnityEngine.UI.Button>().interactable);
+            });
+        }
+
+        /// <summary>
+        /// Turns the player's car toward its next checkpoint, the finish line after the last.
+        /// </summary>
+        static void Steer()
+        {
+            if (!GameManager.isRaceStart || GameManager.isRaceFinish)
+                return;
+            RaceHighScore me = GameManager.RaceHighScore[GameManager.RaceHighScore.Count - 1];
+            TrackManager track = TrackManager.instance;
+            Vector3 target = me.CurrentCheckpoint < track.CheckPoints.Length ? track.CheckPoints[me.CurrentCheckpoint].transform.position : GameObject.Find("Finishline").transform.position;
+            Transform car = GameObject.Find("Car").transform;
+            Vector3 d = target - car.position;
+            float turn = Mathf.Repeat(Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg - car.eulerAngles.z + 180, 360) - 180;
+            if (turn > 5) PlayerControl.instance.turnCarLeft();
+            else if (turn < -5) PlayerControl.instance.turnCarRight();
+            else PlayerControl.instance.DoNotTurn();
         }
     }
 }
