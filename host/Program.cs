@@ -88,10 +88,18 @@ namespace Host
                     case "drop":
                         EngineHost.Pointer(Find(rest), words[0]);
                         break;
+                    case "slide":
+                        string[] pathValue = rest.Split(' ');
+                        Slide(pathValue[0], float.Parse(pathValue[1], System.Globalization.CultureInfo.InvariantCulture));
+                        break;
+                    case "fbuser":
+                        string[] user = rest.Split(' ');
+                        Facebook.Unity.FB.LocalUser = new Facebook.Unity.FacebookStandInUser { Id = user[0], FirstName = user[1], LastName = user[2] };
+                        break;
                     case "wait":
                         return double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
                     default:
-                        Console.WriteLine("Commands: screen, click PATH, type PATH TEXT, call Type.Method [arg], down|up|drag|drop PATH, wait SECONDS, quit");
+                        Console.WriteLine("Commands: screen, click PATH, type PATH TEXT, slide PATH VALUE, call Type.Method [arg], down|up|drag|drop PATH, fbuser ID FIRST LAST, wait SECONDS, quit");
                         break;
                 }
             }
@@ -121,7 +129,13 @@ namespace Host
             Text label = t.GetComponent<Text>();
             Button button = t.GetComponent<Button>();
             InputField input = t.GetComponent<InputField>();
-            if (input != null)
+            Toggle toggle = t.GetComponent<Toggle>();
+            Slider slider = t.GetComponent<Slider>();
+            if (toggle != null)
+                text.AppendLine(path + (toggle.isOn ? " [toggle on" : " [toggle off") + (toggle.interactable ? "]" : ", not interactable]"));
+            else if (slider != null)
+                text.AppendLine(path + " <slider " + slider.value + ">");
+            else if (input != null)
                 text.AppendLine(path + " <input \"" + input.text + "\">");
             else if (button != null)
                 text.AppendLine(path + (button.interactable ? " [button]" : " [button, not interactable]"));
@@ -142,12 +156,27 @@ namespace Host
             return go;
         }
 
+        /// <summary>
+        /// The Button at PATH raises onClick; a Toggle there is clicked (flips when interactable).
+        /// </summary>
         public static void Click(string path)
         {
-            Button button = Find(path).GetComponent<Button>();
-            if (button == null || !button.interactable)
+            GameObject go = Find(path);
+            Button button = go.GetComponent<Button>();
+            if (button == null && go.GetComponent<Toggle>() != null)
+                EngineHost.Pointer(go, "click");
+            else if (button == null || !button.interactable)
                 throw new ArgumentException("no button to click at " + path);
-            button.onClick.Invoke();
+            else
+                button.onClick.Invoke();
+        }
+
+        public static void Slide(string path, float value)
+        {
+            Slider slider = Find(path).GetComponent<Slider>();
+            if (slider == null || !slider.interactable)
+                throw new ArgumentException("no slider at " + path);
+            slider.value = value;
         }
 
         public static void Type(string path, string text)

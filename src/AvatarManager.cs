@@ -32,8 +32,8 @@ public class AvatarManager : MonoBehaviour
     public Sprite FacebookAvatar { get; private set; }
 
     /// <summary>
-    /// A connected Facebook avatar takes priority, then the player's avatar code, then the first
-    /// avatar.
+    /// A connected Facebook avatar takes priority, then the player's avatar code, then the avatar
+    /// picked last.
     /// </summary>
     public Sprite CurrentAvatar
     {
@@ -49,7 +49,7 @@ public class AvatarManager : MonoBehaviour
 
             // Avatars must hold at least one sprite, or this fallback throws.
             if (player == null)
-                player = Avatars[0];
+                player = GetAvatar(PlayerPrefs.GetString(Constants.AVATAR));
             return player;
         }
         // Setting this stores nothing; it only raises OnAvatarChange with the new sprite.
@@ -145,7 +145,7 @@ public class AvatarManager : MonoBehaviour
     {
         get
         {
-            if (Bellaria.Facebook.FacebookUtil.Connected)
+            if (Bellaria.Facebook.FacebookUtil.Connected && RaceCentralClient.CurrentPlayer.AvatarCode == "FACEBOOK")
                 return true;
             return false;
         }

@@ -3,8 +3,10 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The avatar picker in the settings: previous/next step through AvatarManager.Avatars and make
-/// the shown one the player's avatar; SettingsUI sends it to the server on closing.
+/// The avatar picker in the settings: previous/next step through AvatarManager.Avatars. The
+/// avatar chosen here or by FacebookPictureToggle becomes the player's avatar code, which
+/// SettingsUI sends to the server on closing; the picked one is also kept in PlayerPrefs, so it
+/// comes back when the Facebook picture is left.
 /// </summary>
 public class AvatarSelector : MonoBehaviour
 {
@@ -25,12 +27,20 @@ public class AvatarSelector : MonoBehaviour
     void OnEnable()
     {
         index = 0;
+        string picked = PlayerPrefs.GetString(Constants.AVATAR, RaceCentralClient.CurrentPlayer.AvatarCode);
         for (int i = 0; i < AvatarManager.instance.Avatars.Length; i++)
         {
-            if (RaceCentralClient.CurrentPlayer != null && AvatarManager.instance.Avatars[i].name == RaceCentralClient.CurrentPlayer.AvatarCode)
+            if (AvatarManager.instance.Avatars[i].name == picked)
                 index = i;
         }
         AvatarImage.sprite = CurrentAvatar;
+        SetEnabled(!AvatarManager.UseFacebookAvatar);
+        AvatarManager.OnAvatarChange += AvatarChanged;
+    }
+
+    void OnDisable()
+    {
+        AvatarManager.OnAvatarChange -= AvatarChanged;
     }
 
     public void SetEnabled(bool value)
@@ -54,7 +64,16 @@ public class AvatarSelector : MonoBehaviour
     void PickAvatar()
     {
         AvatarImage.sprite = CurrentAvatar;
-        RaceCentralClient.CurrentPlayer.AvatarCode = CurrentAvatar.name;
+        PlayerPrefs.SetString(Constants.AVATAR, CurrentAvatar.name);
         AvatarManager.instance.CurrentAvatar = CurrentAvatar;
+    }
+
+    /// <summary>
+    /// The Facebook picture is null until it has arrived.
+    /// </summary>
+    void AvatarChanged(Sprite avatar)
+    {
+        if (avatar != null)
+            RaceCentralClient.CurrentPlayer.AvatarCode = avatar.name;
     }
 }

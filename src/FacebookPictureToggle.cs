@@ -52,7 +52,7 @@ public class FacebookPictureToggle : MonoBehaviour
 	void OnFacebookLogout()
 	{
 		if (ToggleObject != null)
-			ToggleObject.interactable = false;
+			ToggleObject.interactable = ToggleObject.isOn = false;
 	}
 
 	void ValueChanged(bool value)

@@ -21,7 +21,23 @@ public class SoundManager : MonoBehaviour {
 	/// Read from PlayerPrefs on Awake; SettingsUI flips and saves them.
 	/// </summary>
 	public static bool SFXEnabled = true;
-	public static bool MusicEnabled = true;
+
+	private static bool musicEnabled = true;
+	/// <summary>
+	/// Switching the music on or off starts or stops the scene's music.
+	/// </summary>
+	public static bool MusicEnabled {
+		get { return musicEnabled; }
+		set {
+			musicEnabled = value;
+			if (instance != null && instance.currentMusic != null) {
+				if (value)
+					instance.currentMusic.Start(false);
+				else
+					instance.currentMusic.Stop();
+			}
+		}
+	}
 
 	public FMODAsset MusicAsset;
 	public FMODAsset CashRegisterAsset;

@@ -225,7 +225,7 @@ public class UIManager : MonoBehaviour
             LeaderboardDialog board = LeaderboardPanel.GetComponent<LeaderboardDialog>();
             board.DeleteAllScores();
             board.ResetScoreFoundList();
-            board.ShowBoard(GameManager.isCup ? Constants.LEADERBOARD_INDEX_CUP : Constants.LEADERBOARD_INDEX_GLOBAL);
+            board.ShowModeBoard(GameManager.isCup);
         }
     }
 

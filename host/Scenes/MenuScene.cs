@@ -303,6 +303,8 @@ namespace Host
             dialogs.ShopDialog = Obj("ShopDialog", parent);
             Button("CloseButton", dialogs.CloseCashShop, dialogs.ShopDialog.transform);
             dialogs.AdsDialog = Obj("AdsDialog", parent);
+            Button("WatchButton", () => Object.FindObjectOfType<Bellaria.AdsSystem.AdsSystem>().ShowRewardedAd(), dialogs.AdsDialog.transform);
+            Button("CloseButton", dialogs.ToggleAdsDialog, dialogs.AdsDialog.transform);
 
             LevelUpScreenUI levelUp = Add<LevelUpScreenUI>("LevelUpDialog", parent);
             dialogs.LevelUpDialog = levelUp.gameObject;
@@ -338,16 +340,18 @@ namespace Host
             settings.MusicButtonText = Text("MusicButton/Text", "", t);
             settings.CreditsButton = Button("CreditsButton", null, t);
             settings.CreditsDialog = Obj("CreditsDialog", t);
+            Text("CreditsDialog/Text", "Credits", t);
             settings.CreditsDialog.SetActive(false);
             Button("PrivacyButton", settings.OpenBellariaPrivacyLink, t);
-            Slider ais = Add<Slider>("AINumberSlider", t);
+            // The sliders start at AiCars' defaults: 3 opponents, easy.
+            Slider ais = Slider("AINumberSlider", RaceCentral.Enums.MAXAI, 3, t);
             ais.onValueChanged.AddListener(v => settings.SetNumOfAis(ais));
             settings.AINumberSlider = ais.gameObject;
-            settings.AINumberText = Text("AINumberText", "", t);
-            Slider difficulty = Add<Slider>("AIDifficultySlider", t);
+            settings.AINumberText = Text("AINumberText", "3", t);
+            Slider difficulty = Slider("AIDifficultySlider", 2, 0, t);
             difficulty.onValueChanged.AddListener(v => settings.SetDifficultyOfAis(difficulty));
             settings.AIDifficultySlider = difficulty.gameObject;
-            settings.AIDifficultyText = Text("AiDifficultyText", "", t);
+            settings.AIDifficultyText = Text("AiDifficultyText", "Ai Difficulty: Easy", t);
 
             settings.NickNameText = Text("NickNameText", "", t);
             Button("ChangeNameButton", () => settings.ToggleNameChangeDialog(true), t);
@@ -378,6 +382,15 @@ namespace Host
             Translated("LanguageLabel", "Settings.Language", null, t);
             Button("CloseButton", dialogs.ToggleSettings, t);
             return settings.gameObject;
+        }
+
+        static Slider Slider(string path, float max, float value, Transform parent)
+        {
+            Slider slider = Add<Slider>(path, parent);
+            slider.maxValue = max;
+            slider.wholeNumbers = true;
+            slider.value = value;
+            return slider;
         }
 
         static T Row<T>(string name) where T : ListItem

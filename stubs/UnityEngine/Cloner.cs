@@ -84,6 +84,9 @@ namespace UnityEngine
             Object o = value as Object;
             if (o != null) { Object m; return map.TryGetValue(o, out m) ? m : o; }
             Type type = value.GetType();
+            // A listener on an object of the copied hierarchy calls the copy (as a persistent call does).
+            Delegate d = value as Delegate;
+            if (d != null && d.Target is Object && map.TryGetValue((Object)d.Target, out o)) return Delegate.CreateDelegate(type, o, d.Method);
             if (type.IsPrimitive || type.IsEnum || value is string || value is Delegate || depth > 8) return value;
             Array array = value as Array;
             if (array != null)

@@ -141,6 +141,16 @@ namespace RaceCentral.UI
             }
         }
 
+        /// <summary>
+        /// The board on show stays when it is one of the mode's boards (cup and cup total, or
+        /// global, friends and league); else the mode's first board is shown.
+        /// </summary>
+        public void ShowModeBoard(bool cup)
+        {
+            bool cupBoard = currentBoard <= Constants.LEADERBOARD_INDEX_CUP_TOTAL;
+            ShowBoard(cupBoard == cup ? currentBoard : (cup ? Constants.LEADERBOARD_INDEX_CUP : Constants.LEADERBOARD_INDEX_GLOBAL));
+        }
+
         void GetBoard()
         {
             if (!GameManager.LogIn)

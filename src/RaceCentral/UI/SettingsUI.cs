@@ -243,7 +243,7 @@ namespace RaceCentral.UI
     private void UpdatePlayerName(Player player)
     {
       NickNameText.text = player.Nickname;
-      ChangeNicknameButton.gameObject.SetActive(RaceCentralClient.IsNicknameChangeAllowed);
+      ChangeNicknameButton.gameObject.SetActive(!FacebookUtil.Connected && RaceCentralClient.IsNicknameChangeAllowed);
     }
 
 
