@@ -146,8 +146,7 @@ public class UIManager : MonoBehaviour
         GameManager.isOnline = true;
         GameManager.isCup = true;
         OpenRaceMenu();
-        CupPanel.SetActive(true);
-        RaceMenuUI.TrackSelectLayout.SetActive(false);
+        ToggleCupRacePanels();
         CupBackendHandler.instance.GetOnlineCupTracks();
     }
 
@@ -231,7 +230,7 @@ public class UIManager : MonoBehaviour
             LeaderboardDialog board = LeaderboardPanel.GetComponent<LeaderboardDialog>();
             board.DeleteAllScores();
             board.ResetScoreFoundList();
-            board.ShowBoard(GameManager.isCup ? Constants.LEADERBOARD_INDEX_CUP : Constants.LEADERBOARD_INDEX_GLOBAL);
+            board.ShowModeBoard(GameManager.isCup);
         }
     }
 

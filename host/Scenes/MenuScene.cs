@@ -84,7 +84,7 @@ namespace Host
 
             ui.LeaderboardPanel = Leaderboards(ui, root);
             Dialogs(dialogs, news, progression, stats, root);
-            Cars(ui, tuning, root);
+            Cars(ui.GarageMenuUI.CarBar.transform, root);
 
             EngineHost.FillMissingFields(gui);
             ui.ScoreLoadingIcon.gameObject.SetActive(false);
@@ -158,7 +158,17 @@ namespace Host
             Button("Previous", Obj("TrackView", ui.OnlineTrackSelect.transform).GetComponent<ScrollRectSnap>().PreviousButton, ui.OnlineTrackSelect.transform);
             ui.TrackPreviewPrefab = TrackPreview("TrackPreview", null).gameObject;
 
-            // Cars: the owned cars' previews, snapped under the car selector.
+            CarPreviews(menu);
+            ui.SelectedCarHolder = Obj("SelectedCar", menu).transform;
+            return race.gameObject;
+        }
+
+        /// <summary>
+        /// The owned cars' previews, snapped under the car selector (the race menu's and the track
+        /// editor's car pick).
+        /// </summary>
+        internal static CarPreviewHandler CarPreviews(Transform menu)
+        {
             CarPreviewHandler previews = Add<CarPreviewHandler>("CarPreview", menu);
             previews.transform.localPosition = new Vector3(0, -300, 0);
             previews.CarPanel = Add<RectTransform>("CarPanel", previews.transform).gameObject;
@@ -174,8 +184,7 @@ namespace Host
             ScrollRectSnap carSnap = Snap("CarPreview", menu, (RectTransform)previews.CarPanel.transform, carSelector, new RectTransform[0], false);
             Button("NextCar", carSnap.NextButton, previews.transform);
             Button("PreviousCar", carSnap.PreviousButton, previews.transform);
-            ui.SelectedCarHolder = Obj("SelectedCar", menu).transform;
-            return race.gameObject;
+            return previews;
         }
 
         static GameObject Garage(UIManager ui, TuningManager tuning, Transform root)
@@ -221,13 +230,12 @@ namespace Host
         }
 
         /// <summary>
-        /// The car table: a button per car in the garage's car bar (its child holds the Car), the
-        /// bodies and hats as prefabs.
+        /// The car table: a button per car in the car bar (its child holds the Car), the bodies and
+        /// hats as prefabs.
         /// </summary>
-        static void Cars(UIManager ui, TuningManager tuning, Transform root)
+        internal static void Cars(Transform bar, Transform root)
         {
             CarSelectHandler handler = root.gameObject.AddComponent<CarSelectHandler>();
-            Transform bar = ui.GarageMenuUI.CarBar.transform;
             Material skin = new Material((Shader)null) { name = "Default" };
             handler.CarValues = new Car[CarTable.Length];
             handler.Locks = new GameObject[CarTable.Length];
@@ -246,7 +254,7 @@ namespace Host
                 car.TopSpeedUpgradeTimer = car.GripUpgradeTimer = car.TurnUpgradeTimer = (float)row[7];
                 car.Skins = new[] { skin };
                 car.PreviewImage = Resources.Load<Sprite>(code);
-                GameObject body = EngineHost.CreatePrefab(code);
+                GameObject body = GameScene.CarBody(code);
                 Obj("Special", body.transform);
                 Obj("Shadow", body.transform);
                 car.CarBody = body;
@@ -303,6 +311,8 @@ namespace Host
             dialogs.ShopDialog = Obj("ShopDialog", parent);
             Button("CloseButton", dialogs.CloseCashShop, dialogs.ShopDialog.transform);
             dialogs.AdsDialog = Obj("AdsDialog", parent);
+            Button("WatchButton", () => Object.FindObjectOfType<Bellaria.AdsSystem.AdsSystem>().ShowRewardedAd(), dialogs.AdsDialog.transform);
+            Button("CloseButton", dialogs.ToggleAdsDialog, dialogs.AdsDialog.transform);
 
             LevelUpScreenUI levelUp = Add<LevelUpScreenUI>("LevelUpDialog", parent);
             dialogs.LevelUpDialog = levelUp.gameObject;
@@ -338,16 +348,18 @@ namespace Host
             settings.MusicButtonText = Text("MusicButton/Text", "", t);
             settings.CreditsButton = Button("CreditsButton", null, t);
             settings.CreditsDialog = Obj("CreditsDialog", t);
+            Text("CreditsDialog/Text", "Credits", t);
             settings.CreditsDialog.SetActive(false);
             Button("PrivacyButton", settings.OpenBellariaPrivacyLink, t);
-            Slider ais = Add<Slider>("AINumberSlider", t);
+            // The sliders start at AiCars' defaults: 3 opponents, easy.
+            Slider ais = Slider("AINumberSlider", RaceCentral.Enums.MAXAI, 3, t);
             ais.onValueChanged.AddListener(v => settings.SetNumOfAis(ais));
             settings.AINumberSlider = ais.gameObject;
-            settings.AINumberText = Text("AINumberText", "", t);
-            Slider difficulty = Add<Slider>("AIDifficultySlider", t);
+            settings.AINumberText = Text("AINumberText", "3", t);
+            Slider difficulty = Slider("AIDifficultySlider", 2, 0, t);
             difficulty.onValueChanged.AddListener(v => settings.SetDifficultyOfAis(difficulty));
             settings.AIDifficultySlider = difficulty.gameObject;
-            settings.AIDifficultyText = Text("AiDifficultyText", "", t);
+            settings.AIDifficultyText = Text("AiDifficultyText", "Ai Difficulty: Easy", t);
 
             settings.NickNameText = Text("NickNameText", "", t);
             Button("ChangeNameButton", () => settings.ToggleNameChangeDialog(true), t);
@@ -378,6 +390,15 @@ namespace Host
             Translated("LanguageLabel", "Settings.Language", null, t);
             Button("CloseButton", dialogs.ToggleSettings, t);
             return settings.gameObject;
+        }
+
+        static Slider Slider(string path, float max, float value, Transform parent)
+        {
+            Slider slider = Add<Slider>(path, parent);
+            slider.maxValue = max;
+            slider.wholeNumbers = true;
+            slider.value = value;
+            return slider;
         }
 
         static T Row<T>(string name) where T : ListItem
