@@ -118,8 +118,9 @@ public class UIManager : MonoBehaviour
         GameManager.isCup = false;
         ShowMenu(Constants.MAIN_MENU);
         UIDialogManager.instance.ToggleAllDialogsOff();
-        // The forced tutorial resumes at its kept stage whenever the main menu opens.
-        if (TutorialManager.instance != null)
+        // Until the forced tutorial is done it resumes at its kept stage whenever the main menu
+        // opens.
+        if (TutorialManager.instance != null && PlayerPrefs.GetInt(Constants.KEY_TUTORIAL_DONE) == 0)
         {
             TutorialManager.instance.SetTutorialProgress();
         }

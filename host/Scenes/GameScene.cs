@@ -249,10 +249,12 @@ namespace Host
 
         /// <summary>
         /// The steering areas the driving tutorial shows one at a time, and the group that holds
-        /// the result side panel while the tutorial points at the menu button.
+        /// the result side panel while the tutorial points at the menu button. The scoreboard it
+        /// waits for shows the players' avatars (HighscoreDialog.GetScores).
         /// </summary>
         static void TutorialParts(InGameUIManager ui)
         {
+            Scenes.Add<AvatarManager>("AvatarManager").Avatars = System.Array.ConvertAll(MenuScene.AvatarNames, Resources.Load<Sprite>);
             Tutorials tutorials = ui.TutorialPanel.GetComponent<Tutorials>();
             tutorials.LeftArea = Scenes.Obj("LeftArea", ui.TutorialPanel.transform);
             tutorials.RightArea = Scenes.Obj("RightArea", ui.TutorialPanel.transform);

@@ -31,7 +31,7 @@ namespace Host
         };
 
         static readonly string[] HatNames = { "NoHat", "TopHat", "Cap", "Crown" };
-        static readonly string[] AvatarNames = { "Avatar1", "Avatar2", "Avatar3", "Avatar4" };
+        public static readonly string[] AvatarNames = { "Avatar1", "Avatar2", "Avatar3", "Avatar4" };
 
         public static void Build()
         {
