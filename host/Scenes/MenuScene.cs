@@ -289,6 +289,10 @@ namespace Host
             dialogs.PlayerCardDialog = card.gameObject;
             stats.PlayerCard = card;
             stats.LoadingIcon = Icon("LoadingIcon", card.transform).gameObject;
+            // The stats lie on the tray, which opens once they are filled in.
+            card.PlayerCardTray = Obj("PlayerCardTray", card.transform);
+            foreach (string field in new[] { "Cup1stPlaces", "Cup2ndPlaces", "Cup3rdPlaces", "CupsTotal", "GoldTiers", "SilverTiers", "BronzeTiers", "ConsolationTiers", "TimeAttacksTotal" })
+                typeof(PlayerCardUI).GetField(field).SetValue(card, Text(field, "", card.PlayerCardTray.transform));
             Button("CloseButton", dialogs.TogglePlayerCard, card.transform);
 
             dialogs.NewsFeedDialog = Obj("NewsFeedDialog", parent);

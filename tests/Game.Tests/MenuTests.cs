@@ -24,7 +24,7 @@ namespace Game.Tests
         const string UPGRADES = GUI + "GarageMenu/UpgradePanels/";
         const string SETTINGS = GUI + "Dialogs/SettingsDialog/";
 
-        static void SignIn(TestGame game)
+        internal static void SignIn(TestGame game)
         {
             Assert.True(game.RunUntil(() => TestGame.TextAt(GUI + "StartMenu/LoadingText") == Constants.TAB_TO_CONTINUE, 30), game.Log);
             Assert.True(game.RunUntil(() => RaceCentralClient.IsConnected, 30), game.Log);
@@ -32,13 +32,13 @@ namespace Game.Tests
             game.Run(0.1f);
         }
 
-        static T Server<T>(Func<Store, T> call)
+        internal static T Server<T>(Func<Store, T> call)
         {
             lock (ServerHost.Store)
                 return call(ServerHost.Store);
         }
 
-        static string Me
+        internal static string Me
         {
             get { return RaceCentralClient.CurrentPlayer.UserId; }
         }
@@ -253,7 +253,7 @@ namespace Game.Tests
             });
         }
 
-        static ScoreResult PostScore(Store store, string userId, string map, float lap)
+        internal static ScoreResult PostScore(Store store, string userId, string map, float lap)
         {
             return store.PostScore(userId, new Query<GameServer.MapHighscore, ScoreFilter, object>
             {
