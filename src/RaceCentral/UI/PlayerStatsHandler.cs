@@ -39,6 +39,7 @@ namespace RaceCentral.UI
                 if (userId == GameManager.UserId)
                 {
                     PlayerCard.SetCurrentUserAvatar();
+                    PlayerCard.LeagueIcon.sprite = AvatarManager.instance.GetLeagueIcon(PlayerProgression.LeaguePoints);
                     PlayerCard.GamerCardCallback(result);
                 }
                 else if (result.Success)
