@@ -13,6 +13,7 @@ namespace Game.Tests
     {
         static TrackEditorManager OpenEditor(TestGame game)
         {
+            PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_DONE, 1);
             PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_TRACKEDITOR_DONE, 1);
             Assert.True(game.RunUntil(() => TestGame.TextAt("MainMenuGUI/StartMenu/LoadingText") == Constants.TAB_TO_CONTINUE, 30), game.Log);
             TestGame.Click("MainMenuGUI/StartMenu/TapButton");
