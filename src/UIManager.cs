@@ -141,8 +141,7 @@ public class UIManager : MonoBehaviour
         GameManager.isOnline = true;
         GameManager.isCup = true;
         OpenRaceMenu();
-        CupPanel.SetActive(true);
-        RaceMenuUI.TrackSelectLayout.SetActive(false);
+        ToggleCupRacePanels();
         CupBackendHandler.instance.GetOnlineCupTracks();
     }
 
@@ -226,7 +225,7 @@ public class UIManager : MonoBehaviour
             LeaderboardDialog board = LeaderboardPanel.GetComponent<LeaderboardDialog>();
             board.DeleteAllScores();
             board.ResetScoreFoundList();
-            board.ShowBoard(GameManager.isCup ? Constants.LEADERBOARD_INDEX_CUP : Constants.LEADERBOARD_INDEX_GLOBAL);
+            board.ShowModeBoard(GameManager.isCup);
         }
     }
 
