@@ -47,13 +47,22 @@ namespace Game.Tests
                 TestGame.Click("TrackBlocks/1");
                 TestGame.Click("Grid/31");
                 TestGame.Click("Grid/31");
+                // The 2x2 block at 45 (cells 45, 46, 59, 60), erased whole from its lower left cell,
+                // then placed at 47.
                 TestGame.Click("TrackBlocks/19");
                 TestGame.Click("Grid/45");
+                Assert.Equal(19, editor.track[60]);
+                TestGame.Click("Erasermode Button");
+                TestGame.Click("Grid/59");
+                TestGame.Click("Erasermode Button");
+                Assert.Equal(18, editor.track[45]);
+                Assert.Equal(18, editor.track[60]);
+                TestGame.Click("Grid/47");
                 int[] built = editor.track.ToArray();
                 int[] rotations = editor.track_rotate.ToArray();
                 Assert.Equal(2, built[30]);
                 Assert.Equal(1, rotations[31]);
-                Assert.Equal(19, built[60]);
+                Assert.Equal(19, built[62]);
 
                 TestGame.Click("TrackSlotsMenuButton");
                 TestGame.Click("TrackSlotsMenu/Slot0/SaveButton");
@@ -81,7 +90,13 @@ namespace Game.Tests
 
                 Assert.Equal(4, editor.track[10]);
                 Assert.Equal(18, editor.track[11]);
-                Assert.NotNull(TestGame.Find("BuyTrackpiecePopup"));
+
+                // Yes buys one piece with coins through the hub; then it can be placed.
+                TestGame.Click("BuyTrackpiecePopup/YesButton");
+                Assert.True(game.RunUntil(() => editor.BlockUsingHandler.GetRemainingBlocks(4, 0) == 1), game.Log);
+                Assert.Equal(ServerHost.Store.Data.NewPlayer.Coins - 100, PlayerProgression.Coins);
+                TestGame.Click("Grid/11");
+                Assert.Equal(4, editor.track[11]);
             });
         }
 
