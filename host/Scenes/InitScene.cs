@@ -37,6 +37,7 @@ namespace Host
             tutorialCanvas.AddComponent<Canvas>();
             TutorialManager tutorial = tutorialCanvas.AddComponent<TutorialManager>();
             tutorial.TutorialCharacter = Scenes.Obj("TutorialCharacter", tutorialCanvas.transform);
+            tutorial.TutorialCharacter.AddComponent<RectTransform>();
             tutorial.Container = Scenes.Obj("Container", tutorial.TutorialCharacter.transform);
             tutorial.TextField = Scenes.Text("Text", "", tutorial.Container.transform);
             tutorial.TutorialButton = Scenes.Button("TutorialButton", null, tutorial.TutorialCharacter.transform).gameObject;
