@@ -62,6 +62,11 @@ public class TrackEditorManager : MonoBehaviour {
 	/// </summary>
 	int currentSlot = -1;
 	static int testedSlot = -1;
+	/// <summary>
+	/// The lap times of the last finished test drive, known by its ghost.
+	/// </summary>
+	static List<float> testedLaps;
+	static string testedGhost;
 
 	void Awake(){
 		EraserMode = false;
@@ -87,6 +92,8 @@ public class TrackEditorManager : MonoBehaviour {
 			isTrackChanged = true;
 			if (!string.IsNullOrEmpty(GameManager.SendTrackValues.ghostData)) {
 				GameManager.SendTrackValues.isReadyToDrive = true;
+				testedLaps = new List<float>(GameManager.lapTimes);
+				testedGhost = GameManager.SendTrackValues.ghostData;
 				if (currentSlot >= 0) {
 					EditorMapData saved = DataUtils.LoadEditorMapData(currentSlot);
 					SaveTrack(currentSlot, saved != null && saved.isLock);
@@ -270,11 +277,8 @@ public class TrackEditorManager : MonoBehaviour {
 			TrackEditorUIManager.instance.Confirm(PopupTypes.Confirmation, () => { LoadTrack(paramSlot); TestTrack(); }, Constants.TEXT_UPLOADING_TRACK_ONLINE);
 			return;
 		}
-		// The lap list of the last test drive belongs to this slot when the ghosts are the same.
-		List<float> laps = new List<float> { data.TargetTime };
-		if (GameManager.lapTimes != null && GameManager.lapTimes.Count > 0 && data.ghostData == GameManager.SendTrackValues.ghostData) {
-			laps = GameManager.lapTimes;
-		}
+		// A slot tested in an earlier session has only its best lap.
+		List<float> laps = data.ghostData == testedGhost ? testedLaps : new List<float> { data.TargetTime };
 		VehicleData vehicle = new VehicleData { Code = GameManager.selectedCar.Code, Skin = "Default" };
 		RaceCentralClient.MapDataApi.Send(data.MapName, string.Join(",", data.TrackBlocks), string.Join(",", data.TrackRotations), string.Join(",", data.TrackTypes),
 			string.Join(",", data.TrackSpecials), data.TotalTime, laps, vehicle, data.ghostData, result => {
