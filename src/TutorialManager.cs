@@ -28,7 +28,9 @@ public class TutorialManager : MonoBehaviour
         Driving,
         Garage,
         Done,
-        FirstPopup
+        // Kept by GameManager when the race of the Driving stage ends, so a restart from the
+        // results resumes in the garage.
+        FirstPopup = Garage
     }
 
     public enum SingleTutorialStages
