@@ -21,6 +21,7 @@ namespace Host
             Scene(5, "preloader", Preloader.Build);
             Blocks.Register();
             EngineHost.RegisterResource("GameManager", GameManagerPrefab());
+            TrackEditorScene.RegisterResources();
         }
 
         static readonly List<GameObject> roots = new List<GameObject>();

@@ -28,7 +28,9 @@ public class TutorialManager : MonoBehaviour
         Driving,
         Garage,
         Done,
-        FirstPopup
+        // Kept by GameManager when the race of the Driving stage ends, so a restart from the
+        // results resumes in the garage.
+        FirstPopup = Garage
     }
 
     public enum SingleTutorialStages
@@ -669,8 +671,6 @@ public class TutorialManager : MonoBehaviour
                 StartTutorial();
                 break;
             case ForcedTutorialStages.Garage:
-                // Coming back from a race, the garage is not opened here.
-                if(GameManager.PreviousWindow != Window.InGame)
                 {
                     UIManager.instance.ToggleGaragePanel();
                     ProgressForcedTutorial();
@@ -1011,7 +1011,6 @@ public class TutorialManager : MonoBehaviour
                 TrackEditorLeftPanelCanvas.blocksRaycasts = true;
                 BlocksCanvas.blocksRaycasts = true;
                 ScrollAreaCanvas.blocksRaycasts = true;
-                SaveTutorial();
 
                 break;
             case 6:
@@ -1044,6 +1043,7 @@ public class TutorialManager : MonoBehaviour
 
         TutorialCharacter.SetActive(true);
         UpdateTutorialScreen();
+        SaveTutorial();
     }
 
     public void GameStartTutorial()

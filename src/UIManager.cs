@@ -118,6 +118,12 @@ public class UIManager : MonoBehaviour
         GameManager.isCup = false;
         ShowMenu(Constants.MAIN_MENU);
         UIDialogManager.instance.ToggleAllDialogsOff();
+        // Until the forced tutorial is done it resumes at its kept stage whenever the main menu
+        // opens.
+        if (TutorialManager.instance != null && PlayerPrefs.GetInt(Constants.KEY_TUTORIAL_DONE) == 0)
+        {
+            TutorialManager.instance.SetTutorialProgress();
+        }
     }
 
     public void ToggleGaragePanel()
@@ -141,8 +147,7 @@ public class UIManager : MonoBehaviour
         GameManager.isOnline = true;
         GameManager.isCup = true;
         OpenRaceMenu();
-        CupPanel.SetActive(true);
-        RaceMenuUI.TrackSelectLayout.SetActive(false);
+        ToggleCupRacePanels();
         CupBackendHandler.instance.GetOnlineCupTracks();
     }
 
@@ -226,7 +231,7 @@ public class UIManager : MonoBehaviour
             LeaderboardDialog board = LeaderboardPanel.GetComponent<LeaderboardDialog>();
             board.DeleteAllScores();
             board.ResetScoreFoundList();
-            board.ShowBoard(GameManager.isCup ? Constants.LEADERBOARD_INDEX_CUP : Constants.LEADERBOARD_INDEX_GLOBAL);
+            board.ShowModeBoard(GameManager.isCup);
         }
     }
 
