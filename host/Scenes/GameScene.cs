@@ -42,13 +42,13 @@ namespace Host
             track.AddComponent<trackChecker>();
             Scenes.Add<AiManager>("AiManager");
 
-            GameObject car = RaceCar(Enums.CAR, 12);
+            GameObject car = RaceCar(Enums.CAR, 16);
             PlayerControl control = Scenes.Add<PlayerControl>(Enums.CONTROLS);
             if (withAi)
             {
                 for (int i = 0; i < Enums.MAXAI; i++)
                 {
-                    GameObject aiCar = RaceCar("AiCars/" + Enums.AICAR + i, 24);
+                    GameObject aiCar = RaceCar("AiCars/" + Enums.AICAR + i, 32);
                     AiController aiController = Scenes.Add<AiController>("AiControls/" + Enums.AICONTROL + i);
                     aiController.AiC = aiCar.AddComponent<AiControl>();
                     aiCar.SetActive(false);
@@ -57,13 +57,6 @@ namespace Host
             }
 
             Scenes.Add<InGameBackendHandler>("InGameBackendHandler");
-            AvatarManager avatars = Scenes.Add<AvatarManager>("AvatarManager");
-            avatars.Avatars = new Sprite[4];
-            for (int i = 0; i < avatars.Avatars.Length; i++)
-                avatars.Avatars[i] = Resources.Load<Sprite>("Avatar" + (i + 1));
-            avatars.LeagueIcons = new Sprite[20];
-            for (int i = 0; i < avatars.LeagueIcons.Length; i++)
-                avatars.LeagueIcons[i] = Resources.Load<Sprite>("League" + i);
             Scenes.Add<FXHandler>("FXHandler").RewardSystems = new ParticleSystem[0];
             GameSoundManager sound = Scenes.Add<GameSoundManager>("GameSoundManager");
             foreach (FieldInfo field in typeof(GameSoundManager).GetFields())
