@@ -15,9 +15,7 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_DONE, 1);
             PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_TRACKEDITOR_DONE, 1);
-            Assert.True(game.RunUntil(() => TestGame.TextAt("MainMenuGUI/StartMenu/LoadingText") == Constants.TAB_TO_CONTINUE, 30), game.Log);
-            TestGame.Click("MainMenuGUI/StartMenu/TapButton");
-            game.Run(0.1f);
+            MenuTests.SignIn(game);
             TestGame.Click("MainMenuGUI/MainMenu/ButtonPanel/TrackEditorButton");
             Assert.True(game.RunUntil(() => GameManager.IsActiveScene("TrackEditor") && TestGame.Find("TrackEditorGUI") != null, 30), game.Log);
             game.Run(0.1f);
