@@ -279,5 +279,87 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => GameManager.instance.NewsFeeds.Any(x => x.MailPreviewType == MailPreviewType.CupResult) && UIDialogManager.DialogsQueued, 30), game.Log);
             });
         }
+
+        [Fact]
+        public void TheTargetGhostIsDownloadedAndDrivenWithItsNameplate()
+        {
+            TestGame.Play(game =>
+            {
+                SignIn(game);
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/TimeAttackButton");
+                string map = OnlineTrackHandler.OnlineTracksIDs[0];
+                string rival = Server(s =>
+                {
+                    s.SignIn("rival");
+                    string score = MenuTests.PostScore(s, "device:rival", map, 20f).PlayerScore.HighscoreId;
+                    s.PostGhost("device:rival", new GhostCarData { MapHighscore = new MapHighscore { HighscoreId = score }, Data = "0,100,-50,0;10,200,-50,90", Version = "1" });
+                    return s.Login("device:rival").Player.Nickname;
+                });
+                StartRace(game, map);
+                Assert.True(game.RunUntil(() => TestGame.TextAt("InGameGUI/GhostInfo/nameText") == rival, 20), game.Log);
+                Assert.True(game.RunUntil(() => GameManager.isRaceStart, 10), game.Log);
+                game.Run(5);
+
+                Transform ghost = GhostManager.Instance.transform;
+                Assert.Equal(150, ghost.position.x, 0);
+                Assert.Equal(-50, ghost.position.y, 0);
+                Assert.Equal(45, ghost.eulerAngles.z, 0);
+            });
+        }
+
+        [Fact]
+        public void ALapThatSkipsACheckpointDoesNotCount()
+        {
+            TestGame.Play(game =>
+            {
+                SignIn(game);
+                AiCars.instance.setNumOfAIs(0);
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/OfflineButton");
+                StartRace(game, "0");
+                Assert.True(game.RunUntil(() => GameManager.isRaceStart, 10), game.Log);
+                GameObject[] checkpoints = TrackManager.instance.CheckPoints;
+                Transform car = TestGame.Find("Car").transform;
+                Vector3 finish = TestGame.Find("AIFinishLine").transform.position;
+
+                // Every checkpoint but the first, then the line: the lap waits for the first one.
+                for (int i = 1; i < checkpoints.Length; i++)
+                {
+                    car.position = checkpoints[i].transform.position;
+                    game.Run(0.1f);
+                }
+                car.position = finish;
+                game.Run(0.1f);
+                Assert.Equal(0, Player.Lap);
+                Assert.Equal(0, Player.CurrentCheckpoint);
+                Assert.Null(TestGame.Find("Finishline"));
+
+                // In order, the same checkpoints make a lap.
+                foreach (GameObject checkpoint in checkpoints)
+                {
+                    car.position = checkpoint.transform.position;
+                    game.Run(0.1f);
+                }
+                car.position = finish;
+                game.Run(0.1f);
+                Assert.Equal(1, Player.Lap);
+            });
+        }
+
+        [Fact]
+        public void ThumbsUpRatesTheTrack()
+        {
+            TestGame.Play(game =>
+            {
+                SignIn(game);
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/TimeAttackButton");
+                string map = OnlineTrackHandler.OnlineTracksIDs[0];
+                StartRace(game, map);
+                InGameUIManager.instance.RateTrack(true);
+
+                Assert.True(game.RunUntil(() => Server(s => s.GetRating(map)).YesVotes == 1, 20), game.Log);
+                float score = AzureHelper.CalculateScore(1, 0);
+                Assert.True(game.RunUntil(() => OnlineTrackHandler.instance.GetTrackRate(map) == score, 20), game.Log);
+            });
+        }
     }
 }
