@@ -34,7 +34,7 @@ public class CupManager : MonoBehaviour {
 		public bool Completed;
 	}
 
-	public List<CupPreview> Cups = new List<CupPreview>();
+	private List<CupPreview> cups = new List<CupPreview>();
 	private List<CupTrack> dailyTracks = new List<CupTrack>();
 	private List<CupTrack> customTracks = new List<CupTrack>();
 	private Dictionary<string, int> driverPoints = new Dictionary<string, int>();
@@ -53,7 +53,7 @@ public class CupManager : MonoBehaviour {
 	}
 
 	public void ClearCups() {
-		Cups.Clear();
+		cups.Clear();
 		dailyTracks.Clear();
 		customTracks.Clear();
 	}
@@ -62,7 +62,7 @@ public class CupManager : MonoBehaviour {
 	/// The first cup is selected when none is; a fetched copy of the selected cup replaces it.
 	/// </summary>
 	public void AddCup(CupPreview paramCup) {
-		Cups.Add(paramCup);
+		cups.Add(paramCup);
 		if (SelectedCup == null || SelectedCup.CupId == paramCup.CupId) {
 			SelectedCup = paramCup;
 			CupCategory = paramCup.Category;
@@ -91,14 +91,14 @@ public class CupManager : MonoBehaviour {
 	/// Joining a cup selects it for racing; leaving clears the selection of that cup.
 	/// </summary>
 	public void ParticipateCup(string paramCupId, bool paramParticipate, string paramCupPoolId) {
-		for (int i = 0; i < Cups.Count; i++) {
-			if (Cups[i].CupId == paramCupId) {
-				Cups[i].Participated = paramParticipate;
-				Cups[i].CupPoolId = paramCupPoolId;
+		for (int i = 0; i < cups.Count; i++) {
+			if (cups[i].CupId == paramCupId) {
+				cups[i].Participated = paramParticipate;
+				cups[i].CupPoolId = paramCupPoolId;
 				if (paramParticipate) {
-					SelectedCup = Cups[i];
-					CupCategory = Cups[i].Category;
-				} else if (SelectedCup == Cups[i]) {
+					SelectedCup = cups[i];
+					CupCategory = cups[i].Category;
+				} else if (SelectedCup == cups[i]) {
 					SelectedCup = null;
 				}
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Bellaria.Azure;
-using RaceCentral.Azure;
 using RaceCentral.Azure.Models;
 
 /// <summary>

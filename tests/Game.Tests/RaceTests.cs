@@ -30,6 +30,16 @@ namespace Game.Tests
             game.Run(0.1f);
         }
 
+        /// <summary>
+        /// The settings' AI slider set to none.
+        /// </summary>
+        static void NoAiCars()
+        {
+            TestGame.Click(GUI + "TopBar/SettingsButton");
+            Host.Program.Slide(GUI + "Dialogs/SettingsDialog/AINumberSlider", 0);
+            TestGame.Click(GUI + "Dialogs/SettingsDialog/CloseButton");
+        }
+
         static T Server<T>(Func<Store, T> call)
         {
             lock (ServerHost.Store)
@@ -218,7 +228,7 @@ namespace Game.Tests
             {
                 SignIn(game);
                 PlayerPrefs.SetFloat("bestLapTime0", 1f);
-                AiCars.instance.setNumOfAIs(0);
+                NoAiCars();
                 TestGame.Click(GUI + "MainMenu/ButtonPanel/OfflineButton");
                 StartRace(game, "0");
                 Assert.Equal(GameManager.FloatToTime(1f, "00'00'00"), TestGame.TextAt(RACE + "InGame/HUD/BestLapTime"));
@@ -313,7 +323,7 @@ namespace Game.Tests
             TestGame.Play(game =>
             {
                 SignIn(game);
-                AiCars.instance.setNumOfAIs(0);
+                NoAiCars();
                 TestGame.Click(GUI + "MainMenu/ButtonPanel/OfflineButton");
                 StartRace(game, "0");
                 Assert.True(game.RunUntil(() => GameManager.isRaceStart, 10), game.Log);
