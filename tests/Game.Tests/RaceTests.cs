@@ -24,10 +24,8 @@ namespace Game.Tests
 
         static void SignIn(TestGame game)
         {
-            Assert.True(game.RunUntil(() => TestGame.TextAt(GUI + "StartMenu/LoadingText") == Constants.TAB_TO_CONTINUE, 30), game.Log);
-            TestGame.Click(GUI + "StartMenu/TapButton");
             PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_DONE, 1);
-            game.Run(0.1f);
+            MenuTests.SignIn(game);
         }
 
         /// <summary>
