@@ -7,6 +7,7 @@ using RaceCentral.UI;
 using MailPreviewType = RaceCentral.Azure.Models.MailPreviewType;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.MenuTests;
 
 namespace Game.Tests
 {
@@ -36,17 +37,6 @@ namespace Game.Tests
             TestGame.Click(GUI + "TopBar/SettingsButton");
             Host.Program.Slide(GUI + "Dialogs/SettingsDialog/AINumberSlider", 0);
             TestGame.Click(GUI + "Dialogs/SettingsDialog/CloseButton");
-        }
-
-        static T Server<T>(Func<Store, T> call)
-        {
-            lock (ServerHost.Store)
-                return call(ServerHost.Store);
-        }
-
-        static string Me
-        {
-            get { return RaceCentralClient.CurrentPlayer.UserId; }
         }
 
         /// <summary>
