@@ -55,6 +55,11 @@ public class UIManager : MonoBehaviour
 
     void Start()
     {
+        // A restarted session keeps the first session's tracks and does not fetch them again.
+        if (OnlineTrackHandler.instance != null && OnlineTrackHandler.instance.isFoundOnlineTracks())
+        {
+            startLoadsReady++;
+        }
         // Back from a race or the editor the menu opens directly; a new session starts at the
         // start screen.
         if (GameManager.CurrentWindow == Window.StartMenu)

@@ -31,6 +31,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SessionRestartedAfterSignInReachesTapToContinueAgain()
+        {
+            TestGame.Play(game =>
+            {
+                Assert.True(game.RunUntil(() => TestGame.TextAt(LOADING_TEXT) == Constants.TAB_TO_CONTINUE, 30), game.Log);
+                Assert.True(game.RunUntil(() => RaceCentralClient.IsConnected, 30), game.Log);
+                TestGame.Click("MainMenuGUI/StartMenu/RetryButton");
+
+                Assert.True(game.RunUntil(() => TestGame.TextAt(LOADING_TEXT) != Constants.TAB_TO_CONTINUE, 30), game.Log);
+                Assert.True(game.RunUntil(() => TestGame.TextAt(LOADING_TEXT) == Constants.TAB_TO_CONTINUE, 30), game.Log);
+                TestGame.Click("MainMenuGUI/StartMenu/TapButton");
+                game.Run(0.1f);
+                Assert.NotNull(TestGame.Find("MainMenuGUI/MainMenu"));
+                Assert.Equal(ServerHost.Store.Data.NewPlayer.Coins.ToString(), TestGame.TextAt("MainMenuGUI/TopBar/CoinsText"));
+            });
+        }
+
+        [Fact]
         public void FailedSignInOffersRetryThatSignsInOnceTheServerIsUp()
         {
             TestGame.Play(false, game =>
