@@ -59,11 +59,12 @@ public class CupManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The first cup is selected when none is; a fetched copy of the selected cup replaces it.
+	/// The first cup is selected when none is; a fetched cup of the selected cup's category
+	/// replaces it (its fetched copy, or the cup that follows it once it has ended).
 	/// </summary>
 	public void AddCup(CupPreview paramCup) {
 		cups.Add(paramCup);
-		if (SelectedCup == null || SelectedCup.CupId == paramCup.CupId) {
+		if (SelectedCup == null || SelectedCup.Category == paramCup.Category) {
 			SelectedCup = paramCup;
 			CupCategory = paramCup.Category;
 		}

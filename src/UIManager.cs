@@ -287,12 +287,14 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// In a cup the join panel shows until the selected cup is joined, then the cup's tracks.
+    /// In a cup the join panel shows until the selected cup is joined, then the cup's tracks. A cup
+    /// that follows an ended one can be joined though the ended one's join left the button off.
     /// </summary>
     public void ToggleCupRacePanels()
     {
         bool joined = CupManager.SelectedCup != null && CupManager.SelectedCup.Participated;
         CupPanel.SetActive(GameManager.isCup && !joined);
+        JoinButton.interactable |= !joined;
         RaceMenuUI.TrackSelectLayout.SetActive(!GameManager.isCup || joined);
         if (GameManager.isCup && joined)
         {

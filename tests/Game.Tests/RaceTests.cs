@@ -264,17 +264,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CupEndSendsTheMenuBackAndLeavesACupResultMail()
+        public void CupEndSendsTheMenuBackLeavesACupResultMailAndTheNextCupCanBeJoined()
         {
             TestGame.Play(game =>
             {
                 SignIn(game);
                 JoinCup(game);
                 Assert.Equal(RaceCentral.Enums.Window.RaceMenu, GameManager.CurrentWindow);
-                Server(s => s.EndCup(CupManager.SelectedCup.CupId));
+                string next = Server(s => s.EndCup(CupManager.SelectedCup.CupId));
 
                 Assert.True(game.RunUntil(() => GameManager.CurrentWindow == RaceCentral.Enums.Window.MainMenu, 30), game.Log);
                 Assert.True(game.RunUntil(() => GameManager.instance.NewsFeeds.Any(x => x.MailPreviewType == MailPreviewType.CupResult) && UIDialogManager.DialogsQueued, 30), game.Log);
+                Assert.True(game.RunUntil(() => CupManager.SelectedCup.CupId == next, 30), game.Log);
+                int tickets = Server(s => s.Login(Me).Player.Tickets);
+                JoinCup(game);
+                Assert.Equal(next, CupManager.SelectedCup.CupId);
+                Assert.Equal(tickets - CupManager.SelectedCup.EntryFee, Server(s => s.Login(Me).Player.Tickets));
+                Assert.NotNull(TestGame.Find(GUI + "RaceMenu/TrackSelectLayout"));
             });
         }
 
