@@ -223,8 +223,13 @@ namespace Host
             Scenes.Button("MenuButton", ui.BackToMenu, offline.transform);
             results.TrackTestResultPanel = Scenes.Add<TrackEditorResultUI>("TrackTestResultPanel", t).gameObject;
             Scenes.Button("MenuButton", ui.BackToMenu, results.TrackTestResultPanel.transform);
-            results.LevelUpDialog = Scenes.Add<LevelUpScreenUI>("LevelUpDialog", t).gameObject;
-            results.LevelUpDialog.GetComponent<LevelUpScreenUI>().LevelRewardItemPrefab = Row<LevelRewardItem>("LevelRewardItem");
+            // A level-up earned in the race fills this dialog (ProgressionHandler); Continue shows it.
+            LevelUpScreenUI levelUp = Scenes.Add<LevelUpScreenUI>("LevelUpDialog", t);
+            results.LevelUpDialog = levelUp.gameObject;
+            levelUp.LevelRewardItemPrefab = Row<LevelRewardItem>("LevelRewardItem");
+            levelUp.RewardContainer = Scenes.Add<List>("Rewards", levelUp.transform);
+            levelUp.ClaimButton = Scenes.Button("ClaimButton", levelUp.CloseDialog, levelUp.transform).gameObject;
+            ui.gameObject.AddComponent<ProgressionHandler>().LevelUpScreen = levelUp;
             results.HighscoreItemPrefab = Row<HighscoreItem>("HighscoreItem");
             results.CupStandingPrefab = Row<CupscoreItem>("CupscoreItem");
 

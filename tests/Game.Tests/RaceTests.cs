@@ -106,11 +106,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TimeAttackRaceOnAnOnlineTrackPostsTheScoreTheGhostAndTheTier()
+        public void TimeAttackRaceOnAnOnlineTrackPostsTheScoreTheGhostAndTheTierAndShowsTheLevelUpItEarns()
         {
             TestGame.Play(game =>
             {
                 SignIn(game);
+                Server(s => s.CheatExperience(Me, 500));
                 TestGame.Click(GUI + "MainMenu/ButtonPanel/TimeAttackButton");
                 int index = Shortest(OnlineTrackHandler.OnlineTracksBlocks.Take(OnlineTrackHandler.NumOfTracks).ToArray());
                 string map = OnlineTrackHandler.OnlineTracksIDs[index];
@@ -128,6 +129,14 @@ namespace Game.Tests
                 Assert.Equal(tier, (int)OnlineTrackHandler.OnlineTracksTiers[index]);
                 Assert.Equal(tier, (int)InGameUIManager.instance.HighscoreDialog.CurrentRewardTier);
                 Assert.Equal("1", TestGame.TextAt(RESULTS + "TimeAttackRewardPanel/PlayerScore/PositionText"));
+
+                Assert.True(game.RunUntil(() => ProgressionHandler.LeveledUp && TestGame.Find(RESULTS + "ContinueButton") != null, 30), game.Log);
+                TestGame.Click(RESULTS + "ContinueButton");
+                Assert.Equal(1, PlayerProgression.CurrentLevel);
+                Assert.NotEmpty(TestGame.Find(RESULTS + "LevelUpDialog/Rewards").GetComponent<List>().Items);
+                TestGame.Click(RESULTS + "LevelUpDialog/ClaimButton");
+                Assert.Null(TestGame.Find(RESULTS + "LevelUpDialog"));
+                Assert.NotNull(TestGame.Find(RESULTS + "ResultPanel"));
             });
         }
 
