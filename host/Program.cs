@@ -84,9 +84,17 @@ namespace Host
                         break;
                     case "down":
                     case "up":
-                    case "drag":
                     case "drop":
+                    case "enddrag":
                         EngineHost.Pointer(Find(rest), words[0]);
+                        break;
+                    case "drag":
+                        string[] fromOver = rest.Split(' ');
+                        Drag(fromOver[0], fromOver.Length > 1 ? fromOver[1] : null);
+                        break;
+                    case "pinch":
+                        string[] pathAmount = rest.Split(' ');
+                        Pinch(pathAmount[0], float.Parse(pathAmount[1], System.Globalization.CultureInfo.InvariantCulture));
                         break;
                     case "slide":
                         string[] pathValue = rest.Split(' ');
@@ -96,10 +104,14 @@ namespace Host
                         string[] user = rest.Split(' ');
                         Facebook.Unity.FB.LocalUser = new Facebook.Unity.FacebookStandInUser { Id = user[0], FirstName = user[1], LastName = user[2] };
                         break;
+                    case "fbfriend":
+                        string[] friend = rest.Split(' ');
+                        Facebook.Unity.FB.Friends.Add(new Facebook.Unity.FacebookStandInUser { Id = friend[0], FirstName = friend[1], LastName = friend[2] });
+                        break;
                     case "wait":
                         return double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
                     default:
-                        Console.WriteLine("Commands: screen, click PATH, type PATH TEXT, slide PATH VALUE, call Type.Method [arg], down|up|drag|drop PATH, fbuser ID FIRST LAST, wait SECONDS, quit");
+                        Console.WriteLine("Commands: screen, click PATH, type PATH TEXT, slide PATH VALUE, call Type.Method [arg], down|up|drop|enddrag PATH, drag FROM [OVER], pinch PATH AMOUNT, fbuser ID FIRST LAST, fbfriend ID FIRST LAST, wait SECONDS, quit");
                         break;
                 }
             }
@@ -169,6 +181,33 @@ namespace Host
                 throw new ArgumentException("no button to click at " + path);
             else
                 button.onClick.Invoke();
+        }
+
+        /// <summary>
+        /// FROM's drag handlers; with OVER, the pointer first moves to OVER's screen position.
+        /// </summary>
+        public static void Drag(string from, string over)
+        {
+            if (over != null)
+                Input.mousePosition = Camera.main.WorldToScreenPoint(Find(over).transform.position);
+            EngineHost.Pointer(Find(from), "drag");
+        }
+
+        /// <summary>
+        /// Two touches around PATH's screen position whose distance changes by AMOUNT pixels
+        /// (negative: together) over ten frames.
+        /// </summary>
+        public static void Pinch(string path, float amount)
+        {
+            Vector2 centre = Camera.main.WorldToScreenPoint(Find(path).transform.position), step = new Vector2(amount / 20, 0);
+            for (int i = 1; i <= 10; i++)
+            {
+                Vector2 half = new Vector2(200, 0) + step * i;
+                Input.SetTouches(new Touch { fingerId = 0, position = centre - half, deltaPosition = -step, phase = TouchPhase.Moved },
+                    new Touch { fingerId = 1, position = centre + half, deltaPosition = step, phase = TouchPhase.Moved });
+                EngineHost.Frame();
+            }
+            Input.SetTouches();
         }
 
         public static void Slide(string path, float value)

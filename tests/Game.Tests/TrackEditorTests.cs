@@ -1,6 +1,7 @@
 using System.Linq;
 using Bellaria.Serialization;
 using GameServer;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -73,6 +74,21 @@ namespace Game.Tests
                 Assert.Equal(built, editor.track);
                 Assert.Equal(rotations, editor.track_rotate);
                 Assert.False(editor.isTrackChanged);
+            });
+        }
+
+        [Fact]
+        public void ABlockDraggedFromTheBarOntoACellIsPlacedThere()
+        {
+            TestGame.Play(game =>
+            {
+                TrackEditorManager editor = OpenEditor(game);
+                Program.Drag("TrackBlocks/4", "Grid/20");
+                EngineHost.Pointer(TestGame.Find("Grid/20"), "drop");
+                EngineHost.Pointer(TestGame.Find("TrackBlocks/4"), "enddrag");
+
+                Assert.Equal(4, editor.track[20]);
+                Assert.Equal(0, editor.BlockUsingHandler.GetRemainingBlocks(4, 0));
             });
         }
 
