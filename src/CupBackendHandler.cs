@@ -47,8 +47,8 @@ public class CupBackendHandler : MonoBehaviour
 
     public void JoinCup(string paramCupId)
     {
-        // The join button stays disabled until the leave callback re-enables it; the join success
-        // path does not re-enable it.
+        // The join button stays disabled until a refused join or the leave callback re-enables it;
+        // the join success path does not re-enable it.
         UIManager.instance.setJoinButtonInteractable(false);
         RaceCentralClient.CupApi.Join(paramCupId, GetJoinCupCallBack);
     }
@@ -237,7 +237,8 @@ public class CupBackendHandler : MonoBehaviour
 
         else
         {
-            print("Couldn't join cup: " + response.Error.Message);
+            UIManager.instance.setJoinButtonInteractable(true);
+            ErrorManager.ShowUserError("Couldn't join cup: " + response.Error.Message);
         }
     }
 
@@ -253,7 +254,8 @@ public class CupBackendHandler : MonoBehaviour
 
         else
         {
-            print("responce is null!");
+            UIManager.instance.setJoinButtonInteractable(true);
+            ErrorManager.ShowUserError(response.Error.Message);
 
         }
     }

@@ -86,6 +86,7 @@ public class FacebookConnect : MonoBehaviour
 	{
 		if(MobileServices.IsInternetConnection)
 		{
+			Button.image.sprite = EnabledSprite;
 			if (FacebookUtil.Connected)
 			{
 				isConnected = true;

@@ -294,6 +294,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARefusedCupJoinSaysWhyAndTheJoinCanBeRetried()
+        {
+            TestGame.Play(game =>
+            {
+                SignIn(game);
+                SetTickets(game, 0);
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/CupButton");
+                Assert.True(game.RunUntil(() => CupManager.SelectedCup != null, 20), game.Log);
+                TestGame.Click(GUI + "RaceMenu/CupPanel/JoinButton");
+                Assert.True(game.RunUntil(() => TestGame.Find(POPUP + "Notification") != null, 20), game.Log);
+                Assert.Equal("Couldn't join cup: Not enough tickets!", TestGame.TextAt(POPUP + "Notification/Text"));
+                TestGame.Click(POPUP + "Notification/OkButton");
+                SetTickets(game, CupManager.SelectedCup.EntryFee);
+                TestGame.Click(GUI + "RaceMenu/CupPanel/JoinButton");
+                Assert.True(game.RunUntil(() => CupManager.SelectedCup.Participated, 20), game.Log);
+            });
+        }
+
+        [Fact]
         public void TheTargetGhostIsDownloadedAndDrivenWithItsNameplate()
         {
             TestGame.Play(game =>

@@ -464,7 +464,7 @@ namespace Bellaria.Facebook
         {
             string fbId = facebookId;
 
-            GlobalUser user = Randoms.Where(x => x.FBId == fbId).FirstOrDefault();
+            GlobalUser user = Randoms.Where(x => x.FBId == fbId).LastOrDefault();
             string pictureUrl = "http://graph.facebook.com/" + facebookId + "/picture?width=" + size;
             StartCoroutine(FetchPicture(user, pictureUrl, size));
 
@@ -479,7 +479,7 @@ namespace Bellaria.Facebook
         {
             string fbId = (string)data["id"];
 
-            GlobalUser user = Randoms.Where(x => x.FBId == fbId).FirstOrDefault();
+            GlobalUser user = Randoms.Where(x => x.FBId == fbId).LastOrDefault();
             Dictionary<string, object> pictureObject = data["picture"] as Dictionary<string, object>;
             Dictionary<string, object> pictureData = pictureObject["data"] as Dictionary<string, object>;
 

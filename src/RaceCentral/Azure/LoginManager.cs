@@ -52,7 +52,7 @@ namespace RaceCentral.Azure
         }
 
         /// <summary>
-        /// A null result retries at once with no limit or delay. On success the order matters: the
+        /// A null result shows the failure popup too. On success the order matters: the
         /// client and progression are set up before listeners run and before the data is saved.
         /// </summary>
         protected void OnLoginPlayer(Bellaria.Azure.Result<LoginPlayerResult> result)
@@ -84,7 +84,7 @@ namespace RaceCentral.Azure
             else
             {
                 Debug.LogError("FATAL ERROR! trying to relogin...");
-                TryLoginPlayer();
+                PopupManager.ShowNotification("Connection error", "Login failed, try again", OnLoginFailed);
             }
         }
 

@@ -62,11 +62,15 @@ namespace RaceCentral.UI
       NicknameInputField.text = RaceCentralClient.CurrentPlayer.Nickname;
       NickNameText.text = RaceCentralClient.CurrentPlayer.Nickname;
 
-      // A Facebook connection or a server refusal hides the nickname button; FacebookLogin,
-      // FacebookLogout and UpdatePlayerName keep it in step afterwards.
+      // A Facebook connection or a server refusal hides the nickname button, else it shows;
+      // FacebookLogin, FacebookLogout and UpdatePlayerName keep it in step afterwards.
       if (FacebookUtil.Connected || !RaceCentralClient.IsNicknameChangeAllowed)
       {
         ChangeNicknameButton.gameObject.SetActive(false);
+      }
+      else
+      {
+        ChangeNicknameButton.gameObject.SetActive(true);
       }
 		}
 
