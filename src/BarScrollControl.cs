@@ -59,7 +59,7 @@ public class BarScrollControl : MonoBehaviour
                         // Scroll left
                         if (scrollxCurrentSpeed < 0)
                         {
-                            if (MyTransform.localPosition.x - scrollxCurrentSpeed >= BarWidthLeftPoint)
+                            if (MyTransform.localPosition.x - scrollxCurrentSpeed * Time.deltaTime >= BarWidthLeftPoint)
                             {
                                 MyTransform.localPosition = new Vector3(BarWidthLeftPoint, MyTransform.localPosition.y);
                             }
@@ -70,7 +70,7 @@ public class BarScrollControl : MonoBehaviour
                         }
                         else if (scrollxCurrentSpeed > 0) // Scroll right
                         {
-                            if (MyTransform.localPosition.x - scrollxCurrentSpeed <= -BarWidthRightPoint)
+                            if (MyTransform.localPosition.x - scrollxCurrentSpeed * Time.deltaTime <= -BarWidthRightPoint)
                             {
                                 MyTransform.localPosition = new Vector3(-BarWidthRightPoint, MyTransform.localPosition.y);
 

@@ -75,5 +75,6 @@ public class LoadingIcon : MonoBehaviour
 	public void StopLoadingAnimation()
 	{
 		isLoading = false;
+		isError = true;
 	}
 }

@@ -357,8 +357,8 @@ public static class PlayerProgression
     }
 
     /// <summary>
-    /// Random.Range with int bounds excludes the maximum, so the last entry in USINGBLOCKS is never
-    /// picked. The loop retries until the value is one that is listed.
+    /// Random.Range with int bounds excludes the maximum, so it is one past the last entry in
+    /// USINGBLOCKS. The loop retries until the value is one that is listed.
     /// </summary>
     public static int RandomTrackBlockNum()
     {
@@ -368,7 +368,7 @@ public static class PlayerProgression
 
         while (!isUsingBlock)
         {
-            theRandomNum = UnityEngine.Random.Range(Constants.USINGBLOCKS[0], Constants.USINGBLOCKS[Constants.USINGBLOCKS.Length - 1]);
+            theRandomNum = UnityEngine.Random.Range(Constants.USINGBLOCKS[0], Constants.USINGBLOCKS[Constants.USINGBLOCKS.Length - 1] + 1);
             for (int i = 0; i < Constants.USINGBLOCKS.Length; i++)
             {
                 if (Constants.USINGBLOCKS[i] == theRandomNum)

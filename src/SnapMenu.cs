@@ -144,9 +144,7 @@ public class SnapMenu : MonoBehaviour {
             }
             else
             {
-                // The existence check searches "Panel/<num>", but the move itself uses the full
-                // ONLINEPANEL path.
-                if (GameObject.Find("Panel/" + GameManager.trackNum.ToString()) != null)
+                if (GameObject.Find(ONLINEPANEL + "/" + GameManager.trackNum.ToString()) != null)
                 {
                     MoveTrackPanel(-GameObject.Find(ONLINEPANEL+"/" + GameManager.trackNum.ToString()).GetComponent<RectTransform>().anchoredPosition.x);
                 }
@@ -318,16 +316,17 @@ public class SnapMenu : MonoBehaviour {
     {
         if (!SnapTrackPanel)
         {
-            if (trackSelectPanelTrans == null)
+            RectTransform panel = GameManager.isOnline ? trackeditorSelectPanelTrans : trackSelectPanelTrans;
+            if (panel == null)
             {
                 if (!GameManager.isOnline)
                 {
-                    trackSelectPanelTrans = GameObject.Find(TRACKPANEL + "/" + TrackPanelName).GetComponent<RectTransform>();
+                    panel = trackSelectPanelTrans = GameObject.Find(TRACKPANEL + "/" + TrackPanelName).GetComponent<RectTransform>();
                     foundTrackPanel = true;
                 }
                 else
                 {
-                    trackSelectPanelTrans = GameObject.Find(ONLINEPANEL).GetComponent<RectTransform>();
+                    panel = trackeditorSelectPanelTrans = GameObject.Find(ONLINEPANEL).GetComponent<RectTransform>();
                     foundTrackPanel = true;
                 }
             }
@@ -335,21 +334,21 @@ public class SnapMenu : MonoBehaviour {
             int currentChild = 0;
             // If trackNum matches no child, currentChild stays 0 and "next" goes to the second
             // child.
-            for (int i = 0; i < trackSelectPanelTrans.childCount; i++)
+            for (int i = 0; i < panel.childCount; i++)
             {
                 // Find all possible
-                if (trackSelectPanelTrans.GetChild(i).name.Equals(GameManager.trackNum))
+                if (panel.GetChild(i).name.Equals(GameManager.trackNum))
                 {
                     currentChild = i;
                 }
             }
 
             // The last child has no successor, so nothing happens there.
-            if ((trackSelectPanelTrans.childCount - 1) > currentChild)
+            if ((panel.childCount - 1) > currentChild)
             {
                 // Only trackNum is changed here. The Update pass on SnapTrackPanel then moves the
                 // panel to that child.
-                GameManager.trackNum = trackSelectPanelTrans.GetChild(currentChild + 1).name;
+                GameManager.trackNum = panel.GetChild(currentChild + 1).name;
 
                 SnapTrackPanel = true;
 
@@ -372,32 +371,33 @@ public class SnapMenu : MonoBehaviour {
     {
         if (!SnapTrackPanel)
         {
-            if (trackSelectPanelTrans == null)
+            RectTransform panel = GameManager.isOnline ? trackeditorSelectPanelTrans : trackSelectPanelTrans;
+            if (panel == null)
             {
                 if (!GameManager.isOnline)
                 {
-                    trackSelectPanelTrans = GameObject.Find(TRACKPANEL + "/" + TrackPanelName).GetComponent<RectTransform>();
+                    panel = trackSelectPanelTrans = GameObject.Find(TRACKPANEL + "/" + TrackPanelName).GetComponent<RectTransform>();
                     foundTrackPanel = true;
                 }
                 else
                 {
-                    trackSelectPanelTrans = GameObject.Find(ONLINEPANEL).GetComponent<RectTransform>();
+                    panel = trackeditorSelectPanelTrans = GameObject.Find(ONLINEPANEL).GetComponent<RectTransform>();
                     foundTrackPanel = true;
                 }
             }
 
             int currentChild = 0;
-            for (int i = 0; i < trackSelectPanelTrans.childCount; i++)
+            for (int i = 0; i < panel.childCount; i++)
             {
                 // Find all possible
-                if (trackSelectPanelTrans.GetChild(i).name.Equals(GameManager.trackNum))
+                if (panel.GetChild(i).name.Equals(GameManager.trackNum))
                 {
                     currentChild = i;
                 }
             }
             if (currentChild > 0)
             {
-                GameManager.trackNum = trackSelectPanelTrans.GetChild(currentChild - 1).name;
+                GameManager.trackNum = panel.GetChild(currentChild - 1).name;
 
                 SnapTrackPanel = true;
 

@@ -15,11 +15,12 @@ public class TranslatableItem : MonoBehaviour
     {
         textItem = GetComponent<Text>();
 
-        // Labels are only filled in when the language changes, not at Start.
+        // Labels are filled in with the loaded language at Start and again when it changes.
         languageManager = LanguageManager.Instance;
         if (languageManager != null)
         {
             languageManager.OnChangeLanguage += OnChangeLanguage;
+            OnChangeLanguage(languageManager);
         }
     }
 
@@ -36,7 +37,7 @@ public class TranslatableItem : MonoBehaviour
     void OnChangeLanguage(LanguageManager thisLanguageManager)
     {
         string text = thisLanguageManager.GetTextValue(Key);
-        // GetTextValue may return null for an unknown key, and ToUpper would then throw.
-        textItem.text = (UpperCase ? text.ToUpper() : text);
+        // GetTextValue may return null for an unknown key; the label then gets null either way.
+        textItem.text = (UpperCase ? text?.ToUpper() : text);
     }
 }

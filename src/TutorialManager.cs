@@ -755,6 +755,7 @@ public class TutorialManager : MonoBehaviour
         PlayerPrefs.SetInt("TUTORIAL_STAGE", 0);
         PlayerPrefs.SetInt("TUTORIAL_STARTED", 0);
         PlayerPrefs.SetInt("TUTORIAL_STEP", 0);
+        LoadTutorialProgress();
         TutorialCharacter.SetActive(false);
         TapPointer.SetActive(false);
         TextField.text = string.Empty;

@@ -224,10 +224,12 @@ public class UIDialogManager : MonoBehaviour
 
     public void ToggleNextFromQueue()
     {
-        // The dialog is toggled before it is removed, so the queue still holds it while it opens.
+        // The dialog is removed before it is toggled, so a close inside the toggle that checks the
+        // queue again does not find it there.
         // Queued dialogs open with a non-clickable mask, so the player must close them from inside
         // the dialog.
-        ToggleDialog(DialogQueue[0], false);
+        GameObject dialog = DialogQueue[0];
         DialogQueue.RemoveAt(0);
+        ToggleDialog(dialog, false);
     }
 }

@@ -472,7 +472,7 @@ namespace Host
         static Button Translated(string path, string key, UnityEngine.Events.UnityAction onClick, Transform parent)
         {
             Button button = onClick != null ? Button(path, onClick, parent) : null;
-            Text label = Text(onClick != null ? path + "/Label" : path, SmartLocalization.LanguageManager.Instance.GetTextValue(key), parent);
+            Text label = Text(onClick != null ? path + "/Label" : path, key, parent);
             label.gameObject.AddComponent<TranslatableItem>().Key = key;
             return button;
         }

@@ -187,6 +187,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GarageStatBarsAllReachTheCarsStatsAfterAQuickChange()
+        {
+            TestGame.Play(game =>
+            {
+                SignIn(game);
+                OpenGarageAt("Street1");
+                game.Run(5f);
+                // Street2 picked while the bars grow toward Race1: the speed bar passes its new
+                // target and stops on it before the turn bar is there.
+                TestGame.Click(GUI + "GarageMenu/CarBar/Race1");
+                game.Run(0.1f);
+                TestGame.Click(GUI + "GarageMenu/CarBar/Street2");
+                game.Run(5f);
+
+                CarStatBars bars = TestGame.Find(GUI + "GarageMenu").GetComponent<CarStatBars>();
+                float turn = (float)typeof(CarStatBars).GetField("newTurnSpeedWidth", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bars);
+                Assert.Equal(turn, bars.TurnBar.rectTransform.sizeDelta.x, 1);
+            });
+        }
+
+        [Fact]
         public void NicknameCanBeChangedOnce()
         {
             TestGame.Play(game =>

@@ -146,5 +146,26 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => TestGame.TextAt(COINS) == "2000"), game.Log);
             });
         }
+
+        [Fact]
+        public void ResettingAFinishedTutorialStartsItAgain()
+        {
+            TestGame.Play(game =>
+            {
+                PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_STARTED, 1);
+                PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_DONE, 1);
+                PlayerPrefs.SetInt(Constants.KEY_TUTORIAL_STAGE, (int)TutorialManager.ForcedTutorialStages.Done);
+            }, game =>
+            {
+                SignIn(game);
+                game.Run(0.1f);
+                TutorialManager.instance.ResetTutorial();
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/GarageButton");
+                TestGame.Click(GUI + "GarageMenu/BackButton");
+                Read(game);
+                Assert.StartsWith("Welcome", Says);
+                Assert.Equal(0, PlayerPrefs.GetInt(Constants.KEY_TUTORIAL_DONE));
+            });
+        }
     }
 }

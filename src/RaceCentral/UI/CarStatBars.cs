@@ -74,15 +74,11 @@ namespace RaceCentral.UI
 
 		void Update()
 		{
-			// Exact float matches; once any one bar reaches its target the flag stops all three
-			// bars for later frames.
-			if (newTurnSpeedWidth == TurnBar.rectTransform.sizeDelta.x)
-				animate = false;
-
-			if (newTopSpeedWidth == SpeedBar.rectTransform.sizeDelta.x)
-				animate = false;
-
-			if (newGripWidth == GripBar.rectTransform.sizeDelta.x)
+			// Exact float matches; once all three bars reach their targets the flag stops them
+			// for later frames.
+			if (newTurnSpeedWidth == TurnBar.rectTransform.sizeDelta.x
+				&& newTopSpeedWidth == SpeedBar.rectTransform.sizeDelta.x
+				&& newGripWidth == GripBar.rectTransform.sizeDelta.x)
 				animate = false;
 
 			// A zero target means nothing to show, so the bar is left as it is rather than shrunk
