@@ -137,6 +137,31 @@ namespace Game.Tests
                 TestGame.Click(RESULTS + "LevelUpDialog/ClaimButton");
                 Assert.Null(TestGame.Find(RESULTS + "LevelUpDialog"));
                 Assert.NotNull(TestGame.Find(RESULTS + "ResultPanel"));
+
+                // The screen transition's clip shows the boards again: each player is listed once.
+                InGameUIManager.instance.StartScreenTransition();
+                game.Run(0.1f);
+                Assert.Single(InGameUIManager.instance.HighscoreDialog.HighscoreList.Items, x => x.gameObject.activeSelf && ((HighscoreItem)x).Player.UserId == Me);
+            });
+        }
+
+        [Fact]
+        public void ATimeAttackRunInTheTierHeldBeforeShowsNoReward()
+        {
+            TestGame.Play(game =>
+            {
+                // Targets no lap here comes near: the earlier time and this run are both of the
+                // last tier, already earned.
+                Server(s => { s.Data.Maps.ForEach(m => m.TargetTime = 10f); return 0; });
+                SignIn(game);
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/TimeAttackButton");
+                int index = Shortest(OnlineTrackHandler.OnlineTracksBlocks.Take(OnlineTrackHandler.NumOfTracks).ToArray());
+                string map = OnlineTrackHandler.OnlineTracksIDs[index];
+                Server(s => MenuTests.PostScore(s, Me, map, 300f));
+                StartRace(game, map);
+                Drive(game);
+
+                Assert.Equal("-", TestGame.TextAt(RESULTS + "TimeAttackRewardPanel/RewardPanel/CoinsText"));
             });
         }
 

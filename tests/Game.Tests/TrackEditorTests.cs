@@ -78,6 +78,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASlotsPreviewDrawsEachCellInItsPlace()
+        {
+            TestGame.Play(game =>
+            {
+                // Slot 0 holds a square of four blocks (cells 75, 76 above 89, 90) turned 0 to 3
+                // quarters; the block art is marked in its lower left quarter, so each turn shows.
+                EditorMapData saved = new EditorMapData { MapName = "Square", Slot = 0 };
+                int[] square = { 75, 76, 89, 90 };
+                for (int i = 0; i < 196; i++)
+                    saved.TrackBlocks[i] = 18;
+                for (int i = 0; i < square.Length; i++)
+                {
+                    saved.TrackBlocks[square[i]] = 1;
+                    saved.TrackRotations[square[i]] = i;
+                }
+                PlayerPrefs.SetString("0", JSON.SerializeObject(saved));
+                Resources.LoadAll<Sprite>("editor/blocks-game-track-road")[0].texture.SetPixels(0, 0, 16, 16, Enumerable.Repeat(Color.red, 256).ToArray());
+                OpenEditor(game);
+                TestGame.Click("TrackSlotsMenuButton");
+                game.Run(0.1f);
+
+                // The 256-pixel preview draws each cell of the square in 128 pixels; a cell turned k
+                // quarters has the mark at its corner k, counter-clockwise from the lower left.
+                Texture2D preview = TestGame.Find("TrackSlotsMenu/Slot0/0").GetComponent<UnityEngine.UI.Image>().sprite.texture;
+                int[][] corners = { new[] { 32, 32 }, new[] { 96, 32 }, new[] { 96, 96 }, new[] { 32, 96 } };
+                int[] turns = Enumerable.Range(0, 4).Select(i => System.Array.FindIndex(corners, c => preview.GetPixel(i % 2 * 128 + c[0], (1 - i / 2) * 128 + c[1]) == Color.red)).ToArray();
+                Assert.Equal(new[] { 0, 1, 2, 3 }, turns);
+            });
+        }
+
+        [Fact]
         public void ABlockDraggedFromTheBarOntoACellIsPlacedThere()
         {
             TestGame.Play(game =>

@@ -19,10 +19,10 @@ namespace RaceCentral.UI
         {
             // Reward data is stored for the newsfeed before the labels are filled.
             NewsfeedManager.instance.SetCurrentRewardData(result.Data.RewardData);
-            // The index is taken in the original Scoreboards order, not in the score-sorted
-            // sequence, so position follows the server's list order. If the player is missing,
-            // IndexOf(null) gives -1, so the position shown is 0.
-            var position = result.Data.Scoreboards.IndexOf(result.Data.Scoreboards.OrderByDescending(x => x.Score)
+            // The index is taken in the score-sorted sequence, so position is the rank by score
+            // whatever the server's list order. If the player is missing, IndexOf(null) gives -1,
+            // so the position shown is 0.
+            var position = result.Data.Scoreboards.OrderByDescending(x => x.Score).ToList().IndexOf(result.Data.Scoreboards.OrderByDescending(x => x.Score)
                 .Where(x => x.Player.UserId == RaceCentralClient.CurrentPlayer.UserId).FirstOrDefault()) + 1;
 
                 CoinText.text = result.Data.RewardData.Coins.ToString();

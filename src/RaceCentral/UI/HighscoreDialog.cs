@@ -46,8 +46,8 @@ namespace RaceCentral.UI
         private int oldTier;
         private bool hasTier;
         /// <summary>
-        /// Running tier counter kept across calls; GetCurrentRewardTier leaves it unchanged when
-        /// given a zero time.
+        /// Tier counter, restarted by each GetCurrentRewardTier call given a time; a zero time
+        /// leaves it unchanged.
         /// </summary>
         private int raceTrophyTier;
         private int curTrackRewardTier;
@@ -573,13 +573,13 @@ namespace RaceCentral.UI
                     
                         TimeAttackRewardPanel.SetActive(false);
 
-                        // Standings are built before scores and only once per result set, so
+                        // Scores are built before standings and only once per result set, so
                         // repeat calls reuse existing rows.
                         if (!GameManagerBackendHandler.FindHighScores)
                         {
                            
-                            GetCupStandings(GameManager.CupStandingScores);
                             GetScores(GameManager.HighScores);
+                            GetCupStandings(GameManager.CupStandingScores);
 
                         GameManagerBackendHandler.FindHighScores = true;
                         }
@@ -600,10 +600,10 @@ namespace RaceCentral.UI
 
                     TimeAttackRewardPanel.SetActive(false);
 
-                    // Hides existing rows before GetScores adds fresh ones.
+                    // Clears existing rows before GetScores adds fresh ones.
                     if (HighscoreList.Items != null)
                     {
-                        ToggleScoreTextFields(false);
+                        HighscoreList.ClearAndDestroyListItems();
                     }
 
                     if (!GameManagerBackendHandler.FindHighScores)
@@ -740,6 +740,7 @@ namespace RaceCentral.UI
 
             if (sessionBest != 0)
             {
+                raceTrophyTier = 0;
                 for (int i = 0; i < Constants.SingleRaceLapCheckDifference.Length; i++)
                 {
                     if (sessionBest < bronzeTarget * Constants.SingleRaceLapCheckDifference[i])

@@ -26,7 +26,7 @@ namespace RaceCentral.UI {
 
 		/// <summary>
 		/// The difference is always shown with a "+" prefix as its absolute value; under 60 uses
-		/// the "split" format, over 60 the minutes format.
+		/// the "split" format, 60 and over the minutes format.
 		/// </summary>
 		public void SetTimeDifferenceField(float difference) {
 
@@ -36,7 +36,7 @@ namespace RaceCentral.UI {
 				this.LastAttemptTimeDifferenceField.text = "+ " + GameManager.FloatToTime(Mathf.Abs(difference), "split");
 			}
 
-			else if (Mathf.Abs(difference) > 60) {
+			else if (Mathf.Abs(difference) >= 60) {
 				this.LastAttemptTimeDifferenceField.text = "+ " + GameManager.FloatToTime(Mathf.Abs(difference), "0:00.00");
 			}
 		}

@@ -78,6 +78,7 @@ namespace RaceCentral.UI
             {
                 ToggleMask(false);
                 paramDialog.SetActive(false);
+                isDialogOpen = false;
             }
         }
 
