@@ -586,7 +586,7 @@ public class AiController : MonoBehaviour {
 		{
 			startDrift();
 		}
-		if(!isOnAirTrim)
+		if(isCarOrginalValues)
 		{
 			SparkEffectL.Play();
 			SparkEffectR.Play();

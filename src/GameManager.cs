@@ -303,6 +303,7 @@ public class GameManager : MonoBehaviour
 				InGameUIManager.instance.InGameHUD.LapTimeDifference.enabled = false;
 
 				setUpRace();
+				checkPointCount = 0;
 			}
 			else if(level == 4){
 				LapsInRace = 3;
@@ -377,8 +378,8 @@ public class GameManager : MonoBehaviour
 				lapTimes = new List<float>();
 				setUpRace();
 
-				// The checkpoint counter is reset only here, so the first-lap check in
-				// getCheckPoint works per race in this scene.
+				// The checkpoint counter is reset for each race, so the first-lap check in
+				// getCheckPoint works per race.
 				checkPointCount = 0;
 
 			}else if(level == 2){//level2 = Config.LEADERBOARD_SCENE_INDEX
@@ -551,7 +552,9 @@ public class GameManager : MonoBehaviour
 			}
 		}
 		// Must run before the best lap is shown, since it can replace bestLapTime with this lap.
-		HandleBestLapTimes ();
+		// The run-up is no lap, so it is not taken.
+		if (!isFirstLap)
+			HandleBestLapTimes ();
 		if (isCup) {
 			InGameUIManager.instance.InGameHUD.UpdateLastLapTime (lastLapTime);
 		} else {
@@ -865,8 +868,8 @@ public class GameManager : MonoBehaviour
 		case "00'00'00":
 			return string.Format ("{0:#0}'{1:00}'{2:000}", Mathf.FloorToInt (toConvert / 60F), Mathf.FloorToInt (toConvert) % 60, Mathf.FloorToInt (toConvert * 1000F % 1000));
 		case "split":
-			// Uses hundredths but pads to three digits: 23.45 gives "23.045".
-			return string.Format ("{0:0}.{1:000}", Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
+			// Uses hundredths: 23.45 gives "23.45".
+			return string.Format ("{0:0}.{1:00}", Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
 		default:
 			return string.Format ("{0:#0}:{1:00}.{2:00}", Mathf.Floor (toConvert / 60F), Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
 
@@ -910,7 +913,7 @@ public class GameManager : MonoBehaviour
 			// Drivers who did not finish get the lowest places, counted from the end of
 			// TestCupPoints.
 			for (int i = 0; i < notfinishCounter; i++) {
-				CupManager.instance.setDriverPoints (TestCupPoints [RaceHighScore.Count - i - 1], RaceHighScore [i].Name);
+				CupManager.instance.setDriverPoints (TestCupPoints [RaceHighScore.Count - i - 1], RaceHighScore.FindAll (x => x.Lap < LapsInRace) [i].Name);
 			}
 		}
 

@@ -301,7 +301,8 @@ public class GameManagerBackendHandler : MonoBehaviour {
 		if (response.Success) {
 
 			Debug.Log("got friend-scores, count:" + response.Data.MapHighscores.Count);
-			InGameUIManager.instance.HighscoreDialog.GetFriendScores(response.Data.MapHighscores);
+			if (GameManager.IsActiveScene("GameScene"))
+				InGameUIManager.instance.HighscoreDialog.GetFriendScores(response.Data.MapHighscores);
 
         }	else {
 			ErrorManager.ShowUserError("fail getting friend-scores: " + response.Error.Message, "Error");
@@ -354,7 +355,7 @@ public class GameManagerBackendHandler : MonoBehaviour {
 	/// reported, but the user is not shown an error.
 	/// </summary>
 	private void GhostCallback(Result<GhostCarData> ghost) {
-		if(ghost.Success)
+		if(ghost.Success && GameManager.IsActiveScene("GameScene"))
 		{
 			GhostManager.Instance.SetGhostDataFromString(ghost.Data.Data);
 
@@ -370,7 +371,7 @@ public class GameManagerBackendHandler : MonoBehaviour {
 				GhostManager.Instance.ghostInfo.SetNameInfo(string.Empty);
 			}
    		}
-		else
+		else if (!ghost.Success)
 		{
 			ErrorManager.SendError(ghost.Error.Exception);
 			Debug.Log (ghost.Error.Message);

@@ -302,10 +302,9 @@ public class InGameUIManager : MonoBehaviour {
     }
 
     public void setScoreboardButtonInteractable(bool paramValue) {
-        // This only ever sets the retry button to interactable, and only in cup mode; paramValue
-        // is not read.
+        // Only the retry button, and only in cup mode, takes paramValue.
         if (GameManager.isCup) {
-            RetryButton.interactable = true;
+            RetryButton.interactable = paramValue;
         }
     }
 

@@ -221,18 +221,16 @@ public class PlayerControl : MonoBehaviour
 				skidIndexRL = -1;
 				skidIndexRR = -1;
 			}
-
-			if (OilCooldown && Time.time - OilCoolDownStart > OIL_COOLDOWN)
-			{
-				OilCooldown = false;
-			}
-
-			// RPM, speed and the speedometer are only updated while no drift effects are playing,
-			// so during a drift they hold their last values.
-			CalculateRPM();
-			CalculateCarSpeed();
-			InGameUIManager.instance.InGameHUD.SpeedOMeter.UpdateSpeedoMeter(CarSpeed);
 		}
+
+		if (OilCooldown && Time.time - OilCoolDownStart > OIL_COOLDOWN)
+		{
+			OilCooldown = false;
+		}
+
+		CalculateRPM();
+		CalculateCarSpeed();
+		InGameUIManager.instance.InGameHUD.SpeedOMeter.UpdateSpeedoMeter(CarSpeed);
 		
 	}
 
@@ -1167,9 +1165,8 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (GameManager.isRaceStart)
 		{
-			// This condition is true for every surface, because no surface is both Sand and
-			// Gravel, so the random offroad RPM branch below never runs.
-			if (_carSurface.Surface != Surface.Sand || _carSurface.Surface != Surface.Gravel)
+			// Sand and gravel take the random offroad RPM branch below.
+			if (_carSurface.Surface != Surface.Sand && _carSurface.Surface != Surface.Gravel)
 			{
 				// RPM scales the physics speed by how close the forward speed is to its normal
 				// cap, then normalises by the speedometer maximum. Example: drift speed 30,

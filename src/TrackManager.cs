@@ -82,9 +82,9 @@ public class TrackManager : MonoBehaviour {
         {
             if (GameManager.RaceHighScore[i].Name == GameManager.Nickname)
             {
-                GameManager.RaceHighScore[i].totalCheckPointsDriven++;
                 if (CheckPoints[GameManager.RaceHighScore[i].CurrentCheckpoint] == CP)
                 {
+                    GameManager.RaceHighScore[i].totalCheckPointsDriven++;
                     CP.SetActive(false);
                     // Runs after CP is deactivated, so the checkpoint just driven is included in
                     // the count.
@@ -125,7 +125,7 @@ public class TrackManager : MonoBehaviour {
         {
             CheckPoints[i].SetActive(false);
         }
-        GameObject.Find("Finishline").SetActive(false);
+        finishLine.SetActive(false);
     }
 
     /// <summary>
@@ -411,7 +411,7 @@ public class TrackManager : MonoBehaviour {
                         bs.transform.localScale = new Vector3(1, 1, 1);
                     }
 
-                    if (trackTemp[i] != 0 || trackTemp[i] != 18)
+                    if (trackTemp[i] != 0 && trackTemp[i] != 18)
                     {
                         var blockPositionIn2d = AiUtil.Get2DCoordinates(i);        
                         if(trackValidityChecker.TryFindPlace((int) blockPositionIn2d.x, (int) blockPositionIn2d.y))
@@ -579,14 +579,14 @@ public class TrackManager : MonoBehaviour {
             if (current == 0)
             {
                 var _position = new Vector2(blockPositionsInGrid[current].x, blockPositionsInGrid[current].y);
-                finishlinePosition = new Vector2((_position.x * gridLayout.cellSize.x) + gridLayout.cellSize.x / 2, -((_position.y * gridLayout.cellSize.y) + gridLayout.cellSize.x / 2));
+                finishlinePosition = new Vector2((_position.x * gridLayout.cellSize.x) + gridLayout.cellSize.x / 2, -((_position.y * gridLayout.cellSize.y) + gridLayout.cellSize.y / 2));
                 continue;
             }
             AiCheckPoints[current - 1] = paramSortedTrack[current].transform.FindChild("AICheckPoint").gameObject;
             CheckPoints[current - 1] = paramSortedTrack[current].transform.FindChild("CheckPoint").gameObject;
 
             var position = new Vector2(blockPositionsInGrid[current].x, blockPositionsInGrid[current].y);
-            CheckpointPositions[current - 1] = new Vector2((position.x * gridLayout.cellSize.x) + gridLayout.cellSize.x / 2, -((position.y * gridLayout.cellSize.y) + gridLayout.cellSize.x / 2));
+            CheckpointPositions[current - 1] = new Vector2((position.x * gridLayout.cellSize.x) + gridLayout.cellSize.x / 2, -((position.y * gridLayout.cellSize.y) + gridLayout.cellSize.y / 2));
         }
         // The player always targets checkpoint 0. Each AI targets its own current checkpoint.
         PlayerControl.instance.setTargetCheckpoint(getCheckpointPosition(0));

@@ -126,16 +126,16 @@ namespace RaceCentral
                 hitShake -= Time.deltaTime * HitShakeDecreaseFactor;
             }
 
-            // The reset runs only on the frame the amount lands in [0, 0.1); a decrement that
-            // jumps below 0 skips the reset.
-            if (jumpShake < .1 && jumpShake >= 0 && inJumpShake)
+            // The reset runs once the amount drops below 0.1, even when a decrement takes it
+            // below 0.
+            if (jumpShake < .1 && inJumpShake)
             {
                 inJumpShake = false;
                 // reset camera angle
                 mainCamera.transform.rotation = origRotation;
             }
 
-            if (hitShake < .1 && hitShake >= 0 && inHitShake)
+            if (hitShake < .1 && inHitShake)
             {
                 inHitShake = false;
                 // reset camera angle

@@ -253,11 +253,14 @@ namespace Game.Tests
             });
         }
 
-        internal static ScoreResult PostScore(Store store, string userId, string map, float lap)
+        /// <summary>
+        /// A time-attack lap of userId on map, driven with car (none when null).
+        /// </summary>
+        internal static ScoreResult PostScore(Store store, string userId, string map, float lap, string car = null)
         {
             return store.PostScore(userId, new Query<GameServer.MapHighscore, ScoreFilter, object>
             {
-                FirstItem = new GameServer.MapHighscore { MapId = map, LapTimes = new List<float> { lap }, ScoreType = ScoreType.TimeAttack },
+                FirstItem = new GameServer.MapHighscore { MapId = map, LapTimes = new List<float> { lap }, ScoreType = ScoreType.TimeAttack, VehicleData = car == null ? null : new Newtonsoft.Json.Linq.JObject { ["Code"] = car } },
                 SecondItem = new ScoreFilter { Limit = 10, SortBy = SortBy.BestLap }
             });
         }

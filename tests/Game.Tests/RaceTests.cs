@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using Bellaria.Facebook;
 using Bellaria.GhostSystem;
+using Facebook.Unity;
 using GameServer;
 using RaceCentral.Azure;
 using RaceCentral.UI;
@@ -293,6 +295,20 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>
+        /// Another player's time and ghost on the map, the map's target ghost; answers their name.
+        /// </summary>
+        static string PostRivalGhost(string map)
+        {
+            return Server(s =>
+            {
+                s.SignIn("rival");
+                string score = MenuTests.PostScore(s, "device:rival", map, 20f, RaceCentral.Enums.DEFAULTCAR).PlayerScore.HighscoreId;
+                s.PostGhost("device:rival", new GhostCarData { MapHighscore = new MapHighscore { HighscoreId = score }, Data = "0,100,-50,0;10,200,-50,90", Version = "1" });
+                return s.Login("device:rival").Player.Nickname;
+            });
+        }
+
         [Fact]
         public void TheTargetGhostIsDownloadedAndDrivenWithItsNameplate()
         {
@@ -301,13 +317,7 @@ namespace Game.Tests
                 SignIn(game);
                 TestGame.Click(GUI + "MainMenu/ButtonPanel/TimeAttackButton");
                 string map = OnlineTrackHandler.OnlineTracksIDs[0];
-                string rival = Server(s =>
-                {
-                    s.SignIn("rival");
-                    string score = MenuTests.PostScore(s, "device:rival", map, 20f).PlayerScore.HighscoreId;
-                    s.PostGhost("device:rival", new GhostCarData { MapHighscore = new MapHighscore { HighscoreId = score }, Data = "0,100,-50,0;10,200,-50,90", Version = "1" });
-                    return s.Login("device:rival").Player.Nickname;
-                });
+                string rival = PostRivalGhost(map);
                 StartRace(game, map);
                 Assert.True(game.RunUntil(() => TestGame.TextAt("InGameGUI/GhostInfo/nameText") == rival, 20), game.Log);
                 Assert.True(game.RunUntil(() => GameManager.isRaceStart, 10), game.Log);
@@ -321,15 +331,82 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALapThatSkipsACheckpointDoesNotCount()
+        public void BoardAndGhostAnsweringAfterTheRaceIsLeftAreSkipped()
         {
             TestGame.Play(game =>
             {
                 SignIn(game);
-                NoAiCars();
-                TestGame.Click(GUI + "MainMenu/ButtonPanel/OfflineButton");
-                StartRace(game, "0");
-                Assert.True(game.RunUntil(() => GameManager.isRaceStart, 10), game.Log);
+                FB.LocalUser = new FacebookStandInUser { Id = "fb-7", FirstName = "Frank", LastName = "Lane" };
+                FB.Friends.Add(new FacebookStandInUser { Id = "fb-8", FirstName = "Fred", LastName = "Friend" });
+                TestGame.Click(GUI + "TopBar/SettingsButton");
+                TestGame.Click(GUI + "Dialogs/SettingsDialog/FacebookConnect/FacebookButton");
+                Assert.True(game.RunUntil(() => FacebookUtil.Connected), game.Log);
+                TestGame.Click(GUI + "Dialogs/SettingsDialog/CloseButton");
+                TestGame.Click(GUI + "MainMenu/ButtonPanel/TimeAttackButton");
+                string map = OnlineTrackHandler.OnlineTracksIDs[0];
+                PostRivalGhost(map);
+
+                // The server holds its answers to the race's requests until the player is back in
+                // the menu.
+                int left;
+                System.Threading.Monitor.Enter(ServerHost.Store);
+                try
+                {
+                    StartRace(game, map);
+                    TestGame.Click(RACE + "InGame/PauseButton");
+                    TestGame.Click(RACE + "PausePanel/MenuButton");
+                    Assert.True(game.RunUntil(() => GameManager.IsActiveScene("MenuScene") && TestGame.Find(GUI + "MainMenu/ButtonPanel") != null, 30), game.Log);
+                    left = game.Log.Length;
+                }
+                finally
+                {
+                    System.Threading.Monitor.Exit(ServerHost.Store);
+                }
+                Assert.True(game.RunUntil(() => game.Log.IndexOf("got friend-scores", left) >= 0), game.Log);
+                game.Run(1);
+                Assert.DoesNotContain("Exception", game.Log.Substring(left));
+            });
+        }
+
+        /// <summary>
+        /// Signed in, with no AI cars, the short offline track until its race has started.
+        /// </summary>
+        static void StartRaceAlone(TestGame game)
+        {
+            SignIn(game);
+            NoAiCars();
+            TestGame.Click(GUI + "MainMenu/ButtonPanel/OfflineButton");
+            StartRace(game, "0");
+            Assert.True(game.RunUntil(() => GameManager.isRaceStart, 10), game.Log);
+        }
+
+        [Fact]
+        public void TheSpeedometerFollowsTheCarThroughADrift()
+        {
+            TestGame.Play(game =>
+            {
+                StartRaceAlone(game);
+                game.Run(1);
+
+                // Held right, the car drifts on the asphalt; the speedometer keeps up with its speed.
+                PlayerControl car = PlayerControl.instance;
+                for (int i = 0; i < 60; i++)
+                {
+                    car.turnCarRight();
+                    EngineHost.Frame();
+                }
+                Assert.Equal(RaceCentral.Enums.Surface.Asphalt, PlayerControl.CarSurface.Surface);
+                Assert.Equal(RaceCentral.Enums.SurfaceAction.Drift, PlayerControl.CarSurface.SurfaceAction);
+                Assert.Equal((car.carCurrentDriftSpeed + car.carCurrentSpeed) / car.MaxSpeedMeterValue, car.GetCarSpeed(), 3);
+            });
+        }
+
+        [Fact]
+        public void ALapThatSkipsACheckpointDoesNotCount()
+        {
+            TestGame.Play(game =>
+            {
+                StartRaceAlone(game);
                 GameObject[] checkpoints = TrackManager.instance.CheckPoints;
                 Transform car = TestGame.Find("Car").transform;
                 Vector3 finish = TestGame.Find("AIFinishLine").transform.position;
