@@ -254,13 +254,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A time-attack lap of userId on map, driven with car (none when null).
+        /// A one-lap time-attack score, with a vehicle as the game sends it.
         /// </summary>
-        internal static ScoreResult PostScore(Store store, string userId, string map, float lap, string car = null)
+        internal static ScoreResult PostScore(Store store, string userId, string map, float lap)
         {
             return store.PostScore(userId, new Query<GameServer.MapHighscore, ScoreFilter, object>
             {
-                FirstItem = new GameServer.MapHighscore { MapId = map, LapTimes = new List<float> { lap }, ScoreType = ScoreType.TimeAttack, VehicleData = car == null ? null : new Newtonsoft.Json.Linq.JObject { ["Code"] = car } },
+                FirstItem = new GameServer.MapHighscore { MapId = map, LapTimes = new List<float> { lap }, ScoreType = ScoreType.TimeAttack, VehicleData = new Newtonsoft.Json.Linq.JObject() },
                 SecondItem = new ScoreFilter { Limit = 10, SortBy = SortBy.BestLap }
             });
         }

@@ -303,7 +303,7 @@ namespace Game.Tests
             return Server(s =>
             {
                 s.SignIn("rival");
-                string score = MenuTests.PostScore(s, "device:rival", map, 20f, RaceCentral.Enums.DEFAULTCAR).PlayerScore.HighscoreId;
+                string score = MenuTests.PostScore(s, "device:rival", map, 20f).PlayerScore.HighscoreId;
                 s.PostGhost("device:rival", new GhostCarData { MapHighscore = new MapHighscore { HighscoreId = score }, Data = "0,100,-50,0;10,200,-50,90", Version = "1" });
                 return s.Login("device:rival").Player.Nickname;
             });
