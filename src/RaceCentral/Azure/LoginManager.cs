@@ -83,7 +83,7 @@ namespace RaceCentral.Azure
             }
             else
             {
-                Debug.LogError("FATAL ERROR! trying to relogin...");
+                Debug.LogError("FATAL ERROR! no login result");
                 PopupManager.ShowNotification("Connection error", "Login failed, try again", OnLoginFailed);
             }
         }
