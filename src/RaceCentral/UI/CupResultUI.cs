@@ -22,7 +22,7 @@ namespace RaceCentral.UI
             // The index is taken in the score-sorted sequence, so position is the rank by score
             // whatever the server's list order. If the player is missing, IndexOf(null) gives -1,
             // so the position shown is 0.
-            var position = result.Data.Scoreboards.OrderByDescending(x => x.Score).ToList().IndexOf(result.Data.Scoreboards.OrderByDescending(x => x.Score)
+            var position = result.Data.Scoreboards.OrderByDescending(x => x.Score).ToList().IndexOf(result.Data.Scoreboards
                 .Where(x => x.Player.UserId == RaceCentralClient.CurrentPlayer.UserId).FirstOrDefault()) + 1;
 
                 CoinText.text = result.Data.RewardData.Coins.ToString();
