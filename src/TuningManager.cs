@@ -227,7 +227,7 @@ public class TuningManager : MonoBehaviour
             // Price grows geometrically per level: start price 100 with a multiplier of 1.5 gives
             // 100 at level 0, 150 at level 1 and floor(100 * 2.25) = 225 at level 2. Floor drops
             // the fraction, so a price never rounds up.
-            price = (int)Mathf.Floor(((float)paramStartPrice * Mathf.Pow(paramPriceTimer, paramlevel)));
+            price = (int)Mathf.Floor(paramStartPrice * Mathf.Pow(paramPriceTimer, paramlevel));
         }
         return price;
     }
