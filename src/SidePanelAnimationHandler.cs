@@ -84,8 +84,8 @@ public class SidePanelAnimationHandler : MonoBehaviour
         if (UIDialogManager.DialogsQueued)
             UIDialogManager.instance.CheckQueue();
 
-        // Does nothing while the tutorial stage is 4 or outside the main menu.
-        if (PlayerPrefs.GetInt("TUTORIAL_STAGE") != 4 && GameManager.CurrentWindow == Window.MainMenu)
+        // Does nothing while the tutorial is at its garage stage or outside the main menu.
+        if (PlayerPrefs.GetInt("TUTORIAL_STAGE") != (int)TutorialManager.ForcedTutorialStages.Garage && GameManager.CurrentWindow == Window.MainMenu)
         {
             if (!sidePanelOpen)
             {

@@ -441,8 +441,8 @@ public class TuningManager : MonoBehaviour
         else
         {
             UIManager.instance.RaceMenuUI.GetComponent<CarStatBars>().SetBar(paramTurnSpeed, paramTopSpeed, paramGrip);
-            // Both the race menu and Menus[4] show the stat bars, so both are updated.
-            UIManager.instance.Menus[4].GetComponent<CarStatBars>().SetBar(paramTurnSpeed, paramTopSpeed, paramGrip);
+            // Both the race menu and the garage menu show the stat bars, so both are updated.
+            UIManager.instance.Menus[Constants.GARAGE_MENU].GetComponent<CarStatBars>().SetBar(paramTurnSpeed, paramTopSpeed, paramGrip);
             Upgrading = false;
         }
     }

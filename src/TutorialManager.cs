@@ -751,9 +751,9 @@ public class TutorialManager : MonoBehaviour
     public void ResetTutorial()
     {
         ResetShit();
-        PlayerPrefs.SetInt("TUTORIAL_DONE", 0);
-        PlayerPrefs.SetInt("TUTORIAL_STAGE", 0);
-        PlayerPrefs.SetInt("TUTORIAL_STARTED", 0);
+        PlayerPrefs.SetInt("TUTORIAL_DONE", FALSE);
+        PlayerPrefs.SetInt("TUTORIAL_STAGE", (int)ForcedTutorialStages.NotStarted);
+        PlayerPrefs.SetInt("TUTORIAL_STARTED", FALSE);
         PlayerPrefs.SetInt("TUTORIAL_STEP", 0);
         LoadTutorialProgress();
         TutorialCharacter.SetActive(false);
@@ -762,7 +762,7 @@ public class TutorialManager : MonoBehaviour
         ContinueIndicator.SetActive(false);
         TutorialButton.SetActive(false);
         StopAllCoroutines();
-        stageDone = 0;
+        stageDone = FALSE;
     }
 
     public void ResetStep()
@@ -1181,7 +1181,7 @@ public class TutorialManager : MonoBehaviour
             case 3:
                 // Written straight to PlayerPrefs so the tutorial counts as done even if the final
                 // tap never happens.
-                PlayerPrefs.SetInt("TUTORIAL_DONE", 1);
+                PlayerPrefs.SetInt("TUTORIAL_DONE", TRUE);
                 SidePanelToggleButton.GetComponent<CanvasGroup>().ignoreParentGroups = true;
                 GarageUpgradeButtonPos.GetComponent<Button>().onClick.RemoveAllListeners();
                 GarageUpgradeButtonPos.GetComponent<CanvasGroup>().ignoreParentGroups = false;
