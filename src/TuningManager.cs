@@ -449,15 +449,15 @@ public class TuningManager : MonoBehaviour
 
     bool IsTuningUnlock(int paramTuningLevel, RaceCentral.Enums.CarClass paramClass)
     {
-        bool locked = false;
+        bool unlocked = false;
         // The result is true when the tuning level is below the class level.
         int classLevel = PlayerProgression.GetClassLevel(paramClass);
 
         if (paramTuningLevel < classLevel)
         {
-            locked = true;
+            unlocked = true;
         }
 
-        return locked;
+        return unlocked;
     }
 }
