@@ -875,10 +875,10 @@ public class TutorialManager : MonoBehaviour
 
         if (activeTutorialSteps[forcedStep].HasTapPointer || activeTutorialSteps[forcedStep].HasIndicatorPointer)
         {
-            int i = activeTutorialSteps[forcedStep].PointerIndex;
+            int pointerIndex = activeTutorialSteps[forcedStep].PointerIndex;
             // Uses the target's world position, so the pointer follows the target's layout at the
             // moment the step is shown.
-            TapPointer.transform.position = PointerPositions[i].GetComponent<RectTransform>().position;
+            TapPointer.transform.position = PointerPositions[pointerIndex].GetComponent<RectTransform>().position;
             TapPointer.gameObject.SetActive(true);
         }
 
