@@ -227,7 +227,7 @@ public class TuningManager : MonoBehaviour
             // Price grows geometrically per level: start price 100 with a multiplier of 1.5 gives
             // 100 at level 0, 150 at level 1 and floor(100 * 2.25) = 225 at level 2. Floor drops
             // the fraction, so a price never rounds up.
-            price = (int)Mathf.Floor(((float)paramStartPrice * Mathf.Pow(paramPriceTimer, paramlevel)));
+            price = (int)Mathf.Floor(paramStartPrice * Mathf.Pow(paramPriceTimer, paramlevel));
         }
         return price;
     }
@@ -441,23 +441,23 @@ public class TuningManager : MonoBehaviour
         else
         {
             UIManager.instance.RaceMenuUI.GetComponent<CarStatBars>().SetBar(paramTurnSpeed, paramTopSpeed, paramGrip);
-            // Both the race menu and Menus[4] show the stat bars, so both are updated.
-            UIManager.instance.Menus[4].GetComponent<CarStatBars>().SetBar(paramTurnSpeed, paramTopSpeed, paramGrip);
+            // Both the race menu and the garage menu show the stat bars, so both are updated.
+            UIManager.instance.Menus[Constants.GARAGE_MENU].GetComponent<CarStatBars>().SetBar(paramTurnSpeed, paramTopSpeed, paramGrip);
             Upgrading = false;
         }
     }
 
     bool IsTuningUnlock(int paramTuningLevel, RaceCentral.Enums.CarClass paramClass)
     {
-        bool locked = false;
+        bool unlocked = false;
         // The result is true when the tuning level is below the class level.
         int classLevel = PlayerProgression.GetClassLevel(paramClass);
 
         if (paramTuningLevel < classLevel)
         {
-            locked = true;
+            unlocked = true;
         }
 
-        return locked;
+        return unlocked;
     }
 }
