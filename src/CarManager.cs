@@ -56,14 +56,14 @@ public class CarManager : MonoBehaviour {
 		float side = (spawnIndex % 2 == 0 ? 0.5f : -0.5f) * Enums.STARTINGGRIDWIDTH;
 		transform.position = startCell - transform.right * (spawnIndex / 2) * Enums.STARTINGGRIDHEIGHT + transform.up * side;
 
-		GameObject body = Instantiate(carBody) as GameObject;
+		GameObject body = Instantiate(carBody);
 		body.name = carBody.name + (isAi ? Enums.AI + name.Substring(Enums.AICAR.Length) : "");
 		body.transform.SetParent(transform);
 		body.transform.localPosition = Vector3.zero;
 		body.transform.localRotation = Quaternion.identity;
 
 		if (hat != null) {
-			GameObject hatObj = Instantiate(hat) as GameObject;
+			GameObject hatObj = Instantiate(hat);
 			hatObj.transform.SetParent(body.transform.Find(Enums.CARBODY));
 			hatObj.transform.localPosition = Vector3.zero;
 		}

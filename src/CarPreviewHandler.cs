@@ -54,7 +54,7 @@ public class CarPreviewHandler : MonoBehaviour
         float defX = 0;
         for (int i = 0; i < PlayerProgression.PurchasedCars.Count; i++)
         {
-            GameObject preview = (GameObject)Instantiate(CarPreview);
+            GameObject preview = Instantiate(CarPreview);
             preview.transform.SetParent(CarPanel.transform);
             preview.transform.localScale = new Vector3(1,1,1);
             // Buttons sit in a row spaced by Distances, so with the default 200 the third car

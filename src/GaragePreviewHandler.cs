@@ -111,7 +111,7 @@ public class GaragePreviewHandler : MonoBehaviour
             Destroy(transform.GetChild(i).gameObject);
         }
         // With no previous child, the default rotation of (280, 200, 0) is used.
-        GameObject g = (GameObject)Instantiate(paramNewPreview, defaultPosition, Quaternion.Euler(defaultRotation));
+        GameObject g = Instantiate(paramNewPreview, defaultPosition, Quaternion.Euler(defaultRotation));
 
         g.transform.SetParent(gameObject.transform);
         // The scale is set after parenting, so PreviewScale is relative to this object.
