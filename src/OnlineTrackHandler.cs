@@ -3,6 +3,7 @@ using RaceCentral.Azure.Models;
 using System;
 using UnityEngine;
 using Bellaria.Azure;
+using RaceCentral;
 
 /// <summary>
 /// Holds up to five online tracks in parallel static arrays, where one index i describes one track
@@ -12,13 +13,13 @@ public class OnlineTrackHandler : MonoBehaviour {
     private static OnlineTrackHandler _instance;
     private bool OnlineTrackFound;
     public static int NumOfTracks = 0;
-    public static string[] OnlineTracksBlocks = new string[5];
-    public static string[] OnlineTracksRotations = new string[5];
-    public static string[] OnlineTracksTypes = new string[5];
-    public static string[] OnlineTracksIDs = new string[5];
-    public static float[] OnlineTracksTargetTimes = new float[5];
-    public static float[] OnlineTracksRatings = new float[5];
-    public static RewardTier?[] OnlineTracksTiers = new RewardTier?[5];
+    public static string[] OnlineTracksBlocks = new string[Enums.ONLINETRACKSNUM];
+    public static string[] OnlineTracksRotations = new string[Enums.ONLINETRACKSNUM];
+    public static string[] OnlineTracksTypes = new string[Enums.ONLINETRACKSNUM];
+    public static string[] OnlineTracksIDs = new string[Enums.ONLINETRACKSNUM];
+    public static float[] OnlineTracksTargetTimes = new float[Enums.ONLINETRACKSNUM];
+    public static float[] OnlineTracksRatings = new float[Enums.ONLINETRACKSNUM];
+    public static RewardTier?[] OnlineTracksTiers = new RewardTier?[Enums.ONLINETRACKSNUM];
     /// <summary>
     /// Returns the first scene instance the first time it is asked for and the cached one after
     /// that, and gives null if none exists.
@@ -61,7 +62,7 @@ public class OnlineTrackHandler : MonoBehaviour {
 
         // Scans all five slots without stopping, so if an ID appears twice the last matching slot
         // wins, and an unknown ID gives 0.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Enums.ONLINETRACKSNUM; i++)
         {
             if (OnlineTracksIDs[i] != null)
             {
@@ -75,7 +76,7 @@ public class OnlineTrackHandler : MonoBehaviour {
     }
     public void setNewRating(string paramMapId, float paramNewRating)
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Enums.ONLINETRACKSNUM; i++)
         {
             if (OnlineTracksIDs[i] != null)
             {
@@ -92,7 +93,7 @@ public class OnlineTrackHandler : MonoBehaviour {
     /// </summary>
     public int GetTrackIndexWithID(string paramID) {
         int finalVal = 0;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Enums.ONLINETRACKSNUM; i++)
         {
             if (!string.IsNullOrEmpty(OnlineTracksIDs[i])) {
                 if (OnlineTracksIDs[i].Equals(paramID)) {
@@ -113,7 +114,7 @@ public class OnlineTrackHandler : MonoBehaviour {
 
     public void UpdateTrackTier(string paramID, RewardTier paramTier)
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Enums.ONLINETRACKSNUM; i++)
         {
             if (!string.IsNullOrEmpty(OnlineTracksIDs[i]))
             {
