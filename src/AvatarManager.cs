@@ -43,14 +43,14 @@ public class AvatarManager : MonoBehaviour
             if (FacebookAvatar != null && UseFacebookAvatar)
                 return FacebookAvatar;
 
-            Sprite player = null;
+            Sprite avatar = null;
             if (RaceCentralClient.CurrentPlayer != null)
-                player = (from x in Avatars where x.name == RaceCentralClient.CurrentPlayer.AvatarCode select x).FirstOrDefault();
+                avatar = (from x in Avatars where x.name == RaceCentralClient.CurrentPlayer.AvatarCode select x).FirstOrDefault();
 
             // Avatars must hold at least one sprite, or this fallback throws.
-            if (player == null)
-                player = GetAvatar(PlayerPrefs.GetString(Constants.AVATAR));
-            return player;
+            if (avatar == null)
+                avatar = GetAvatar(PlayerPrefs.GetString(Constants.AVATAR));
+            return avatar;
         }
         // Setting this stores nothing; it only raises OnAvatarChange with the new sprite.
         set { // call the event
@@ -73,10 +73,10 @@ public class AvatarManager : MonoBehaviour
     {
         if (avatarCode != "FACEBOOK")
         {
-            var x = (from y in Avatars where y.name == avatarCode select y).FirstOrDefault();
-            if (x == null)
-                x = Avatars[0];
-            return x;
+            var avatar = (from y in Avatars where y.name == avatarCode select y).FirstOrDefault();
+            if (avatar == null)
+                avatar = Avatars[0];
+            return avatar;
         }
 
         if (!String.IsNullOrEmpty(facebookId))
@@ -109,9 +109,9 @@ public class AvatarManager : MonoBehaviour
             // A size of 0 falls back to 80 pixels, the same as GetAvatar's default.
             if (size == 0)
                 size = 80;
-            Texture2D temp = new Texture2D(size, size);
-            fetchPicture.LoadImageIntoTexture(temp);
-            sprite = Sprite.Create(temp, new Rect(0, 0, size, size), Vector2.zero);
+            Texture2D texture = new Texture2D(size, size);
+            fetchPicture.LoadImageIntoTexture(texture);
+            sprite = Sprite.Create(texture, new Rect(0, 0, size, size), Vector2.zero);
         }
         else
             Debug.LogError("Failed to fetch picture for " + url + ". Error: " + fetchPicture.error);
