@@ -82,7 +82,7 @@ public class CarSelectHandler : MonoBehaviour
                     // stay and nothing is added.
                     AddPurchasedCar(boughtCarCode);
                 }
-                TestCallback(result);
+                CarBoughtCallback(result);
             });
         }
         else
@@ -134,7 +134,7 @@ public class CarSelectHandler : MonoBehaviour
     /// This reads GameManager.selectedCar when the callback fires, and AddPurchasedCar has already
     /// selected the bought car by then.
     /// </summary>
-    private void TestCallback(Result<Player> result)
+    private void CarBoughtCallback(Result<Player> result)
     {
         if (result.Success)
         {
@@ -516,7 +516,7 @@ public class CarSelectHandler : MonoBehaviour
             }
             else
             {
-                bool purchasedCars = false;
+                bool purchased = false;
                 for (int k = 0; k < PlayerProgression.PurchasedCars.Count; k++)
                 {
                     if (PlayerProgression.PurchasedCars[k].Code.Equals(CarValues[j].CarCode))
@@ -524,9 +524,9 @@ public class CarSelectHandler : MonoBehaviour
                         CarValues[j].gameObject.transform.parent.GetComponent<Button>().interactable = true;
                         CarValues[j].gameObject.transform.parent.GetComponent<Image>().color = Color.white;
                         Locks[j].SetActive(false);
-                        purchasedCars = true;
+                        purchased = true;
                     }
-                    else if (!purchasedCars)
+                    else if (!purchased)
                     {
                         CarValues[j].gameObject.transform.parent.GetComponent<Button>().interactable = false;
                         CarValues[j].gameObject.transform.parent.GetComponent<Image>().color = Color.grey;
