@@ -111,21 +111,21 @@ public class GaragePreviewHandler : MonoBehaviour
             Destroy(transform.GetChild(i).gameObject);
         }
         // With no previous child, the default rotation of (280, 200, 0) is used.
-        GameObject g = Instantiate(paramNewPreview, defaultPosition, Quaternion.Euler(defaultRotation));
+        GameObject preview = Instantiate(paramNewPreview, defaultPosition, Quaternion.Euler(defaultRotation));
 
-        g.transform.SetParent(gameObject.transform);
+        preview.transform.SetParent(gameObject.transform);
         // The scale is set after parenting, so PreviewScale is relative to this object.
-        g.transform.localScale = PreviewScale;
-        g.transform.localPosition = defaultPosition;
-        g.name = paramNewPreview.name;
-        CarPreviewTrans = g.transform;
+        preview.transform.localScale = PreviewScale;
+        preview.transform.localPosition = defaultPosition;
+        preview.name = paramNewPreview.name;
+        CarPreviewTrans = preview.transform;
 
-        for (int i = 0; i < g.transform.childCount; i++)
+        for (int i = 0; i < preview.transform.childCount; i++)
         {
-            if (g.transform.GetChild(i).name.Equals("Shadow"))
+            if (preview.transform.GetChild(i).name.Equals("Shadow"))
             {
                 // The "Shadow" child is turned off, but only on direct children of the preview.
-                g.transform.GetChild(i).gameObject.SetActive(false);
+                preview.transform.GetChild(i).gameObject.SetActive(false);
             }
 
         }
