@@ -27,7 +27,7 @@ namespace RaceCentral.UI {
 			for (int i = 0; i < rewards.Count; i++) {
 
 				GameObject go = Instantiate(LevelRewardItemPrefab);
-				LevelRewardItem rw = go.GetComponent<LevelRewardItem>();
+				LevelRewardItem rewardItem = go.GetComponent<LevelRewardItem>();
 
 				// Car and TrackTheme rewards are still added to the container but keep the
 				// prefab's default sprite and text.
@@ -37,31 +37,31 @@ namespace RaceCentral.UI {
 						break;
 
 					case LevelRewardType.Money:
-						rw.ValueField.text = "+" + rewards[i].RewardValue;
-						rw.PreviewSprite.sprite = CoinPreview;
+						rewardItem.ValueField.text = "+" + rewards[i].RewardValue;
+						rewardItem.PreviewSprite.sprite = CoinPreview;
 						break;
 					case LevelRewardType.TrackTheme:
 						break;
 					case LevelRewardType.TrackBlock:
-						rw.PreviewSprite.sprite = TrackBlockSpriteHandler.getSprite(rewards[i].TrackBlockSprite.ToString(), rewards[i].TrackBlockType);
+						rewardItem.PreviewSprite.sprite = TrackBlockSpriteHandler.getSprite(rewards[i].TrackBlockSprite.ToString(), rewards[i].TrackBlockType);
 						// The TrackBlock amount is a fixed "+ 5", not taken from RewardValue.
-						rw.ValueField.text = "+ 5";
+						rewardItem.ValueField.text = "+ 5";
 						break;
 					case LevelRewardType.TrackSizeUpgrade:
-						rw.PreviewSprite.sprite = TrackSizePreview;
+						rewardItem.PreviewSprite.sprite = TrackSizePreview;
 						// The size shown is 10 minus the current editor level on both sides, e.g.
 						// level 3 shows "7 x 7".
-						rw.ValueField.text = (10 - PlayerProgression.TrackEditorLevel) + " x " + (10 - PlayerProgression.TrackEditorLevel);
+						rewardItem.ValueField.text = (10 - PlayerProgression.TrackEditorLevel) + " x " + (10 - PlayerProgression.TrackEditorLevel);
 						break;
 					case LevelRewardType.Tickets:
-						rw.PreviewSprite.sprite = TicketPreview;
-						rw.ValueField.text = "+" + rewards[i].RewardValue.ToString();
+						rewardItem.PreviewSprite.sprite = TicketPreview;
+						rewardItem.ValueField.text = "+" + rewards[i].RewardValue.ToString();
 						break;
 					default:
 						break;
 				}
 
-				RewardContainer.AddItem(rw);
+				RewardContainer.AddItem(rewardItem);
 			}
 		}
 
