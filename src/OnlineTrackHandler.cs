@@ -92,16 +92,16 @@ public class OnlineTrackHandler : MonoBehaviour {
     /// Returns 0 for an unknown ID, so a failed lookup cannot be told apart from a match in slot 0.
     /// </summary>
     public int GetTrackIndexWithID(string paramID) {
-        int finalVal = 0;
+        int trackIndex = 0;
         for (int i = 0; i < Enums.ONLINETRACKSNUM; i++)
         {
             if (!string.IsNullOrEmpty(OnlineTracksIDs[i])) {
                 if (OnlineTracksIDs[i].Equals(paramID)) {
-                    finalVal = i;
+                    trackIndex = i;
                 }
             }
         }
-        return finalVal;
+        return trackIndex;
 
     }
 
