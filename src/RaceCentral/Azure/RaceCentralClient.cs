@@ -592,7 +592,7 @@ namespace RaceCentral.Azure
                 }
                 // Only the highscore id is set on MapHighscore; it links this ghost to an already
                 // submitted score.
-                GhostCarData ghostCarDatum = new GhostCarData()
+                GhostCarData ghostCarData = new GhostCarData()
                 {
                     MapHighscore = new MapHighscore()
                     {
@@ -601,7 +601,7 @@ namespace RaceCentral.Azure
                     Data = data,
                     Version = version
                 };
-                MobileServices.Instance.Post<GhostCarData, string>("ghost/", ghostCarDatum, callback);
+                MobileServices.Instance.Post<GhostCarData, string>("ghost/", ghostCarData, callback);
             }
         }
 
@@ -680,7 +680,7 @@ namespace RaceCentral.Azure
                     Debug.Log("lapTimes is null or empty!");
                     throw new ArgumentNullException("lapTimes is null or empty!");
                 }
-                MapData mapDatum = new MapData()
+                MapData mapData = new MapData()
                 {
                     MapId = mapId,
                     Name = levelName,
@@ -712,14 +712,14 @@ namespace RaceCentral.Azure
                     Debug.Log("Version can't be null");
                     throw new ArgumentNullException("Version can't be null!");
                 }
-                GhostCarData ghostCarDatum = new GhostCarData()
+                GhostCarData ghostCarData = new GhostCarData()
                 {
                     Data = ghostCarDataString,
                     Version = GhostManager.Version
                 };
                 // Map, highscore and ghost travel in one request, so the server receives all three
                 // together.
-                CustomQuery<MapData, MapHighscore, GhostCarData> customQuery = new CustomQuery<MapData, MapHighscore, GhostCarData>(mapDatum, mapHighscore, ghostCarDatum);
+                CustomQuery<MapData, MapHighscore, GhostCarData> customQuery = new CustomQuery<MapData, MapHighscore, GhostCarData>(mapData, mapHighscore, ghostCarData);
                 MobileServices.Instance.Post<CustomQuery<MapData, MapHighscore, GhostCarData>, MapData>("map/", customQuery, callback);
             }
 
@@ -931,20 +931,20 @@ namespace RaceCentral.Azure
 
             public static void Join(string cupId, Action<Result<CupData>> callback)
             {
-                CupData cupDatum = new CupData()
+                CupData cupData = new CupData()
                 {
                     CupId = cupId
                 };
-                MobileServices.Instance.Post<CupData, CupData>("cup/join/", cupDatum, callback);
+                MobileServices.Instance.Post<CupData, CupData>("cup/join/", cupData, callback);
             }
 
             public static void Leave(string cupId, Action<Result<CupData>> callback)
             {
-                CupData cupDatum = new CupData()
+                CupData cupData = new CupData()
                 {
                     CupId = cupId
                 };
-                MobileServices.Instance.Post<CupData, CupData>("cup/leave/", cupDatum, callback);
+                MobileServices.Instance.Post<CupData, CupData>("cup/leave/", cupData, callback);
             }
 
             public static void GetScoreboards(string cupPoolId, Action<Result<List<ScoreboardItem>>> callback)
@@ -966,13 +966,13 @@ namespace RaceCentral.Azure
             public static void Backup(string deviceId, string dataString, string serializationVersion, Action<Result<PlayerGameData>> callback)
             {
                 DeviceInfo deviceInfo = Bellaria.Utilities.GenerateDeviceInfo();
-                PlayerGameData playerGameDatum = new PlayerGameData()
+                PlayerGameData playerGameData = new PlayerGameData()
                 {
                     DeviceInfo = deviceInfo,
                     DataString = dataString,
                     SerializationVersion = serializationVersion
                 };
-                MobileServices.Instance.Post<PlayerGameData, PlayerGameData>("gamedata/", playerGameDatum, callback);
+                MobileServices.Instance.Post<PlayerGameData, PlayerGameData>("gamedata/", playerGameData, callback);
             }
 
             /// <summary>
@@ -1029,20 +1029,20 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void SendChallenge(Player receiver, int betAmount, ChallengeObjective challengeObjective, MapHighscore mapHighscore, Action<Result<ChallengeData>> callback)
             {
-                RewardData rewardDatum = new RewardData()
+                RewardData rewardData = new RewardData()
                 {
                     Coins = betAmount,
                     Claimed = false
                 };
-                ChallengeData challengeDatum = new ChallengeData()
+                ChallengeData challengeData = new ChallengeData()
                 {
                     Sender = RaceCentralClient.CurrentPlayer,
                     Receiver = receiver,
-                    RewardData = rewardDatum,
+                    RewardData = rewardData,
                     ChallengeObjective = challengeObjective,
                     MapHighscore = mapHighscore
                 };
-                MobileServices.Instance.Post<ChallengeData, ChallengeData>("player/mailbox/challenge/", challengeDatum, callback);
+                MobileServices.Instance.Post<ChallengeData, ChallengeData>("player/mailbox/challenge/", challengeData, callback);
             }
 
             public static void AcceptChallenge(ChallengeData challengeData, Action<Result<ChallengeData>> callback)
@@ -1081,32 +1081,32 @@ namespace RaceCentral.Azure
 
             public static void CreateClan(string name, string description, Action<Result<ClanData>> callback)
             {
-                ClanData clanDatum = new ClanData()
+                ClanData clanData = new ClanData()
                 {
                     Name = name,
                     Description = description
                 };
                 // The server fills in the id and any other fields of the new clan and returns them
                 // in the callback.
-                MobileServices.Instance.Post<ClanData, ClanData>("clan/", clanDatum, callback);
+                MobileServices.Instance.Post<ClanData, ClanData>("clan/", clanData, callback);
             }
 
             public static void Join(string clanId, Action<Result<ClanData>> callback)
             {
-                ClanData clanDatum = new ClanData()
+                ClanData clanData = new ClanData()
                 {
                     Id = clanId
                 };
-                MobileServices.Instance.Post<ClanData, ClanData>("clan/join/", clanDatum, callback);
+                MobileServices.Instance.Post<ClanData, ClanData>("clan/join/", clanData, callback);
             }
 
             public static void Leave(string clanId, Action<Result<ClanData>> callback)
             {
-                ClanData clanDatum = new ClanData()
+                ClanData clanData = new ClanData()
                 {
                     Id = clanId
                 };
-                MobileServices.Instance.Post<ClanData, ClanData>("clan/leave/", clanDatum, callback);
+                MobileServices.Instance.Post<ClanData, ClanData>("clan/leave/", clanData, callback);
             }
         }
 
