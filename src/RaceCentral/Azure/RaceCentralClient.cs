@@ -500,14 +500,14 @@ namespace RaceCentral.Azure
 
             public static void GetGamerCard(string userId, Action<Result<PlayerPublic>> callback)
             {
-                string str = AzureHelper.QueryBuilder("userId", userId);
-                MobileServices.Instance.Get<PlayerPublic>("player/", str, callback);
+                string query = AzureHelper.QueryBuilder("userId", userId);
+                MobileServices.Instance.Get<PlayerPublic>("player/", query, callback);
             }
 
             public static void Search(string userName, Action<Result<List<Player>>> callback)
             {
-                string str = AzureHelper.QueryBuilder("userName", userName);
-                MobileServices.Instance.Get<List<Player>>("player/search/", str, callback);
+                string query = AzureHelper.QueryBuilder("userName", userName);
+                MobileServices.Instance.Get<List<Player>>("player/search/", query, callback);
             }
 
             /// <summary>
@@ -545,31 +545,31 @@ namespace RaceCentral.Azure
 
             public static void GetTargetGhostData(string mapId, Action<Result<GhostCarData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<GhostCarData>("ghost/target/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<GhostCarData>("ghost/target/", query, callback);
             }
 
             public static void GetBestGlobalGhostData(string mapId, Action<Result<GhostCarData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<GhostCarData>("ghost/global/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<GhostCarData>("ghost/global/", query, callback);
             }
 
             public static void GetGhostData(string highscoreId, Action<Result<GhostCarData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("highscoreId", highscoreId);
-                MobileServices.Instance.Get<GhostCarData>("ghost/", str, callback);
+                string query = AzureHelper.QueryBuilder("highscoreId", highscoreId);
+                MobileServices.Instance.Get<GhostCarData>("ghost/", query, callback);
             }
 
             public static void GetCupPoolMapBest(string mapId, string cupPoolId, Action<Result<GhostCarData>> callback)
             {
-                Dictionary<string, object> strs = new Dictionary<string, object>()
+                Dictionary<string, object> parameters = new Dictionary<string, object>()
                 {
                     { "mapId", mapId },
                     { "cupPoolId", cupPoolId }
                 };
-                string str = AzureHelper.QueryBuilder<string, object>(strs);
-                MobileServices.Instance.Get<GhostCarData>("ghost/cup/", str, callback);
+                string query = AzureHelper.QueryBuilder<string, object>(parameters);
+                MobileServices.Instance.Get<GhostCarData>("ghost/cup/", query, callback);
             }
 
             /// <summary>
@@ -730,14 +730,14 @@ namespace RaceCentral.Azure
 
             public static void Get(string mapId, Action<Result<MapData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<MapData>("map/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<MapData>("map/", query, callback);
             }
 
             public static void GetCompactData(string mapId, Action<Result<CompactMapData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<CompactMapData>("map/compact/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<CompactMapData>("map/compact/", query, callback);
             }
         }
 
@@ -749,8 +749,8 @@ namespace RaceCentral.Azure
 
             public static void Get(string mapId, Action<Result<MapPreview>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<MapPreview>("map/preview/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<MapPreview>("map/preview/", query, callback);
             }
 
             /// <summary>
@@ -772,13 +772,13 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void GetRandom(int count, bool excludePlayed, Action<Result<List<MapPreview>>> callback)
             {
-                Dictionary<string, object> strs = new Dictionary<string, object>()
+                Dictionary<string, object> parameters = new Dictionary<string, object>()
                 {
                     { "count", count },
                     { "excludePlayed", excludePlayed }
                 };
-                string str = AzureHelper.QueryBuilder<string, object>(strs);
-                MobileServices.Instance.Get<List<MapPreview>>("map/preview/", str, callback);
+                string query = AzureHelper.QueryBuilder<string, object>(parameters);
+                MobileServices.Instance.Get<List<MapPreview>>("map/preview/", query, callback);
             }
         }
 
@@ -845,7 +845,7 @@ namespace RaceCentral.Azure
                 {
                     throw new NullReferenceException("mapId is null!");
                 }
-                Dictionary<string, object> strs = new Dictionary<string, object>()
+                Dictionary<string, object> parameters = new Dictionary<string, object>()
                 {
                     { "mapId", mapId },
                     { "limit", limit },
@@ -853,19 +853,19 @@ namespace RaceCentral.Azure
                 };
                 if (!string.IsNullOrEmpty(cupId))
                 {
-                    strs.Add("cupId", cupId);
+                    parameters.Add("cupId", cupId);
                     if (!string.IsNullOrEmpty(cupPoolId))
                     {
-                        strs.Add("cupPoolId", cupPoolId);
+                        parameters.Add("cupPoolId", cupPoolId);
                     }
                 }
-                strs.Add("leagueFilter", leagueOnly);
+                parameters.Add("leagueFilter", leagueOnly);
                 if (friendIds != null && friendIds.Length > 0)
                 {
-                    strs.Add("friendIds", friendIds);
+                    parameters.Add("friendIds", friendIds);
                 }
-                string str = AzureHelper.QueryBuilder<string, object>(strs);
-                MobileServices.Instance.Get<ScoreResult>("map/highscore/", str, callback);
+                string query = AzureHelper.QueryBuilder<string, object>(parameters);
+                MobileServices.Instance.Get<ScoreResult>("map/highscore/", query, callback);
             }
         }
 
@@ -877,8 +877,8 @@ namespace RaceCentral.Azure
 
             public static void Get(string mapId, Action<Result<MapRating>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<MapRating>("map/rating/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<MapRating>("map/rating/", query, callback);
             }
 
             public static void Add(string mapId, bool vote, Action<Result<MapRating>> callback)
@@ -908,8 +908,8 @@ namespace RaceCentral.Azure
 
             public static void GetLeagueStatistics(string userId, Action<Result<LeagueStatistics>> callback)
             {
-                string str = AzureHelper.QueryBuilder("userId", userId);
-                MobileServices.Instance.Get<LeagueStatistics>("league/stats/", str, callback);
+                string query = AzureHelper.QueryBuilder("userId", userId);
+                MobileServices.Instance.Get<LeagueStatistics>("league/stats/", query, callback);
             }
 
             public static void GetPlayerRank(Action<Result<int>> callback)
@@ -949,8 +949,8 @@ namespace RaceCentral.Azure
 
             public static void GetScoreboards(string cupPoolId, Action<Result<List<ScoreboardItem>>> callback)
             {
-                string str = AzureHelper.QueryBuilder("cupPoolId", cupPoolId);
-                MobileServices.Instance.Get<List<ScoreboardItem>>("cup/scoreboards/", str, callback);
+                string query = AzureHelper.QueryBuilder("cupPoolId", cupPoolId);
+                MobileServices.Instance.Get<List<ScoreboardItem>>("cup/scoreboards/", query, callback);
             }
         }
 
@@ -980,8 +980,8 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void Restore(string ticketId, Action<Result<PlayerGameData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("ticketId", ticketId);
-                MobileServices.Instance.Get<PlayerGameData>("gamedata/", str, callback);
+                string query = AzureHelper.QueryBuilder("ticketId", ticketId);
+                MobileServices.Instance.Get<PlayerGameData>("gamedata/", query, callback);
             }
         }
 
@@ -1003,8 +1003,8 @@ namespace RaceCentral.Azure
 
             public static void GetCupResult(string mailId, Action<Result<CupResultData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mailId", mailId);
-                MobileServices.Instance.Get<CupResultData>("player/mailbox/cupresult/", str, callback);
+                string query = AzureHelper.QueryBuilder("mailId", mailId);
+                MobileServices.Instance.Get<CupResultData>("player/mailbox/cupresult/", query, callback);
             }
 
             /// <summary>
@@ -1013,14 +1013,14 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void GetServerMessage(string mailId, Action<Result<MessageData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mailId", mailId);
-                MobileServices.Instance.Get<MessageData>("player/mailbox/", str, callback);
+                string query = AzureHelper.QueryBuilder("mailId", mailId);
+                MobileServices.Instance.Get<MessageData>("player/mailbox/", query, callback);
             }
 
             public static void GetChallenge(string mailId, Action<Result<ChallengeData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mailId", mailId);
-                MobileServices.Instance.Get<ChallengeData>("player/mailbox/", str, callback);
+                string query = AzureHelper.QueryBuilder("mailId", mailId);
+                MobileServices.Instance.Get<ChallengeData>("player/mailbox/", query, callback);
             }
 
             /// <summary>
