@@ -117,16 +117,16 @@ namespace RaceCentral.Azure
         {
             get
             {
-                bool flag = false;
+                bool allowed = false;
                 if (string.IsNullOrEmpty(RaceCentralClient.CurrentPlayer.CountryCode))
                 {
-                    flag = true;
+                    allowed = true;
                 }
                 else
                 {
-                    flag = false;
+                    allowed = false;
                 }
-                return flag;
+                return allowed;
             }
         }
 
@@ -183,7 +183,7 @@ namespace RaceCentral.Azure
         /// Subscriptions and the live connection are set up only on the first call. Later calls
         /// just swap in the new player, so the Facebook handlers are never attached twice.
         /// </summary>
-        public static void Initialize(Player Player)
+        public static void Initialize(Player player)
         {
             if (!RaceCentralClient.IsInitialized)
             {
@@ -200,9 +200,9 @@ namespace RaceCentral.Azure
             // it.
             if (string.IsNullOrEmpty(RaceCentralClient.PreviousNickname))
             {
-                RaceCentralClient.PreviousNickname = Player.Nickname;
+                RaceCentralClient.PreviousNickname = player.Nickname;
             }
-            RaceCentralClient.CurrentPlayer = Player;
+            RaceCentralClient.CurrentPlayer = player;
             RaceCentralClient.IsInitialized = true;
         }
 
