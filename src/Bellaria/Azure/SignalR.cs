@@ -208,8 +208,8 @@ namespace Bellaria.Azure
 		/// </summary>
 		public void UpdateCups(Hub Hub, MethodCallMessage methodCall)
 		{
-			var result = JSON.DeserializeSignalrResponse<Result<Player>>(methodCall); var profile = result;
-			if (profile != null)
+			var result = JSON.DeserializeSignalrResponse<Result<Player>>(methodCall);
+			if (result != null)
 			{
 				signalRHook.UpdateProfile(result);
 			}
