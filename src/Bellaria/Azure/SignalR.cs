@@ -182,7 +182,7 @@ namespace Bellaria.Azure
 		}
 
 		//This method will get called by the server!
-		public void UpdatePlayer(Hub Hub, MethodCallMessage methodCall)
+		public void UpdatePlayer(Hub hub, MethodCallMessage methodCall)
 		{
 			var result = JSON.DeserializeSignalrResponse<Result<Player>>(methodCall);
 			if (result.Success)
@@ -191,13 +191,13 @@ namespace Bellaria.Azure
 			}
 		}
 
-		public void CupEnded(Hub Hub, MethodCallMessage methodCall)
+		public void CupEnded(Hub hub, MethodCallMessage methodCall)
 		{
 			MailBoxApi.SignalRCupEnded();
 		}
 
 
-		public void MessageReceived(Hub Hub, MethodCallMessage methodCall)
+		public void MessageReceived(Hub hub, MethodCallMessage methodCall)
 		{
 			MailBoxApi.SignalRMessageReceived();
 		}
@@ -206,7 +206,7 @@ namespace Bellaria.Azure
 		/// Server-pushed cup change. The payload is a Result&lt;Player&gt; and replaces the profile
 		/// like UpdatePlayer, but Success is not checked.
 		/// </summary>
-		public void UpdateCups(Hub Hub, MethodCallMessage methodCall)
+		public void UpdateCups(Hub hub, MethodCallMessage methodCall)
 		{
 			var result = JSON.DeserializeSignalrResponse<Result<Player>>(methodCall);
 			if (result != null)
