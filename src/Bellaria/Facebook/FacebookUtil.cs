@@ -462,9 +462,7 @@ namespace Bellaria.Facebook
         /// </summary>
         private GlobalUser PopulateGlobalUser(string facebookId, int size = 80)
         {
-            string fbId = facebookId;
-
-            GlobalUser user = Randoms.Where(x => x.FBId == fbId).LastOrDefault();
+            GlobalUser user = Randoms.Where(x => x.FBId == facebookId).LastOrDefault();
             string pictureUrl = "http://graph.facebook.com/" + facebookId + "/picture?width=" + size;
             StartCoroutine(FetchPicture(user, pictureUrl, size));
 
@@ -587,8 +585,7 @@ namespace Bellaria.Facebook
             }
             catch (Exception e)
             {
-                Exception ex = e;
-                Debug.Log(ex.Message + "\n" + ex.StackTrace);
+                Debug.Log(e.Message + "\n" + e.StackTrace);
             }
 
             // Runs on both success and failure, because exceptions are caught above.
