@@ -30,14 +30,10 @@ namespace RaceCentral.System
 			if (currentPlayerData != null) {
                 // Saved data is wrapped in a BaseData, so null lists from an old save fall back in
                 // SetData below.
-                BaseData FullGameData = MergeLoadData(currentPlayerData);
-
-                SetData(FullGameData);
+                SetData(MergeLoadData(currentPlayerData));
 
 			} else {
-                BaseData FullGameData = new BaseData();
-
-                SetData(FullGameData);
+                SetData(new BaseData());
             }
 
 			IsInitialized = true;
@@ -76,8 +72,7 @@ namespace RaceCentral.System
 			}			
             else
             {
-                BaseData tmpData = new BaseData();
-                PlayerProgression.TrackeditorBlocks = tmpData.TrackeditorBlocks;                
+                PlayerProgression.TrackeditorBlocks = new BaseData().TrackeditorBlocks;
             }
         }
 
@@ -224,14 +219,12 @@ namespace RaceCentral.System
         {
 			// The BaseData constructor runs first and builds its defaults, and the initializer
 			// then overwrites them with the saved values, null included.
-			BaseData MergedData = new BaseData() {
+			return new BaseData() {
                 GameTime = playerData.GameTime,
                 PurchasedCars = playerData.PurchasedCars,
                 LastUsedCar = playerData.LastUsedCar,
                 TrackeditorBlocks = playerData.TrackeditorBlocks
             };
-
-            return MergedData;
         }
 
 		#region Helper functions
