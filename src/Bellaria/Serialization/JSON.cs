@@ -70,9 +70,9 @@ namespace Bellaria.Serialization
         public static T DeserializeSignalrResponse<T>(ResultMessage result) where T : class
         {
             // The as cast makes a non-string return value arrive as null.
-            string arguments = (result.ReturnValue as string);
+            string json = (result.ReturnValue as string);
 
-            return JsonConvert.DeserializeObject<T>(arguments);
+            return JsonConvert.DeserializeObject<T>(json);
         }
     }
 }
