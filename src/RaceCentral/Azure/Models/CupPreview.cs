@@ -20,8 +20,7 @@ namespace RaceCentral.Azure.Models
         public int EntryFee { get; set; }
 
         /// <summary>
-        /// Prize arrays are presumably indexed by finishing position; the shown code does not prove
-        /// this.
+        /// Prize arrays are presumably indexed by finishing position.
         /// </summary>
         public int[] CoinPrizes { get; set; }
 
