@@ -117,16 +117,16 @@ namespace RaceCentral.Azure
         {
             get
             {
-                bool flag = false;
+                bool allowed = false;
                 if (string.IsNullOrEmpty(RaceCentralClient.CurrentPlayer.CountryCode))
                 {
-                    flag = true;
+                    allowed = true;
                 }
                 else
                 {
-                    flag = false;
+                    allowed = false;
                 }
-                return flag;
+                return allowed;
             }
         }
 
@@ -183,7 +183,7 @@ namespace RaceCentral.Azure
         /// Subscriptions and the live connection are set up only on the first call. Later calls
         /// just swap in the new player, so the Facebook handlers are never attached twice.
         /// </summary>
-        public static void Initialize(Player Player)
+        public static void Initialize(Player player)
         {
             if (!RaceCentralClient.IsInitialized)
             {
@@ -200,9 +200,9 @@ namespace RaceCentral.Azure
             // it.
             if (string.IsNullOrEmpty(RaceCentralClient.PreviousNickname))
             {
-                RaceCentralClient.PreviousNickname = Player.Nickname;
+                RaceCentralClient.PreviousNickname = player.Nickname;
             }
-            RaceCentralClient.CurrentPlayer = Player;
+            RaceCentralClient.CurrentPlayer = player;
             RaceCentralClient.IsInitialized = true;
         }
 
@@ -500,14 +500,14 @@ namespace RaceCentral.Azure
 
             public static void GetGamerCard(string userId, Action<Result<PlayerPublic>> callback)
             {
-                string str = AzureHelper.QueryBuilder("userId", userId);
-                MobileServices.Instance.Get<PlayerPublic>("player/", str, callback);
+                string query = AzureHelper.QueryBuilder("userId", userId);
+                MobileServices.Instance.Get<PlayerPublic>("player/", query, callback);
             }
 
             public static void Search(string userName, Action<Result<List<Player>>> callback)
             {
-                string str = AzureHelper.QueryBuilder("userName", userName);
-                MobileServices.Instance.Get<List<Player>>("player/search/", str, callback);
+                string query = AzureHelper.QueryBuilder("userName", userName);
+                MobileServices.Instance.Get<List<Player>>("player/search/", query, callback);
             }
 
             /// <summary>
@@ -545,31 +545,31 @@ namespace RaceCentral.Azure
 
             public static void GetTargetGhostData(string mapId, Action<Result<GhostCarData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<GhostCarData>("ghost/target/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<GhostCarData>("ghost/target/", query, callback);
             }
 
             public static void GetBestGlobalGhostData(string mapId, Action<Result<GhostCarData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<GhostCarData>("ghost/global/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<GhostCarData>("ghost/global/", query, callback);
             }
 
             public static void GetGhostData(string highscoreId, Action<Result<GhostCarData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("highscoreId", highscoreId);
-                MobileServices.Instance.Get<GhostCarData>("ghost/", str, callback);
+                string query = AzureHelper.QueryBuilder("highscoreId", highscoreId);
+                MobileServices.Instance.Get<GhostCarData>("ghost/", query, callback);
             }
 
             public static void GetCupPoolMapBest(string mapId, string cupPoolId, Action<Result<GhostCarData>> callback)
             {
-                Dictionary<string, object> strs = new Dictionary<string, object>()
+                Dictionary<string, object> parameters = new Dictionary<string, object>()
                 {
                     { "mapId", mapId },
                     { "cupPoolId", cupPoolId }
                 };
-                string str = AzureHelper.QueryBuilder<string, object>(strs);
-                MobileServices.Instance.Get<GhostCarData>("ghost/cup/", str, callback);
+                string query = AzureHelper.QueryBuilder<string, object>(parameters);
+                MobileServices.Instance.Get<GhostCarData>("ghost/cup/", query, callback);
             }
 
             /// <summary>
@@ -592,7 +592,7 @@ namespace RaceCentral.Azure
                 }
                 // Only the highscore id is set on MapHighscore; it links this ghost to an already
                 // submitted score.
-                GhostCarData ghostCarDatum = new GhostCarData()
+                GhostCarData ghostCarData = new GhostCarData()
                 {
                     MapHighscore = new MapHighscore()
                     {
@@ -601,7 +601,7 @@ namespace RaceCentral.Azure
                     Data = data,
                     Version = version
                 };
-                MobileServices.Instance.Post<GhostCarData, string>("ghost/", ghostCarDatum, callback);
+                MobileServices.Instance.Post<GhostCarData, string>("ghost/", ghostCarData, callback);
             }
         }
 
@@ -680,7 +680,7 @@ namespace RaceCentral.Azure
                     Debug.Log("lapTimes is null or empty!");
                     throw new ArgumentNullException("lapTimes is null or empty!");
                 }
-                MapData mapDatum = new MapData()
+                MapData mapData = new MapData()
                 {
                     MapId = mapId,
                     Name = levelName,
@@ -712,14 +712,14 @@ namespace RaceCentral.Azure
                     Debug.Log("Version can't be null");
                     throw new ArgumentNullException("Version can't be null!");
                 }
-                GhostCarData ghostCarDatum = new GhostCarData()
+                GhostCarData ghostCarData = new GhostCarData()
                 {
                     Data = ghostCarDataString,
                     Version = GhostManager.Version
                 };
                 // Map, highscore and ghost travel in one request, so the server receives all three
                 // together.
-                CustomQuery<MapData, MapHighscore, GhostCarData> customQuery = new CustomQuery<MapData, MapHighscore, GhostCarData>(mapDatum, mapHighscore, ghostCarDatum);
+                CustomQuery<MapData, MapHighscore, GhostCarData> customQuery = new CustomQuery<MapData, MapHighscore, GhostCarData>(mapData, mapHighscore, ghostCarData);
                 MobileServices.Instance.Post<CustomQuery<MapData, MapHighscore, GhostCarData>, MapData>("map/", customQuery, callback);
             }
 
@@ -730,14 +730,14 @@ namespace RaceCentral.Azure
 
             public static void Get(string mapId, Action<Result<MapData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<MapData>("map/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<MapData>("map/", query, callback);
             }
 
             public static void GetCompactData(string mapId, Action<Result<CompactMapData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<CompactMapData>("map/compact/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<CompactMapData>("map/compact/", query, callback);
             }
         }
 
@@ -749,8 +749,8 @@ namespace RaceCentral.Azure
 
             public static void Get(string mapId, Action<Result<MapPreview>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<MapPreview>("map/preview/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<MapPreview>("map/preview/", query, callback);
             }
 
             /// <summary>
@@ -772,13 +772,13 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void GetRandom(int count, bool excludePlayed, Action<Result<List<MapPreview>>> callback)
             {
-                Dictionary<string, object> strs = new Dictionary<string, object>()
+                Dictionary<string, object> parameters = new Dictionary<string, object>()
                 {
                     { "count", count },
                     { "excludePlayed", excludePlayed }
                 };
-                string str = AzureHelper.QueryBuilder<string, object>(strs);
-                MobileServices.Instance.Get<List<MapPreview>>("map/preview/", str, callback);
+                string query = AzureHelper.QueryBuilder<string, object>(parameters);
+                MobileServices.Instance.Get<List<MapPreview>>("map/preview/", query, callback);
             }
         }
 
@@ -845,7 +845,7 @@ namespace RaceCentral.Azure
                 {
                     throw new NullReferenceException("mapId is null!");
                 }
-                Dictionary<string, object> strs = new Dictionary<string, object>()
+                Dictionary<string, object> parameters = new Dictionary<string, object>()
                 {
                     { "mapId", mapId },
                     { "limit", limit },
@@ -853,19 +853,19 @@ namespace RaceCentral.Azure
                 };
                 if (!string.IsNullOrEmpty(cupId))
                 {
-                    strs.Add("cupId", cupId);
+                    parameters.Add("cupId", cupId);
                     if (!string.IsNullOrEmpty(cupPoolId))
                     {
-                        strs.Add("cupPoolId", cupPoolId);
+                        parameters.Add("cupPoolId", cupPoolId);
                     }
                 }
-                strs.Add("leagueFilter", leagueOnly);
+                parameters.Add("leagueFilter", leagueOnly);
                 if (friendIds != null && friendIds.Length > 0)
                 {
-                    strs.Add("friendIds", friendIds);
+                    parameters.Add("friendIds", friendIds);
                 }
-                string str = AzureHelper.QueryBuilder<string, object>(strs);
-                MobileServices.Instance.Get<ScoreResult>("map/highscore/", str, callback);
+                string query = AzureHelper.QueryBuilder<string, object>(parameters);
+                MobileServices.Instance.Get<ScoreResult>("map/highscore/", query, callback);
             }
         }
 
@@ -877,8 +877,8 @@ namespace RaceCentral.Azure
 
             public static void Get(string mapId, Action<Result<MapRating>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mapId", mapId);
-                MobileServices.Instance.Get<MapRating>("map/rating/", str, callback);
+                string query = AzureHelper.QueryBuilder("mapId", mapId);
+                MobileServices.Instance.Get<MapRating>("map/rating/", query, callback);
             }
 
             public static void Add(string mapId, bool vote, Action<Result<MapRating>> callback)
@@ -908,8 +908,8 @@ namespace RaceCentral.Azure
 
             public static void GetLeagueStatistics(string userId, Action<Result<LeagueStatistics>> callback)
             {
-                string str = AzureHelper.QueryBuilder("userId", userId);
-                MobileServices.Instance.Get<LeagueStatistics>("league/stats/", str, callback);
+                string query = AzureHelper.QueryBuilder("userId", userId);
+                MobileServices.Instance.Get<LeagueStatistics>("league/stats/", query, callback);
             }
 
             public static void GetPlayerRank(Action<Result<int>> callback)
@@ -931,26 +931,26 @@ namespace RaceCentral.Azure
 
             public static void Join(string cupId, Action<Result<CupData>> callback)
             {
-                CupData cupDatum = new CupData()
+                CupData cupData = new CupData()
                 {
                     CupId = cupId
                 };
-                MobileServices.Instance.Post<CupData, CupData>("cup/join/", cupDatum, callback);
+                MobileServices.Instance.Post<CupData, CupData>("cup/join/", cupData, callback);
             }
 
             public static void Leave(string cupId, Action<Result<CupData>> callback)
             {
-                CupData cupDatum = new CupData()
+                CupData cupData = new CupData()
                 {
                     CupId = cupId
                 };
-                MobileServices.Instance.Post<CupData, CupData>("cup/leave/", cupDatum, callback);
+                MobileServices.Instance.Post<CupData, CupData>("cup/leave/", cupData, callback);
             }
 
             public static void GetScoreboards(string cupPoolId, Action<Result<List<ScoreboardItem>>> callback)
             {
-                string str = AzureHelper.QueryBuilder("cupPoolId", cupPoolId);
-                MobileServices.Instance.Get<List<ScoreboardItem>>("cup/scoreboards/", str, callback);
+                string query = AzureHelper.QueryBuilder("cupPoolId", cupPoolId);
+                MobileServices.Instance.Get<List<ScoreboardItem>>("cup/scoreboards/", query, callback);
             }
         }
 
@@ -966,13 +966,13 @@ namespace RaceCentral.Azure
             public static void Backup(string deviceId, string dataString, string serializationVersion, Action<Result<PlayerGameData>> callback)
             {
                 DeviceInfo deviceInfo = Bellaria.Utilities.GenerateDeviceInfo();
-                PlayerGameData playerGameDatum = new PlayerGameData()
+                PlayerGameData playerGameData = new PlayerGameData()
                 {
                     DeviceInfo = deviceInfo,
                     DataString = dataString,
                     SerializationVersion = serializationVersion
                 };
-                MobileServices.Instance.Post<PlayerGameData, PlayerGameData>("gamedata/", playerGameDatum, callback);
+                MobileServices.Instance.Post<PlayerGameData, PlayerGameData>("gamedata/", playerGameData, callback);
             }
 
             /// <summary>
@@ -980,8 +980,8 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void Restore(string ticketId, Action<Result<PlayerGameData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("ticketId", ticketId);
-                MobileServices.Instance.Get<PlayerGameData>("gamedata/", str, callback);
+                string query = AzureHelper.QueryBuilder("ticketId", ticketId);
+                MobileServices.Instance.Get<PlayerGameData>("gamedata/", query, callback);
             }
         }
 
@@ -1003,8 +1003,8 @@ namespace RaceCentral.Azure
 
             public static void GetCupResult(string mailId, Action<Result<CupResultData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mailId", mailId);
-                MobileServices.Instance.Get<CupResultData>("player/mailbox/cupresult/", str, callback);
+                string query = AzureHelper.QueryBuilder("mailId", mailId);
+                MobileServices.Instance.Get<CupResultData>("player/mailbox/cupresult/", query, callback);
             }
 
             /// <summary>
@@ -1013,14 +1013,14 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void GetServerMessage(string mailId, Action<Result<MessageData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mailId", mailId);
-                MobileServices.Instance.Get<MessageData>("player/mailbox/", str, callback);
+                string query = AzureHelper.QueryBuilder("mailId", mailId);
+                MobileServices.Instance.Get<MessageData>("player/mailbox/", query, callback);
             }
 
             public static void GetChallenge(string mailId, Action<Result<ChallengeData>> callback)
             {
-                string str = AzureHelper.QueryBuilder("mailId", mailId);
-                MobileServices.Instance.Get<ChallengeData>("player/mailbox/", str, callback);
+                string query = AzureHelper.QueryBuilder("mailId", mailId);
+                MobileServices.Instance.Get<ChallengeData>("player/mailbox/", query, callback);
             }
 
             /// <summary>
@@ -1029,20 +1029,20 @@ namespace RaceCentral.Azure
             /// </summary>
             public static void SendChallenge(Player receiver, int betAmount, ChallengeObjective challengeObjective, MapHighscore mapHighscore, Action<Result<ChallengeData>> callback)
             {
-                RewardData rewardDatum = new RewardData()
+                RewardData rewardData = new RewardData()
                 {
                     Coins = betAmount,
                     Claimed = false
                 };
-                ChallengeData challengeDatum = new ChallengeData()
+                ChallengeData challengeData = new ChallengeData()
                 {
                     Sender = RaceCentralClient.CurrentPlayer,
                     Receiver = receiver,
-                    RewardData = rewardDatum,
+                    RewardData = rewardData,
                     ChallengeObjective = challengeObjective,
                     MapHighscore = mapHighscore
                 };
-                MobileServices.Instance.Post<ChallengeData, ChallengeData>("player/mailbox/challenge/", challengeDatum, callback);
+                MobileServices.Instance.Post<ChallengeData, ChallengeData>("player/mailbox/challenge/", challengeData, callback);
             }
 
             public static void AcceptChallenge(ChallengeData challengeData, Action<Result<ChallengeData>> callback)
@@ -1081,32 +1081,32 @@ namespace RaceCentral.Azure
 
             public static void CreateClan(string name, string description, Action<Result<ClanData>> callback)
             {
-                ClanData clanDatum = new ClanData()
+                ClanData clanData = new ClanData()
                 {
                     Name = name,
                     Description = description
                 };
                 // The server fills in the id and any other fields of the new clan and returns them
                 // in the callback.
-                MobileServices.Instance.Post<ClanData, ClanData>("clan/", clanDatum, callback);
+                MobileServices.Instance.Post<ClanData, ClanData>("clan/", clanData, callback);
             }
 
             public static void Join(string clanId, Action<Result<ClanData>> callback)
             {
-                ClanData clanDatum = new ClanData()
+                ClanData clanData = new ClanData()
                 {
                     Id = clanId
                 };
-                MobileServices.Instance.Post<ClanData, ClanData>("clan/join/", clanDatum, callback);
+                MobileServices.Instance.Post<ClanData, ClanData>("clan/join/", clanData, callback);
             }
 
             public static void Leave(string clanId, Action<Result<ClanData>> callback)
             {
-                ClanData clanDatum = new ClanData()
+                ClanData clanData = new ClanData()
                 {
                     Id = clanId
                 };
-                MobileServices.Instance.Post<ClanData, ClanData>("clan/leave/", clanDatum, callback);
+                MobileServices.Instance.Post<ClanData, ClanData>("clan/leave/", clanData, callback);
             }
         }
 
