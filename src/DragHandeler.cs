@@ -54,7 +54,7 @@ public class DragHandeler : MonoBehaviour, IDragHandler, IEndDragHandler
             if (SetUpDone == false && TEM.BlockUsingHandler.GetRemainingBlocks(blockNum, blockType) > 0 && TrackEditorManager.EraserMode == false)
             {
                 DragItem = Instantiate(Prefab, Input.mousePosition, gameObject.transform.GetChild(0).rotation) as GameObject;
-                DragItem.name = PrefabName as string;
+                DragItem.name = PrefabName;
                 DragItem.GetComponent<CanvasGroup>().blocksRaycasts = false;
 
                 TEM.selectBlock(int.Parse(PrefabName), blockType);

@@ -391,11 +391,11 @@ public class TrackManager : MonoBehaviour {
                     // Type 2 cells are decorations.
                     if (blockTypesTemp[i] == 0)
                     {
-                        tempTrackPiece = Instantiate(trackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation) as GameObject;
+                        tempTrackPiece = Instantiate(trackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation);
                     }
                     else
                     {
-                        tempTrackPiece = Instantiate(gravelTrackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation) as GameObject;
+                        tempTrackPiece = Instantiate(gravelTrackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation);
                     }
                     
                     tempTrackPiece.transform.SetParent(GameObject.Find("Track").transform);
@@ -486,7 +486,7 @@ public class TrackManager : MonoBehaviour {
                 }
                 else
                 {
-                    GameObject tempTrackPiece = Instantiate(decorationBlocks[GameManager.Track[i] ], new Vector3(0, 0, 0.6f), trackRotation) as GameObject;
+                    GameObject tempTrackPiece = Instantiate(decorationBlocks[GameManager.Track[i] ], new Vector3(0, 0, 0.6f), trackRotation);
                     tempTrackPiece.transform.SetParent(GameObject.Find("Track").transform);
                     tempTrackPiece.GetComponent<RectTransform>().localScale = new Vector3(0.6f, 0.6f, 0.6f);
                 }
