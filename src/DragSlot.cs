@@ -25,7 +25,7 @@ public class DragSlot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 	int DragBlockType;
 	GameObject DragObject;
 
-	int DragingBlock = 18;
+	int DragingBlock = Enums.DEFAULT_BACKGROUND_BLOCK1;
 
 
 	void Start(){
@@ -44,7 +44,7 @@ public class DragSlot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 
 				// Select block for Selected Block Control
 				DragBlockType = TEM.track_block_type [int.Parse (this.name)];
-				TEM.selectBlock (18, TEM.BlockUsingHandler.FindTrackIntCategory (TEM.track_block_type));
+				TEM.selectBlock (Enums.DEFAULT_BACKGROUND_BLOCK1, TEM.BlockUsingHandler.FindTrackIntCategory (TEM.track_block_type));
 
 				TEM.selectedBlock_rotate = this.GetComponent<TrackEditor_selectBlockControl> ().getRotate ();
 

@@ -74,7 +74,7 @@ public class MapPreviewManager : MonoBehaviour
     {
         // Texture is sized to the cropped area only; tiles are 32 pixels, so a 5x5 crop gives a
         // 160x160 canvas before resizing.
-        GetComponent<GraphicUtils>().CreateTexture(32, rowLength, collLength);
+        GetComponent<GraphicUtils>().CreateTexture(Constants.TRACK_PREVIEW_PIECE_SIZE, rowLength, collLength);
         // Offsets let AddToTexture subtract the crop origin from full-grid coordinates.
         GetComponent<GraphicUtils>()._offsets = new Vector2(offSetColl, offSetRow);
 
@@ -190,7 +190,7 @@ public class MapPreviewManager : MonoBehaviour
             else
             {
                 // Unknown types draw nothing but still advance the column.
-                Rect source = new Rect(0, 0, 32, 32);
+                Rect source = new Rect(0, 0, Constants.TRACK_PREVIEW_PIECE_SIZE, Constants.TRACK_PREVIEW_PIECE_SIZE);
                 
             }
 
@@ -565,7 +565,7 @@ public class MapPreviewManager : MonoBehaviour
 
                     // A track with only empty (0), block 18 or type-2 cells counts as empty, and
                     // its saved PlayerPrefs keys are removed so it is not drawn.
-                    if (!trackBlocks[i].Equals(0.ToString()) && !trackBlocks[i].Equals(18.ToString()) && trackBlocksType[i] != "2")
+                    if (!trackBlocks[i].Equals(RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK0.ToString()) && !trackBlocks[i].Equals(RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1.ToString()) && trackBlocksType[i] != "2")
                     {
                      
                         delete = false;
@@ -681,8 +681,8 @@ public class MapPreviewManager : MonoBehaviour
         
         for (int i = 0; i < trackBlocks.Length; i++)
         {
-            if (int.Parse(trackBlocks[i]) != 0 
-                && int.Parse(trackBlocks[i]) != 18 
+            if (int.Parse(trackBlocks[i]) != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK0
+                && int.Parse(trackBlocks[i]) != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1
                 && int.Parse(trackBlocksType[i]) != 2)
             {
                 // Despite their names, blockWidth tracks the largest row and blockHeight the

@@ -411,7 +411,7 @@ public class TrackManager : MonoBehaviour {
                         bs.transform.localScale = new Vector3(1, 1, 1);
                     }
 
-                    if (trackTemp[i] != 0 && trackTemp[i] != 18)
+                    if (trackTemp[i] != Enums.DEFAULT_BACKGROUND_BLOCK0 && trackTemp[i] != Enums.DEFAULT_BACKGROUND_BLOCK1)
                     {
                         var blockPositionIn2d = AiUtil.Get2DCoordinates(i);        
                         if(trackValidityChecker.TryFindPlace((int) blockPositionIn2d.x, (int) blockPositionIn2d.y))
@@ -523,7 +523,7 @@ public class TrackManager : MonoBehaviour {
         for (int i = 0; i < GameManager.Track.Length; i++)
         {
             // Begin -> downwards, width: 14 - length of grid up
-            if (GameManager.Track[i] != 0 && GameManager.Track[i] != 18 && GameManager.Track_Block_Type[i] != 2)
+            if (GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK0 && GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK1 && GameManager.Track_Block_Type[i] != 2)
             {
                 if (i / 14 < trackstartY)
                 {

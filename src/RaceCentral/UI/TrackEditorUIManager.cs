@@ -147,20 +147,20 @@ namespace RaceCentral.UI
 
             switch (dialogType)
             {
-                case 0:
+                case Constants.DIALOG_UNSAVED_CHANGES_BACK_TO_MAINMENU:
                     Confirm(Enums.PopupTypes.Confirmation, BackToMenu, "Discard changes?");
                     break;
-                case 1:
+                case Constants.DIALOG_UNSAVED_CHANGES_THEME_CHANGE:
                     break;
-                case 2:
+                case Constants.DIALOG_UNSAVED_CHANGES_LOADING_NEW_TRACK:
                     break;
-                case 3:
+                case Constants.DIALOG_OVERWRITE:
                     break;
-                case 4:
+                case Constants.DIALOG_ERROR:
                     break;
-                case 5:
+                case Constants.DIALOG_UPLOAD_OFFLINE:
                     break;
-                case 6:
+                case Constants.DIALOG_UPLOAD_ONLINE:
                     break;
                 default:
                     break;
