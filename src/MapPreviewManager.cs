@@ -469,8 +469,8 @@ public class MapPreviewManager : MonoBehaviour
                         // wins.
                         for (int i = 0; i < OnlineTrackHandler.OnlineTracksIDs.Length; i++)
                         {
-                            string instance = OnlineTrackHandler.OnlineTracksIDs[i];
-                            if (instance != null && instance.Equals(this.name))
+                            string trackId = OnlineTrackHandler.OnlineTracksIDs[i];
+                            if (trackId != null && trackId.Equals(this.name))
                             {
                                 index = i;
                             }
@@ -492,8 +492,8 @@ public class MapPreviewManager : MonoBehaviour
                         {
                             for (int i = 0; i < CupManager.instance.GetDailyCount(); i++)
                             {
-                                string instance = CupManager.instance.GetDailyID(i);
-                                if (instance != null && instance.Equals(this.name))
+                                string trackId = CupManager.instance.GetDailyID(i);
+                                if (trackId != null && trackId.Equals(this.name))
                                 {
                                     index = i;
                                 }
@@ -510,8 +510,8 @@ public class MapPreviewManager : MonoBehaviour
                         {
                             for (int i = 0; i < CupManager.instance.GetCustomCount(); i++)
                             {
-                                string instance = CupManager.instance.GetCustomID(i);
-                                if (instance != null && instance.Equals(this.name))
+                                string trackId = CupManager.instance.GetCustomID(i);
+                                if (trackId != null && trackId.Equals(this.name))
                                 {
                                     index = i;
                                 }
@@ -596,30 +596,30 @@ public class MapPreviewManager : MonoBehaviour
         if (run && GameManager.Track.Length == trackBlocks.Length && GameManager.Track.Length == trackBlockRotation.Length && GameManager.Track.Length == trackBlocksType.Length)
         {
 
-            int temp = 0;
+            int parsed = 0;
 
             for(int i = 0; i < GameManager.Track.Length; i++)
             {
-                if(int.TryParse(trackBlocks[i], out temp))
+                if(int.TryParse(trackBlocks[i], out parsed))
                 {
-                    GameManager.Track[i] = temp;
+                    GameManager.Track[i] = parsed;
                 }
             }
 
             for (int i = 0; i < GameManager.Track_rotates.Length; i++)
             {
-                if (int.TryParse(trackBlockRotation[i], out temp))
+                if (int.TryParse(trackBlockRotation[i], out parsed))
                 {
-                    GameManager.Track_rotates[i] = temp;
+                    GameManager.Track_rotates[i] = parsed;
                 }
             }
 
             for (int i = 0; i < trackBlocksType.Length; i++)
             {
 
-                if (int.TryParse(trackBlocksType[i], out temp))
+                if (int.TryParse(trackBlocksType[i], out parsed))
                 {
-                    GameManager.Track_Block_Type[i] = temp;
+                    GameManager.Track_Block_Type[i] = parsed;
                 }
             }
             
@@ -674,10 +674,10 @@ public class MapPreviewManager : MonoBehaviour
     void CalculateGenerateTrackWidth()
     {
 
-        int gravelRows = 14;
-        int gravelColumns = 14;
-        int blockWidth = 0;
-        int blockHeight = 0;
+        int firstRow = 14;
+        int firstColumn = 14;
+        int lastRow = 0;
+        int lastColumn = 0;
         
         for (int i = 0; i < trackBlocks.Length; i++)
         {
@@ -685,33 +685,31 @@ public class MapPreviewManager : MonoBehaviour
                 && int.Parse(trackBlocks[i]) != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1
                 && int.Parse(trackBlocksType[i]) != 2)
             {
-                // Despite their names, blockWidth tracks the largest row and blockHeight the
-                // largest column.
-                if ((i / 14) < gravelRows)
+                if ((i / 14) < firstRow)
                 {
-                    gravelRows = i / 14;
+                    firstRow = i / 14;
                 }
-                if ((i % 14) < gravelColumns)
+                if ((i % 14) < firstColumn)
                 {
-                    gravelColumns = i % 14;
+                    firstColumn = i % 14;
                 }
-                if ((i / 14) > blockWidth)
+                if ((i / 14) > lastRow)
                 {
-                    blockWidth = i / 14;
+                    lastRow = i / 14;
                 }
-                if ((i % 14) > blockHeight)
+                if ((i % 14) > lastColumn)
                 {
-                    blockHeight = i % 14;
+                    lastColumn = i % 14;
                 }
 
             }
         }
 
         // Cells in rows 2..6 give rowLength 5 and offSetRow 2.
-        rowLength = blockWidth - gravelRows + 1;
-        collLength = blockHeight - gravelColumns + 1;
-        offSetColl = gravelColumns;
-        offSetRow = gravelRows;
+        rowLength = lastRow - firstRow + 1;
+        collLength = lastColumn - firstColumn + 1;
+        offSetColl = firstColumn;
+        offSetRow = firstRow;
 
     }
 
@@ -723,11 +721,11 @@ public class MapPreviewManager : MonoBehaviour
     {
         // A new badge is spawned on every call, at the template's local position; earlier badges
         // are not removed.
-        Vector3 originalSize = TierPlate.transform.localPosition;
+        Vector3 originalPosition = TierPlate.transform.localPosition;
 
         GameObject placerSlot = Instantiate(TierPlate);
         placerSlot.transform.SetParent(this.transform);
-        placerSlot.transform.localPosition = originalSize;
+        placerSlot.transform.localPosition = originalPosition;
         placerSlot.transform.localScale = new Vector3(1, 1, 1);
 
         TierPlateImage = placerSlot.GetComponent<Image>();
