@@ -115,12 +115,12 @@ public class DragSlot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 				// sibling index. So +1 is the right neighbour, +14 the cell below and +15 the
 				// diagonal: slot 20 gives 21, 34 and 35. GetChild throws if the index passes the
 				// last child.
-				Transform tmpParent = this.transform.parent;
-				int tmpI = int.Parse (this.gameObject.name);
+				Transform grid = this.transform.parent;
+				int slotIndex = int.Parse (this.gameObject.name);
 
-				tmpParent.GetChild (tmpI + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
-				tmpParent.GetChild (tmpI + 14).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
-				tmpParent.GetChild (tmpI + 14 + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
+				grid.GetChild (slotIndex + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
+				grid.GetChild (slotIndex + 14).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
+				grid.GetChild (slotIndex + 14 + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
 	
 			}
 
@@ -170,12 +170,12 @@ public class DragSlot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 
 		// Show the entire 2x2 block when mouse entering the slot button
 		if (TEM.getSelectedBlockSize () == 2 && TEM.getSelectedBlock() == Enums.Blocks2x2[0] && GetComponent<Button>().interactable == true) {
-			Transform tmpParent = this.transform.parent;
-			int tmpI = int.Parse (this.gameObject.name);
+			Transform grid = this.transform.parent;
+			int slotIndex = int.Parse (this.gameObject.name);
 				
-			tmpParent.GetChild (tmpI + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.highlightedColor;
-			tmpParent.GetChild (tmpI + 14).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.highlightedColor;
-			tmpParent.GetChild (tmpI + 14 + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.highlightedColor;
+			grid.GetChild (slotIndex + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.highlightedColor;
+			grid.GetChild (slotIndex + 14).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.highlightedColor;
+			grid.GetChild (slotIndex + 14 + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.highlightedColor;
 		}
 	}
 
@@ -184,12 +184,12 @@ public class DragSlot : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 		this.gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
 
 		if (TEM.getSelectedBlockSize () == 2 && TEM.getSelectedBlock() != -1 && GetComponent<Button>().interactable == true) {
-			Transform tmpParent = this.transform.parent;
-			int tmpI = int.Parse (this.gameObject.name);
+			Transform grid = this.transform.parent;
+			int slotIndex = int.Parse (this.gameObject.name);
 				
-			tmpParent.GetChild (tmpI + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
-			tmpParent.GetChild (tmpI + 14).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
-			tmpParent.GetChild (tmpI + 14 + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
+			grid.GetChild (slotIndex + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
+			grid.GetChild (slotIndex + 14).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
+			grid.GetChild (slotIndex + 14 + 1).gameObject.GetComponent<Button> ().image.color = this.gameObject.GetComponent<Button> ().colors.normalColor;
 		
 		}
 	}

@@ -43,18 +43,18 @@ public static class TrackBlockSpriteHandler
 
 
 		for (int i = 0; i < paramSprites.Length; i++) { // All sprites
-			int tempI = i;
+			int targetIndex = i;
 			// Shifts items left by paramRotate and wraps around. For example, with length 4 and
 			// rotate 1, item 0 moves to slot 3. A rotate larger than the length would give an
 			// index out of range.
-			tempI -= paramRotate;
+			targetIndex -= paramRotate;
 
-			if (tempI < 0) {
+			if (targetIndex < 0) {
 
-				tempI = paramSprites.Length + tempI;
+				targetIndex = paramSprites.Length + targetIndex;
 			}
 
-			tempSprites [tempI] = paramSprites [i];
+			tempSprites [targetIndex] = paramSprites [i];
 
 
 		}

@@ -257,11 +257,11 @@ public class TrackManager : MonoBehaviour {
 
         for (int i = 0; i < 14; i++)
         {
-            string temp = string.Empty;
+            string rowText = string.Empty;
             for (int j = 0; j < 14; j++)
             {
-                temp += map2dArray[j, i].ToString();
-                temp += " ";
+                rowText += map2dArray[j, i].ToString();
+                rowText += " ";
             }
           
         }
@@ -610,28 +610,28 @@ public class TrackManager : MonoBehaviour {
     /// </summary>
     Quaternion RotationToQuaternion(int paramRotate)
     {
-        Quaternion temp;
-        temp = new Quaternion();
+        Quaternion rotation;
+        rotation = new Quaternion();
             if (paramRotate == 0)
             {
-                temp = new Quaternion(0, 0, 0, 1);
+                rotation = new Quaternion(0, 0, 0, 1);
             }
             else if (paramRotate == 1)
             {
-                temp = new Quaternion(0, 0, 1, 1);
+                rotation = new Quaternion(0, 0, 1, 1);
             }
             else if (paramRotate == 2)
             {
-                temp = new Quaternion(0, 0, 1, 0);
+                rotation = new Quaternion(0, 0, 1, 0);
             }
             else if (paramRotate == 3)
             {
-                temp = new Quaternion(0, 0, 1, -1);
+                rotation = new Quaternion(0, 0, 1, -1);
             }
         else if (paramRotate > 3)
             {
-                temp = new Quaternion(0, 0, 0, 1);
+                rotation = new Quaternion(0, 0, 0, 1);
             }
-        return temp;
+        return rotation;
         }
 }
