@@ -54,17 +54,17 @@ namespace RaceCentral.UI
         /// <summary>
         /// A null or failed result leaves the bar at its previous target.
         /// </summary>
-        private void UpdateRateBarCallback(Result<MapRating> obj)
+        private void UpdateRateBarCallback(Result<MapRating> result)
         {
-            if (obj == null) {
+            if (result == null) {
                 return;
             }
-            if (obj.Success)
+            if (result.Success)
             {
 
             
                 newWidth = 0;
-                newWidth = Mathf.Lerp(0, barWidth, obj.Data.Score);
+                newWidth = Mathf.Lerp(0, barWidth, result.Data.Score);
                 isDoneUpdating = true;
             }
         }
@@ -77,8 +77,8 @@ namespace RaceCentral.UI
             {
                 // The width eases toward the target over about half a second, and velocity carries
                 // between frames.
-                float newDem = Mathf.SmoothDamp(MovingBar.rectTransform.sizeDelta.x, newWidth, ref velocity, 0.5f);
-                MovingBar.rectTransform.sizeDelta = new Vector2(newDem, barHeight);
+                float width = Mathf.SmoothDamp(MovingBar.rectTransform.sizeDelta.x, newWidth, ref velocity, 0.5f);
+                MovingBar.rectTransform.sizeDelta = new Vector2(width, barHeight);
             }
         }
     }
