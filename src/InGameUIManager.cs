@@ -388,10 +388,10 @@ public class InGameUIManager : MonoBehaviour {
             // The comma-separated lists must hold at least one entry per slot of the fixed-size
             // GameManager arrays, or the index throws; an entry that isn't an integer makes
             // Int32.Parse throw and no scene load happens.
-            string[] Track_id = CupManager.instance.GetDailyTrackBlocks(paramNextRace).Split(',');
+            string[] Track_Blocks = CupManager.instance.GetDailyTrackBlocks(paramNextRace).Split(',');
             for (int i = 0; i < GameManager.Track.Length; i++)
             {
-                GameManager.Track[i] = System.Int32.Parse(Track_id[i]);
+                GameManager.Track[i] = System.Int32.Parse(Track_Blocks[i]);
             }
 
             string[] Track_Rotation = CupManager.instance.GetDailyTrackRotations(paramNextRace).Split(',');
@@ -432,9 +432,9 @@ public class InGameUIManager : MonoBehaviour {
 
             // The comma-separated lists must hold at least one entry per slot of the fixed-size
             // GameManager arrays, or the index throws; extra entries are ignored.
-            string[] Track_id = OnlineTrackHandler.OnlineTracksBlocks[paramNextRace].Split(',');
+            string[] Track_Blocks = OnlineTrackHandler.OnlineTracksBlocks[paramNextRace].Split(',');
             for (int i = 0; i < GameManager.Track.Length; i++) {
-                GameManager.Track[i] = System.Int32.Parse(Track_id[i]);
+                GameManager.Track[i] = System.Int32.Parse(Track_Blocks[i]);
             }
 
             string[] Track_Rotation = OnlineTrackHandler.OnlineTracksRotations[paramNextRace].Split(',');
