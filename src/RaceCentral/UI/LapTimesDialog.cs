@@ -35,7 +35,7 @@ namespace RaceCentral.UI
 			LapTimeDifference.text = string.Empty;
 
 			// Zero marks "not yet set", so the first lap seeds the minimum.
-			float smallestTime = 00f;
+			float smallestTime = 0f;
 			for (int i = 0; i < GameManager.lapTimes.Count; i++)
 			{
 				if (smallestTime == 0f)
