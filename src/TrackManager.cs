@@ -257,11 +257,11 @@ public class TrackManager : MonoBehaviour {
 
         for (int i = 0; i < 14; i++)
         {
-            string temp = string.Empty;
+            string rowText = string.Empty;
             for (int j = 0; j < 14; j++)
             {
-                temp += map2dArray[j, i].ToString();
-                temp += " ";
+                rowText += map2dArray[j, i].ToString();
+                rowText += " ";
             }
           
         }
@@ -391,11 +391,11 @@ public class TrackManager : MonoBehaviour {
                     // Type 2 cells are decorations.
                     if (blockTypesTemp[i] == 0)
                     {
-                        tempTrackPiece = Instantiate(trackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation) as GameObject;
+                        tempTrackPiece = Instantiate(trackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation);
                     }
                     else
                     {
-                        tempTrackPiece = Instantiate(gravelTrackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation) as GameObject;
+                        tempTrackPiece = Instantiate(gravelTrackBlocks[ trackTemp[i] ], new Vector3(0, 0, 0.6f), trackRotation);
                     }
                     
                     tempTrackPiece.transform.SetParent(GameObject.Find("Track").transform);
@@ -411,7 +411,7 @@ public class TrackManager : MonoBehaviour {
                         bs.transform.localScale = new Vector3(1, 1, 1);
                     }
 
-                    if (trackTemp[i] != 0 && trackTemp[i] != 18)
+                    if (trackTemp[i] != Enums.DEFAULT_BACKGROUND_BLOCK0 && trackTemp[i] != Enums.DEFAULT_BACKGROUND_BLOCK1)
                     {
                         var blockPositionIn2d = AiUtil.Get2DCoordinates(i);        
                         if(trackValidityChecker.TryFindPlace((int) blockPositionIn2d.x, (int) blockPositionIn2d.y))
@@ -486,7 +486,7 @@ public class TrackManager : MonoBehaviour {
                 }
                 else
                 {
-                    GameObject tempTrackPiece = Instantiate(decorationBlocks[GameManager.Track[i] ], new Vector3(0, 0, 0.6f), trackRotation) as GameObject;
+                    GameObject tempTrackPiece = Instantiate(decorationBlocks[GameManager.Track[i] ], new Vector3(0, 0, 0.6f), trackRotation);
                     tempTrackPiece.transform.SetParent(GameObject.Find("Track").transform);
                     tempTrackPiece.GetComponent<RectTransform>().localScale = new Vector3(0.6f, 0.6f, 0.6f);
                 }
@@ -523,7 +523,7 @@ public class TrackManager : MonoBehaviour {
         for (int i = 0; i < GameManager.Track.Length; i++)
         {
             // Begin -> downwards, width: 14 - length of grid up
-            if (GameManager.Track[i] != 0 && GameManager.Track[i] != 18 && GameManager.Track_Block_Type[i] != 2)
+            if (GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK0 && GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK1 && GameManager.Track_Block_Type[i] != 2)
             {
                 if (i / 14 < trackstartY)
                 {
@@ -610,28 +610,28 @@ public class TrackManager : MonoBehaviour {
     /// </summary>
     Quaternion RotationToQuaternion(int paramRotate)
     {
-        Quaternion temp;
-        temp = new Quaternion();
+        Quaternion rotation;
+        rotation = new Quaternion();
             if (paramRotate == 0)
             {
-                temp = new Quaternion(0, 0, 0, 1);
+                rotation = new Quaternion(0, 0, 0, 1);
             }
             else if (paramRotate == 1)
             {
-                temp = new Quaternion(0, 0, 1, 1);
+                rotation = new Quaternion(0, 0, 1, 1);
             }
             else if (paramRotate == 2)
             {
-                temp = new Quaternion(0, 0, 1, 0);
+                rotation = new Quaternion(0, 0, 1, 0);
             }
             else if (paramRotate == 3)
             {
-                temp = new Quaternion(0, 0, 1, -1);
+                rotation = new Quaternion(0, 0, 1, -1);
             }
         else if (paramRotate > 3)
             {
-                temp = new Quaternion(0, 0, 0, 1);
+                rotation = new Quaternion(0, 0, 0, 1);
             }
-        return temp;
+        return rotation;
         }
 }
