@@ -1172,7 +1172,7 @@ public class PlayerControl : MonoBehaviour
 				// cap, then normalises by the speedometer maximum. Example: drift speed 30,
 				// current speed 8 of 10, meter max 40 gives 30*0.8/40 = 0.6, plus MinRPM, clamped
 				// to 1.
-				RPM = (carCurrentDriftSpeed * ((float) carCurrentSpeed / (float) DEF_NORMAL_SPEED)) / MaxSpeedMeterValue;
+				RPM = (carCurrentDriftSpeed * (carCurrentSpeed / DEF_NORMAL_SPEED)) / MaxSpeedMeterValue;
 				RPM += MinRPM;
 				if (RPM >= 1f)
 				{
