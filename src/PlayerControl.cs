@@ -311,14 +311,14 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (GameManager.debugMode)
 		{
-			GUI.Box(new Rect(0, 0, 200, MAX_VELOCITYPOINT_DISTANCE), "ForceSpeed: " + ForceSpeed.ToString("F2"));
-			GUI.Box(new Rect(0, 100, 200, MAX_VELOCITYPOINT_DISTANCE), "carCurrentSpeed: " + carCurrentSpeed.ToString("F2"));
-			GUI.Box(new Rect(0, 150, 200, MAX_VELOCITYPOINT_DISTANCE), "Accel: " + acceleration_speed.ToString());
-			GUI.Box(new Rect(0, 200, 200, MAX_VELOCITYPOINT_DISTANCE), "MaxSpeed: " + DEF_NORMAL_SPEED.ToString());
-			GUI.Box(new Rect(0, 250, 200, MAX_VELOCITYPOINT_DISTANCE), "TurnSpeed: " + carTurnSpeed.ToString());
-			GUI.Box(new Rect(0, 300, 200, MAX_VELOCITYPOINT_DISTANCE), "TurnSpeedMax: " + carTurnSpeedMax.ToString());
-			GUI.Box(new Rect(0, 350, 200, MAX_VELOCITYPOINT_DISTANCE), "Player position: " + CurrentPosition.ToString());
-			GUI.Box(new Rect(0, 400, 200, MAX_VELOCITYPOINT_DISTANCE), "rpm: " + RPM.ToString("F2"));
+			GUI.Box(new Rect(0, 0, 200, 50), "ForceSpeed: " + ForceSpeed.ToString("F2"));
+			GUI.Box(new Rect(0, 100, 200, 50), "carCurrentSpeed: " + carCurrentSpeed.ToString("F2"));
+			GUI.Box(new Rect(0, 150, 200, 50), "Accel: " + acceleration_speed.ToString());
+			GUI.Box(new Rect(0, 200, 200, 50), "MaxSpeed: " + DEF_NORMAL_SPEED.ToString());
+			GUI.Box(new Rect(0, 250, 200, 50), "TurnSpeed: " + carTurnSpeed.ToString());
+			GUI.Box(new Rect(0, 300, 200, 50), "TurnSpeedMax: " + carTurnSpeedMax.ToString());
+			GUI.Box(new Rect(0, 350, 200, 50), "Player position: " + CurrentPosition.ToString());
+			GUI.Box(new Rect(0, 400, 200, 50), "rpm: " + RPM.ToString("F2"));
 			GUI.Box(new Rect(Screen.width - 200, 200, 200, 50), "CarCurrentDriftSpeed: " + carCurrentDriftSpeed.ToString("F2"));
 			GUI.Box(new Rect(200, 0, 200, 50), "carState: " + _carSurface.Surface.ToString());
 			GUI.Box(new Rect(400, 0, 200, 50), "carStateAction: " + _carSurface.SurfaceAction.ToString());
