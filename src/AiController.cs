@@ -1,4 +1,5 @@
 using UnityEngine;
+using RaceCentral;
 
 public class AiController : MonoBehaviour {
 
@@ -50,7 +51,7 @@ public class AiController : MonoBehaviour {
 	void Update () {
 		// Checkpoint distance is written to this car's high-score slot only once the race runs and
 		// at least one second has passed since PlayerControl's last position update.
-		if(GameManager.isRaceStart && !RaceFinished && (PlayerControl.lastUpdatePositionTime + 1.0f) < Time.time)
+		if(GameManager.isRaceStart && !RaceFinished && (PlayerControl.lastUpdatePositionTime + Enums.POSITIONUPDATERATE) < Time.time)
 		{
 			GameManager.RaceHighScore[highscorelistNum].CheckpointDistance = CheckDistanceNextCheckPoint(carTransform.position, TargetCheckpoint);
 		}
@@ -88,13 +89,13 @@ public class AiController : MonoBehaviour {
 				// The body rises while airTimer is under half of jumpTime and sinks after that;
 				// e.g. with jumpTime 0.4375 the offset added per step goes from about +0.26 at
 				// take-off to 0 at 0.219 s.
-				carBodyTrans.localPosition = new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (((jumpTime/2) - (airTimer))*1.2f) );
+				carBodyTrans.localPosition = new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (((jumpTime/2) - (airTimer))*Enums.JUMPHEIGHT) );
 
 				// In the second half of the jump the body also pitches forward 1.2 degrees each
 				// physics step, until stopJump restores the default rotation.
 				if((jumpTime/2) - airTimer < 0 )
 				{
-					carBodyTrans.Rotate(Vector3.right * 1.2f);
+					carBodyTrans.Rotate(Vector3.right * Enums.JUMPROTATESPEED);
 				}
 			}
 		}
@@ -206,8 +207,8 @@ public class AiController : MonoBehaviour {
 		isPlayingDriftEffects = paramValue;
 		if(isPlayingDriftEffects)
 		{
-			TyreSmokeRight.emissionRate = 15f;
-			TyreSmokeLeft.emissionRate = 15f;
+			TyreSmokeRight.emissionRate = Enums.AI_TYRE_SMOKE_EMISSIONRATE;
+			TyreSmokeLeft.emissionRate = Enums.AI_TYRE_SMOKE_EMISSIONRATE;
 		}
 		else
 		{
@@ -429,7 +430,7 @@ public class AiController : MonoBehaviour {
 			// The chassis leans up to a quaternion y of about 0.07, 1.2 degrees per step.
 			if(carBodyChassisTrans.localRotation.y <= 0.07f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.up * 1.2f);
+				carBodyChassisTrans.Rotate(Vector3.up * Enums.TURNROTATESPEED);
 			}
 		}
 	}
@@ -474,7 +475,7 @@ public class AiController : MonoBehaviour {
 			}
 			if(carBodyChassisTrans.localRotation.y >= -0.07f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.down * 1.2f);
+				carBodyChassisTrans.Rotate(Vector3.down * Enums.TURNROTATESPEED);
 			}
 		}
 	}
@@ -510,7 +511,7 @@ public class AiController : MonoBehaviour {
 			// inside ±0.01, so it cannot swing past centre.
 			if(carBodyChassisTrans.localRotation.y < -0.01f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.up * 1.2f);
+				carBodyChassisTrans.Rotate(Vector3.up * Enums.TURNROTATESPEED);
 				if(carBodyChassisTrans.localRotation.y < -0.01f == false)
 				{
 					carBodyChassisTrans.localRotation = carBodyDefaultRotate;
@@ -518,7 +519,7 @@ public class AiController : MonoBehaviour {
 			}
 			else if(carBodyChassisTrans.localRotation.y > 0.01f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.down *1.2f);
+				carBodyChassisTrans.Rotate(Vector3.down *Enums.TURNROTATESPEED);
 				if(carBodyChassisTrans.localRotation.y > 0.01f == false)
 				{
 					carBodyChassisTrans.localRotation = carBodyDefaultRotate;
@@ -565,7 +566,7 @@ public class AiController : MonoBehaviour {
 		
 		// Trim jumps are shorter: with carCurrentDriftSpeed 35 this gives 0.175 s, against 0.4375
 		// s from calculateJumpTime.
-		returnTimer = (carCurrentDriftSpeed/100) / 2 ;
+		returnTimer = (carCurrentDriftSpeed/Enums.JUMPTIMEDIVTRIM) / 2 ;
 		
 		return returnTimer;
 	}
@@ -574,7 +575,7 @@ public class AiController : MonoBehaviour {
 	{
 		float returnTimer;
 		
-		returnTimer = carCurrentDriftSpeed/80;
+		returnTimer = carCurrentDriftSpeed/Enums.JUMPTIMEDIV;
 		
 		return returnTimer;
 	}
@@ -636,9 +637,9 @@ public class AiController : MonoBehaviour {
 			{
 				// The rate is written only when it changes, so it is not reassigned every physics
 				// step.
-				if(SandEffect.emissionRate != 5f)
+				if(SandEffect.emissionRate != Enums.AI_SAND_SMOKE_EMISSIONRATE)
 				{
-					SandEffect.emissionRate = 5f;
+					SandEffect.emissionRate = Enums.AI_SAND_SMOKE_EMISSIONRATE;
 				}
 			}
 		}
@@ -678,9 +679,9 @@ public class AiController : MonoBehaviour {
 		{
 			if(!GameManager.isRaceFinish && GameManager.isRaceStart)
 			{
-				if(GrassEffect.emissionRate != 5f)
+				if(GrassEffect.emissionRate != Enums.AI_GRASS_SMOKE_EMISSIONRATE)
 				{
-					GrassEffect.emissionRate = 5f;
+					GrassEffect.emissionRate = Enums.AI_GRASS_SMOKE_EMISSIONRATE;
 				}
 			}
 		}
