@@ -240,7 +240,7 @@ public class PlayerControl : MonoBehaviour
 		{
 			// Positions are recalculated at most once per second. lastUpdatePositionTime is
 			// static, so every instance shares this throttle.
-			if(lastUpdatePositionTime + 1 < Time.time)
+			if(lastUpdatePositionTime + POSITIONUPDATERATE < Time.time)
 			{
 				// The stored distance must be refreshed before CheckCurrentPosition, which
 				// compares it with the other entries.
@@ -298,10 +298,10 @@ public class PlayerControl : MonoBehaviour
 				// with the pitch applied only on the way down. Example: jumpTime 0.8 rises for 0.4
 				// s.
 				carBodyTrans.localPosition =
-					new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (jumpTime / 2 - airTimer) * 1.2f);
+					new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (jumpTime / 2 - airTimer) * JUMPHEIGHT);
 				if ((jumpTime / 2 - airTimer) < 0)
 				{
-					carBodyTrans.Rotate(Vector3.right * 1.2f);
+					carBodyTrans.Rotate(Vector3.right * JUMPROTATESPEED);
 				}
 			}
 		}
@@ -426,8 +426,8 @@ public class PlayerControl : MonoBehaviour
 		if (isPlayingDriftEffects)
 		{
 			if (!GameManager.isRaceFinish && GameManager.isRaceStart) {
-				TyreSmokeRight.emissionRate = 30;
-				TyreSmokeLeft.emissionRate = 30;
+				TyreSmokeRight.emissionRate = TYRE_SMOKE_EMISSIONRATE;
+				TyreSmokeLeft.emissionRate = TYRE_SMOKE_EMISSIONRATE;
 			}
 		}
 		else
@@ -801,7 +801,7 @@ public class PlayerControl : MonoBehaviour
 	private float calculateJumpTime()
 	{
 		// Jump duration grows with physics speed. Example: a speed of 40 gives a 0.5 s jump.
-		float value = carCurrentDriftSpeed / 80;
+		float value = carCurrentDriftSpeed / JUMPTIMEDIV;
 		return value;
 	}
 
@@ -872,9 +872,9 @@ public class PlayerControl : MonoBehaviour
 		{
 			if (!GameManager.isRaceFinish && GameManager.isRaceStart)
 			{
-				if (SandEffect.emissionRate != 10)
+				if (SandEffect.emissionRate != SAND_SMOKE_EMISSIONRATE)
 				{
-					SandEffect.emissionRate = 10;
+					SandEffect.emissionRate = SAND_SMOKE_EMISSIONRATE;
 				}
 
 				OffRoadShakeEffect(_carSurface.Surface);
@@ -946,9 +946,9 @@ public class PlayerControl : MonoBehaviour
 		{
 			if (!GameManager.isRaceFinish && GameManager.isRaceStart)
 			{
-				if (GrassEffect.emissionRate != 10)
+				if (GrassEffect.emissionRate != GRASS_SMOKE_EMISSIONRATE)
 				{
-					GrassEffect.emissionRate = 10;
+					GrassEffect.emissionRate = GRASS_SMOKE_EMISSIONRATE;
 				}
 
 				OffRoadShakeEffect(_carSurface.Surface);
@@ -1148,11 +1148,11 @@ public class PlayerControl : MonoBehaviour
 		if (carRigidbody.velocity.magnitude > MAX_VELOCITYPOINT_DISTANCE)
 		{
 			velocityVector3 = carTransform.position + (Vector3) carRigidbody.velocity /
-				((carRigidbody.velocity.magnitude / MAX_VELOCITYPOINT_DISTANCE) * 1.5f);
+				((carRigidbody.velocity.magnitude / MAX_VELOCITYPOINT_DISTANCE) * VELOCITY_POINT_DISTANCE);
 		}
 		else
 		{
-			velocityVector3 = carTransform.position + (Vector3) carRigidbody.velocity / 1.5f;
+			velocityVector3 = carTransform.position + (Vector3) carRigidbody.velocity / VELOCITY_POINT_DISTANCE;
 		}
 
 		velocitypointTrans.position = velocityVector3;
