@@ -1,4 +1,5 @@
 using UnityEngine;
+using RaceCentral;
 
 public class WheelpileControl : MonoBehaviour {
 
@@ -33,7 +34,7 @@ public class WheelpileControl : MonoBehaviour {
             airTimer = Time.time - airStartTime;
             // The z step changes sign halfway through the jump: while airTimer < jumpTime/2 the
             // pile moves one way, then it reverses, giving an up-and-down arc.
-            WheelPileTrans.position = new Vector3(WheelPileTrans.position.x,WheelPileTrans.position.y, WheelPileTrans.position.z - (jumpTime/2 - airTimer) * 0.6f );
+            WheelPileTrans.position = new Vector3(WheelPileTrans.position.x,WheelPileTrans.position.y, WheelPileTrans.position.z - (jumpTime/2 - airTimer) * Enums.WHEELPILE_JUMPHEIGHT );
             WheelPileTrans.Rotate(RotateDirection);
         
         }else if(IsDrop){
@@ -51,7 +52,7 @@ public class WheelpileControl : MonoBehaviour {
             // steps and then stops.
             WheelPileTrans.localRotation = new Quaternion(WheelPileTrans.localRotation.x - 0.01f, WheelPileTrans.localRotation.y + 0.01f, WheelPileTrans.localRotation.z - 0.01f , WheelPileTrans.localRotation.w + 0.01f);
             
-            if(targetCounter >= 25){
+            if(targetCounter >= Enums.WHEELPILE_ROLLINGCOUNTER){
                 isRollingGround = false;
             }
         }
@@ -73,7 +74,7 @@ public class WheelpileControl : MonoBehaviour {
         airStartTime = Time.time;
         isOnAir = true;
         
-        RotateDirection = new Vector3(Random.Range(-8.0f, 8.0f), Random.Range(-8.0f, 8.0f),0);
+        RotateDirection = new Vector3(Random.Range(-Enums.WHEELPILE_ROTATESPEED, Enums.WHEELPILE_ROTATESPEED), Random.Range(-Enums.WHEELPILE_ROTATESPEED, Enums.WHEELPILE_ROTATESPEED),0);
         jumpTime = calculateJumpTime(paramForce);
         // stopJump is called by name through Invoke, so renaming that method breaks landing
         // without any compile error.
