@@ -208,10 +208,10 @@ public class GameManager : MonoBehaviour
 
 	public static CarData selectedCar = new CarData();
 
-	public static int[] Track = new int[14 * 14];
-    public static int[] Track_rotates = new int[14 * 14];
-    public static int[] Track_Block_Type = new int[14 * 14];
-    public static int[] Track_Block_Special = new int[14 * 14];
+	public static int[] Track = new int[TRACK_SIZE_MAX];
+    public static int[] Track_rotates = new int[TRACK_SIZE_MAX];
+    public static int[] Track_Block_Type = new int[TRACK_SIZE_MAX];
+    public static int[] Track_Block_Special = new int[TRACK_SIZE_MAX];
 
 	public static float selectedTrackTargetTime;
 

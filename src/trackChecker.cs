@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using RaceCentral;
 
 /// <summary>
 /// Collects the blocks TrackManager builds and checks that they form a closed track from the
@@ -17,7 +18,7 @@ public class trackChecker : MonoBehaviour {
 	/// </summary>
 	public bool TryFindPlace(int x, int y)
 	{
-		return !cells.ContainsKey(AiUtil.Get1DCoordinate(x, y, 14));
+		return !cells.ContainsKey(AiUtil.Get1DCoordinate(x, y, Enums.TRACK_WIDTH_CELLS_MAX));
 	}
 
 	public void AddPiece(GameObject piece, int x, int y, int blockNum, int rotation, int blockType, int[] blockSize)
@@ -36,11 +37,11 @@ public class trackChecker : MonoBehaviour {
 		}
 
 		// The spawned grid starts two cells before the first track column and row.
-		int startX = 14, startY = 14;
+		int startX = Enums.TRACK_WIDTH_CELLS_MAX, startY = Enums.TRACK_WIDTH_CELLS_MAX;
 		foreach (int cell in cells.Keys)
 		{
-			startX = Mathf.Min(startX, cell % 14);
-			startY = Mathf.Min(startY, cell / 14);
+			startX = Mathf.Min(startX, cell % Enums.TRACK_WIDTH_CELLS_MAX);
+			startY = Mathf.Min(startY, cell / Enums.TRACK_WIDTH_CELLS_MAX);
 		}
 		Vector2 offset = new Vector2(Mathf.Max(startX - 2, 0), Mathf.Max(startY - 2, 0));
 
