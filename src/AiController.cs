@@ -562,22 +562,14 @@ public class AiController : MonoBehaviour {
 	}
 	float calculateJumpTimeTrim()
 	{
-		float returnTimer;
-		
 		// Trim jumps are shorter: with carCurrentDriftSpeed 35 this gives 0.175 s, against 0.4375
 		// s from calculateJumpTime.
-		returnTimer = (carCurrentDriftSpeed/Enums.JUMPTIMEDIVTRIM) / 2 ;
-		
-		return returnTimer;
+		return (carCurrentDriftSpeed/Enums.JUMPTIMEDIVTRIM) / 2 ;
 	}
 	
 	float calculateJumpTime ()
 	{
-		float returnTimer;
-		
-		returnTimer = carCurrentDriftSpeed/Enums.JUMPTIMEDIV;
-		
-		return returnTimer;
+		return carCurrentDriftSpeed/Enums.JUMPTIMEDIV;
 	}
 	
 	void stopJump()

@@ -801,8 +801,7 @@ public class PlayerControl : MonoBehaviour
 	private float calculateJumpTime()
 	{
 		// Jump duration grows with physics speed. Example: a speed of 40 gives a 0.5 s jump.
-		float value = carCurrentDriftSpeed / JUMPTIMEDIV;
-		return value;
+		return carCurrentDriftSpeed / JUMPTIMEDIV;
 	}
 
 	/// <summary>

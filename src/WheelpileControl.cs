@@ -85,9 +85,7 @@ public class WheelpileControl : MonoBehaviour {
 
         // Jump length grows with impact speed: a hit at 48 units/s gives 48/80/0.6 = 1 second in
         // the air.
-        float calced = paramForce/80 / 0.6f;
-
-        return calced;
+        return paramForce/80 / 0.6f;
     }
 
     void stopJump(){
