@@ -43,7 +43,7 @@ public class GameManagerBackendHandler : MonoBehaviour {
 	/// online races to time attack; any other mode sends nothing. Only the car code is reported,
 	/// and the skin is always "Default".
 	/// </summary>
-	public void AddHighScore(string tempTrackNum, float bestLapTime, CarData paramCar, float paramTotal, List<float> paramLapTimes,
+	public void AddHighScore(string trackId, float bestLapTime, CarData paramCar, float paramTotal, List<float> paramLapTimes,
 											string paramCupId, string paramPoolId, SortBy sortBy) {
 
 		VehicleData carData = new VehicleData {
@@ -54,9 +54,9 @@ public class GameManagerBackendHandler : MonoBehaviour {
 		if (GameManager.LogIn) {
 
 			if (GameManager.isCup) {
-				RaceCentralClient.HighscoreApi.SendCupScore(tempTrackNum, paramLapTimes,	carData, paramCupId, paramPoolId, UpdateCupScoreCallback, 10, sortBy);
+				RaceCentralClient.HighscoreApi.SendCupScore(trackId, paramLapTimes,	carData, paramCupId, paramPoolId, UpdateCupScoreCallback, 10, sortBy);
 			}	else if (GameManager.isOnline){
-				RaceCentralClient.HighscoreApi.SendTimeAttackScore(tempTrackNum, paramLapTimes,	carData,		UpdateTimeAttackScoreCallback, 10, sortBy);
+				RaceCentralClient.HighscoreApi.SendTimeAttackScore(trackId, paramLapTimes,	carData,		UpdateTimeAttackScoreCallback, 10, sortBy);
 			}
 		}
 	}
@@ -405,18 +405,18 @@ public class GameManagerBackendHandler : MonoBehaviour {
 			OnlineTrackHandler.NumOfTracks = response.Data.Count;
 
 			if (response.Success) {					
-				List<MapPreview> tempMapPreview = response.Data;
+				List<MapPreview> mapPreviews = response.Data;
 
 				for (int i=0; i<response.Data.Count; i++) {
-						OnlineTrackHandler.OnlineTracksBlocks[i] = tempMapPreview[i].MapData.BlockCharacters;
-						OnlineTrackHandler.OnlineTracksRotations[i] = tempMapPreview[i].MapData.RotationCharacters;
-						OnlineTrackHandler.OnlineTracksTypes[i] = tempMapPreview[i].MapData.TypeCharacters;
-						OnlineTrackHandler.OnlineTracksIDs[i] = tempMapPreview[i].MapData.MapId;
-						OnlineTrackHandler.OnlineTracksTargetTimes[i] = tempMapPreview[i].MapData.TargetTime;
+						OnlineTrackHandler.OnlineTracksBlocks[i] = mapPreviews[i].MapData.BlockCharacters;
+						OnlineTrackHandler.OnlineTracksRotations[i] = mapPreviews[i].MapData.RotationCharacters;
+						OnlineTrackHandler.OnlineTracksTypes[i] = mapPreviews[i].MapData.TypeCharacters;
+						OnlineTrackHandler.OnlineTracksIDs[i] = mapPreviews[i].MapData.MapId;
+						OnlineTrackHandler.OnlineTracksTargetTimes[i] = mapPreviews[i].MapData.TargetTime;
 
-						OnlineTrackHandler.OnlineTracksRatings[i] = tempMapPreview[i].MapRating.Score;
+						OnlineTrackHandler.OnlineTracksRatings[i] = mapPreviews[i].MapRating.Score;
 
-						OnlineTrackHandler.OnlineTracksTiers[i] = tempMapPreview[i].PlayerTier;
+						OnlineTrackHandler.OnlineTracksTiers[i] = mapPreviews[i].PlayerTier;
 
 				}
 			}
@@ -444,19 +444,19 @@ public class GameManagerBackendHandler : MonoBehaviour {
 
         if (response.Success) {
             GameManager.instance.NewsFeeds.Clear();
-            string tempResult = "NewsData:";
+            string newsSummary = "NewsData:";
 
 
             for (int i = 0; i < response.Data.Count; i++) {
-                MailPreview tempMail = response.Data[i];
-                tempResult += "\n Title: " + tempMail.Title;
-                tempResult += "\n Type: " + tempMail.MailPreviewType.ToString();
-                tempResult += "\n Date: " + tempMail.SendDate.ToString();                
+                MailPreview mail = response.Data[i];
+                newsSummary += "\n Title: " + mail.Title;
+                newsSummary += "\n Type: " + mail.MailPreviewType.ToString();
+                newsSummary += "\n Date: " + mail.SendDate.ToString();                
 
-                GameManager.instance.NewsFeeds.Add(tempMail);
+                GameManager.instance.NewsFeeds.Add(mail);
 
-                if (tempMail.MailPreviewType == MailPreviewType.CupResult) {
-                    RaceCentralClient.MailBoxApi.GetCupResult(tempMail.Id, CupResultCallback);
+                if (mail.MailPreviewType == MailPreviewType.CupResult) {
+                    RaceCentralClient.MailBoxApi.GetCupResult(mail.Id, CupResultCallback);
                 }
             }
 
