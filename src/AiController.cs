@@ -699,33 +699,33 @@ public class AiController : MonoBehaviour {
 		// Later wheels can override earlier ones: trim overrides sand and road, gravel overrides
 		// everything but grass, and grass overrides all; sand counts only if nothing set a value
 		// before it.
-		int tempReturntype = 0;
+		int groundType = 0;
 		
 		for(int i = 0; i < carPlaceGround.Length; i++)
 		{
-			if(carPlaceGround[i] == 0 && tempReturntype == 0)
+			if(carPlaceGround[i] == 0 && groundType == 0)
 			{
-				tempReturntype = 0; //Road
+				groundType = 0; //Road
 			}
-			else if(carPlaceGround[i] == 2 && tempReturntype == 0)
+			else if(carPlaceGround[i] == 2 && groundType == 0)
 			{
-				tempReturntype = 2; //Sand
+				groundType = 2; //Sand
 			}
 			else if(carPlaceGround[i] == 3)
 			{
-				tempReturntype = 3; //Trim
+				groundType = 3; //Trim
 			}
-			else if(carPlaceGround[i] == 1 && tempReturntype != 4)
+			else if(carPlaceGround[i] == 1 && groundType != 4)
 			{
-				tempReturntype = 1; //Gravel
+				groundType = 1; //Gravel
 			}
 			else if(carPlaceGround[i] == 4)
 			{
-				tempReturntype = 4; //grass
+				groundType = 4; //grass
 			}
 		}
 		
-		return  tempReturntype;
+		return  groundType;
 	}
 	
 	///<summary> Return car place ground in the array. Right Left Front Back Wheel</summary>
