@@ -21,30 +21,30 @@ public class CarOffroadChecker : MonoBehaviour {
 		// in place.
 		if(!PlaceGround.Equals(coll.tag))
 		{
-			if(coll.tag.Equals(Enums.RoadTags[0]) )
+			if(coll.tag.Equals(Enums.RoadTags[Enums.ASPHALT]) )
 			{
-				PlaceGroundNum =0;
-				PlaceGround = Enums.RoadTags [0];
+				PlaceGroundNum =Enums.ASPHALT;
+				PlaceGround = Enums.RoadTags [Enums.ASPHALT];
 			}
-			else if(coll.tag.Equals(Enums.RoadTags[2]) )
+			else if(coll.tag.Equals(Enums.RoadTags[Enums.TRIM]) )
 			{
-				PlaceGroundNum =2;
-				PlaceGround = Enums.RoadTags[2];
+				PlaceGroundNum =Enums.TRIM;
+				PlaceGround = Enums.RoadTags[Enums.TRIM];
 			}
-			else if(coll.tag.Equals(Enums.RoadTags[3]) )
+			else if(coll.tag.Equals(Enums.RoadTags[Enums.SAND]) )
 			{
-				PlaceGroundNum =3;
-				PlaceGround = Enums.RoadTags[3];
+				PlaceGroundNum =Enums.SAND;
+				PlaceGround = Enums.RoadTags[Enums.SAND];
 			}
-			else if(coll.tag.Equals(Enums.RoadTags[1]) )
+			else if(coll.tag.Equals(Enums.RoadTags[Enums.GRAVEL]) )
 			{
-				PlaceGroundNum =1;
-				PlaceGround = Enums.RoadTags[1];
+				PlaceGroundNum =Enums.GRAVEL;
+				PlaceGround = Enums.RoadTags[Enums.GRAVEL];
 			}
-			else if(coll.tag.Equals(Enums.RoadTags[4]) )
+			else if(coll.tag.Equals(Enums.RoadTags[Enums.GRASS]) )
 			{
-				PlaceGroundNum =4;
-				PlaceGround = Enums.RoadTags[4];
+				PlaceGroundNum =Enums.GRASS;
+				PlaceGround = Enums.RoadTags[Enums.GRASS];
 			}
 
 		}
