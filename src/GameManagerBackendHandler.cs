@@ -119,7 +119,7 @@ public class GameManagerBackendHandler : MonoBehaviour {
 
 		if (RaceCentralClient.IsLoggedIn) {
 			if(!OnlineTrackHandler.instance.isFoundOnlineTracks()){
-				RaceCentralClient.MapPreviewApi.GetRandom(5, GetSingleRaceTracksCallback);
+				RaceCentralClient.MapPreviewApi.GetRandom(ONLINETRACKSNUM, GetSingleRaceTracksCallback);
 			}
 		} else {
 			Debug.LogError("Fail Get Tracks. No Connection.");
