@@ -859,19 +859,19 @@ public class GameManager : MonoBehaviour
 		case "#0:00.00":
 			// 83.4567 gives "1:23.456"; this format gives three decimal places even though its
 			// name shows two.
-			return string.Format ("{0:#0}:{1:00}.{2:000}", Mathf.FloorToInt (toConvert / 60F), Mathf.FloorToInt (toConvert) % 60, Mathf.FloorToInt (toConvert * 1000F % 1000));
+			return string.Format ("{0:#0}:{1:00}.{2:000}", Mathf.FloorToInt (toConvert / MINUTE_IN_SECONDS), Mathf.FloorToInt (toConvert) % 60, Mathf.FloorToInt (toConvert * 1000F % 1000));
 		case "0:00.00":
-			return string.Format ("{0:#0}:{1:00}.{2:00}", Mathf.Floor (toConvert / 60F), Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
+			return string.Format ("{0:#0}:{1:00}.{2:00}", Mathf.Floor (toConvert / MINUTE_IN_SECONDS), Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
 		case "00'00":
 			// Drops whole minutes: 83.456 gives "23'456".
 			return string.Format ("{0:00}'{1:000}", Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 1000F % 1000));
 		case "00'00'00":
-			return string.Format ("{0:#0}'{1:00}'{2:000}", Mathf.FloorToInt (toConvert / 60F), Mathf.FloorToInt (toConvert) % 60, Mathf.FloorToInt (toConvert * 1000F % 1000));
+			return string.Format ("{0:#0}'{1:00}'{2:000}", Mathf.FloorToInt (toConvert / MINUTE_IN_SECONDS), Mathf.FloorToInt (toConvert) % 60, Mathf.FloorToInt (toConvert * 1000F % 1000));
 		case "split":
 			// Uses hundredths: 23.45 gives "23.45".
 			return string.Format ("{0:0}.{1:00}", Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
 		default:
-			return string.Format ("{0:#0}:{1:00}.{2:00}", Mathf.Floor (toConvert / 60F), Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
+			return string.Format ("{0:#0}:{1:00}.{2:00}", Mathf.Floor (toConvert / MINUTE_IN_SECONDS), Mathf.Floor (toConvert) % 60, Mathf.Floor (toConvert * 100F % 100));
 
 
 		}
