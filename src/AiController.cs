@@ -1,4 +1,5 @@
 using UnityEngine;
+using RaceCentral;
 
 public class AiController : MonoBehaviour {
 
@@ -50,7 +51,7 @@ public class AiController : MonoBehaviour {
 	void Update () {
 		// Checkpoint distance is written to this car's high-score slot only once the race runs and
 		// at least one second has passed since PlayerControl's last position update.
-		if(GameManager.isRaceStart && !RaceFinished && (PlayerControl.lastUpdatePositionTime + 1.0f) < Time.time)
+		if(GameManager.isRaceStart && !RaceFinished && (PlayerControl.lastUpdatePositionTime + Enums.POSITIONUPDATERATE) < Time.time)
 		{
 			GameManager.RaceHighScore[highscorelistNum].CheckpointDistance = CheckDistanceNextCheckPoint(carTransform.position, TargetCheckpoint);
 		}
@@ -88,13 +89,13 @@ public class AiController : MonoBehaviour {
 				// The body rises while airTimer is under half of jumpTime and sinks after that;
 				// e.g. with jumpTime 0.4375 the offset added per step goes from about +0.26 at
 				// take-off to 0 at 0.219 s.
-				carBodyTrans.localPosition = new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (((jumpTime/2) - (airTimer))*1.2f) );
+				carBodyTrans.localPosition = new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (((jumpTime/2) - (airTimer))*Enums.JUMPHEIGHT) );
 
 				// In the second half of the jump the body also pitches forward 1.2 degrees each
 				// physics step, until stopJump restores the default rotation.
 				if((jumpTime/2) - airTimer < 0 )
 				{
-					carBodyTrans.Rotate(Vector3.right * 1.2f);
+					carBodyTrans.Rotate(Vector3.right * Enums.JUMPROTATESPEED);
 				}
 			}
 		}
@@ -206,8 +207,8 @@ public class AiController : MonoBehaviour {
 		isPlayingDriftEffects = paramValue;
 		if(isPlayingDriftEffects)
 		{
-			TyreSmokeRight.emissionRate = 15f;
-			TyreSmokeLeft.emissionRate = 15f;
+			TyreSmokeRight.emissionRate = Enums.AI_TYRE_SMOKE_EMISSIONRATE;
+			TyreSmokeLeft.emissionRate = Enums.AI_TYRE_SMOKE_EMISSIONRATE;
 		}
 		else
 		{
@@ -429,7 +430,7 @@ public class AiController : MonoBehaviour {
 			// The chassis leans up to a quaternion y of about 0.07, 1.2 degrees per step.
 			if(carBodyChassisTrans.localRotation.y <= 0.07f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.up * 1.2f);
+				carBodyChassisTrans.Rotate(Vector3.up * Enums.TURNROTATESPEED);
 			}
 		}
 	}
@@ -474,7 +475,7 @@ public class AiController : MonoBehaviour {
 			}
 			if(carBodyChassisTrans.localRotation.y >= -0.07f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.down * 1.2f);
+				carBodyChassisTrans.Rotate(Vector3.down * Enums.TURNROTATESPEED);
 			}
 		}
 	}
@@ -510,7 +511,7 @@ public class AiController : MonoBehaviour {
 			// inside ±0.01, so it cannot swing past centre.
 			if(carBodyChassisTrans.localRotation.y < -0.01f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.up * 1.2f);
+				carBodyChassisTrans.Rotate(Vector3.up * Enums.TURNROTATESPEED);
 				if(carBodyChassisTrans.localRotation.y < -0.01f == false)
 				{
 					carBodyChassisTrans.localRotation = carBodyDefaultRotate;
@@ -518,7 +519,7 @@ public class AiController : MonoBehaviour {
 			}
 			else if(carBodyChassisTrans.localRotation.y > 0.01f)
 			{
-				carBodyChassisTrans.Rotate(Vector3.down *1.2f);
+				carBodyChassisTrans.Rotate(Vector3.down *Enums.TURNROTATESPEED);
 				if(carBodyChassisTrans.localRotation.y > 0.01f == false)
 				{
 					carBodyChassisTrans.localRotation = carBodyDefaultRotate;
@@ -561,22 +562,14 @@ public class AiController : MonoBehaviour {
 	}
 	float calculateJumpTimeTrim()
 	{
-		float returnTimer;
-		
 		// Trim jumps are shorter: with carCurrentDriftSpeed 35 this gives 0.175 s, against 0.4375
 		// s from calculateJumpTime.
-		returnTimer = (carCurrentDriftSpeed/100) / 2 ;
-		
-		return returnTimer;
+		return (carCurrentDriftSpeed/Enums.JUMPTIMEDIVTRIM) / 2 ;
 	}
 	
 	float calculateJumpTime ()
 	{
-		float returnTimer;
-		
-		returnTimer = carCurrentDriftSpeed/80;
-		
-		return returnTimer;
+		return carCurrentDriftSpeed/Enums.JUMPTIMEDIV;
 	}
 	
 	void stopJump()
@@ -636,9 +629,9 @@ public class AiController : MonoBehaviour {
 			{
 				// The rate is written only when it changes, so it is not reassigned every physics
 				// step.
-				if(SandEffect.emissionRate != 5f)
+				if(SandEffect.emissionRate != Enums.AI_SAND_SMOKE_EMISSIONRATE)
 				{
-					SandEffect.emissionRate = 5f;
+					SandEffect.emissionRate = Enums.AI_SAND_SMOKE_EMISSIONRATE;
 				}
 			}
 		}
@@ -678,9 +671,9 @@ public class AiController : MonoBehaviour {
 		{
 			if(!GameManager.isRaceFinish && GameManager.isRaceStart)
 			{
-				if(GrassEffect.emissionRate != 5f)
+				if(GrassEffect.emissionRate != Enums.AI_GRASS_SMOKE_EMISSIONRATE)
 				{
-					GrassEffect.emissionRate = 5f;
+					GrassEffect.emissionRate = Enums.AI_GRASS_SMOKE_EMISSIONRATE;
 				}
 			}
 		}
@@ -706,33 +699,33 @@ public class AiController : MonoBehaviour {
 		// Later wheels can override earlier ones: trim overrides sand and road, gravel overrides
 		// everything but grass, and grass overrides all; sand counts only if nothing set a value
 		// before it.
-		int tempReturntype = 0;
+		int groundType = 0;
 		
 		for(int i = 0; i < carPlaceGround.Length; i++)
 		{
-			if(carPlaceGround[i] == 0 && tempReturntype == 0)
+			if(carPlaceGround[i] == 0 && groundType == 0)
 			{
-				tempReturntype = 0; //Road
+				groundType = 0; //Road
 			}
-			else if(carPlaceGround[i] == 2 && tempReturntype == 0)
+			else if(carPlaceGround[i] == 2 && groundType == 0)
 			{
-				tempReturntype = 2; //Sand
+				groundType = 2; //Sand
 			}
 			else if(carPlaceGround[i] == 3)
 			{
-				tempReturntype = 3; //Trim
+				groundType = 3; //Trim
 			}
-			else if(carPlaceGround[i] == 1 && tempReturntype != 4)
+			else if(carPlaceGround[i] == 1 && groundType != 4)
 			{
-				tempReturntype = 1; //Gravel
+				groundType = 1; //Gravel
 			}
 			else if(carPlaceGround[i] == 4)
 			{
-				tempReturntype = 4; //grass
+				groundType = 4; //grass
 			}
 		}
 		
-		return  tempReturntype;
+		return  groundType;
 	}
 	
 	///<summary> Return car place ground in the array. Right Left Front Back Wheel</summary>

@@ -240,7 +240,7 @@ public class PlayerControl : MonoBehaviour
 		{
 			// Positions are recalculated at most once per second. lastUpdatePositionTime is
 			// static, so every instance shares this throttle.
-			if(lastUpdatePositionTime + 1 < Time.time)
+			if(lastUpdatePositionTime + POSITIONUPDATERATE < Time.time)
 			{
 				// The stored distance must be refreshed before CheckCurrentPosition, which
 				// compares it with the other entries.
@@ -298,10 +298,10 @@ public class PlayerControl : MonoBehaviour
 				// with the pitch applied only on the way down. Example: jumpTime 0.8 rises for 0.4
 				// s.
 				carBodyTrans.localPosition =
-					new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (jumpTime / 2 - airTimer) * 1.2f);
+					new Vector3(carBodyDefaultPosition.x, carBodyDefaultPosition.y, carBodyTrans.localPosition.z + (jumpTime / 2 - airTimer) * JUMPHEIGHT);
 				if ((jumpTime / 2 - airTimer) < 0)
 				{
-					carBodyTrans.Rotate(Vector3.right * 1.2f);
+					carBodyTrans.Rotate(Vector3.right * JUMPROTATESPEED);
 				}
 			}
 		}
@@ -311,14 +311,14 @@ public class PlayerControl : MonoBehaviour
 	{
 		if (GameManager.debugMode)
 		{
-			GUI.Box(new Rect(0, 0, 200, MAX_VELOCITYPOINT_DISTANCE), "ForceSpeed: " + ForceSpeed.ToString("F2"));
-			GUI.Box(new Rect(0, 100, 200, MAX_VELOCITYPOINT_DISTANCE), "carCurrentSpeed: " + carCurrentSpeed.ToString("F2"));
-			GUI.Box(new Rect(0, 150, 200, MAX_VELOCITYPOINT_DISTANCE), "Accel: " + acceleration_speed.ToString());
-			GUI.Box(new Rect(0, 200, 200, MAX_VELOCITYPOINT_DISTANCE), "MaxSpeed: " + DEF_NORMAL_SPEED.ToString());
-			GUI.Box(new Rect(0, 250, 200, MAX_VELOCITYPOINT_DISTANCE), "TurnSpeed: " + carTurnSpeed.ToString());
-			GUI.Box(new Rect(0, 300, 200, MAX_VELOCITYPOINT_DISTANCE), "TurnSpeedMax: " + carTurnSpeedMax.ToString());
-			GUI.Box(new Rect(0, 350, 200, MAX_VELOCITYPOINT_DISTANCE), "Player position: " + CurrentPosition.ToString());
-			GUI.Box(new Rect(0, 400, 200, MAX_VELOCITYPOINT_DISTANCE), "rpm: " + RPM.ToString("F2"));
+			GUI.Box(new Rect(0, 0, 200, 50), "ForceSpeed: " + ForceSpeed.ToString("F2"));
+			GUI.Box(new Rect(0, 100, 200, 50), "carCurrentSpeed: " + carCurrentSpeed.ToString("F2"));
+			GUI.Box(new Rect(0, 150, 200, 50), "Accel: " + acceleration_speed.ToString());
+			GUI.Box(new Rect(0, 200, 200, 50), "MaxSpeed: " + DEF_NORMAL_SPEED.ToString());
+			GUI.Box(new Rect(0, 250, 200, 50), "TurnSpeed: " + carTurnSpeed.ToString());
+			GUI.Box(new Rect(0, 300, 200, 50), "TurnSpeedMax: " + carTurnSpeedMax.ToString());
+			GUI.Box(new Rect(0, 350, 200, 50), "Player position: " + CurrentPosition.ToString());
+			GUI.Box(new Rect(0, 400, 200, 50), "rpm: " + RPM.ToString("F2"));
 			GUI.Box(new Rect(Screen.width - 200, 200, 200, 50), "CarCurrentDriftSpeed: " + carCurrentDriftSpeed.ToString("F2"));
 			GUI.Box(new Rect(200, 0, 200, 50), "carState: " + _carSurface.Surface.ToString());
 			GUI.Box(new Rect(400, 0, 200, 50), "carStateAction: " + _carSurface.SurfaceAction.ToString());
@@ -426,8 +426,8 @@ public class PlayerControl : MonoBehaviour
 		if (isPlayingDriftEffects)
 		{
 			if (!GameManager.isRaceFinish && GameManager.isRaceStart) {
-				TyreSmokeRight.emissionRate = 30;
-				TyreSmokeLeft.emissionRate = 30;
+				TyreSmokeRight.emissionRate = TYRE_SMOKE_EMISSIONRATE;
+				TyreSmokeLeft.emissionRate = TYRE_SMOKE_EMISSIONRATE;
 			}
 		}
 		else
@@ -801,8 +801,7 @@ public class PlayerControl : MonoBehaviour
 	private float calculateJumpTime()
 	{
 		// Jump duration grows with physics speed. Example: a speed of 40 gives a 0.5 s jump.
-		float value = carCurrentDriftSpeed / 80;
-		return value;
+		return carCurrentDriftSpeed / JUMPTIMEDIV;
 	}
 
 	/// <summary>
@@ -872,9 +871,9 @@ public class PlayerControl : MonoBehaviour
 		{
 			if (!GameManager.isRaceFinish && GameManager.isRaceStart)
 			{
-				if (SandEffect.emissionRate != 10)
+				if (SandEffect.emissionRate != SAND_SMOKE_EMISSIONRATE)
 				{
-					SandEffect.emissionRate = 10;
+					SandEffect.emissionRate = SAND_SMOKE_EMISSIONRATE;
 				}
 
 				OffRoadShakeEffect(_carSurface.Surface);
@@ -946,9 +945,9 @@ public class PlayerControl : MonoBehaviour
 		{
 			if (!GameManager.isRaceFinish && GameManager.isRaceStart)
 			{
-				if (GrassEffect.emissionRate != 10)
+				if (GrassEffect.emissionRate != GRASS_SMOKE_EMISSIONRATE)
 				{
-					GrassEffect.emissionRate = 10;
+					GrassEffect.emissionRate = GRASS_SMOKE_EMISSIONRATE;
 				}
 
 				OffRoadShakeEffect(_carSurface.Surface);
@@ -1148,11 +1147,11 @@ public class PlayerControl : MonoBehaviour
 		if (carRigidbody.velocity.magnitude > MAX_VELOCITYPOINT_DISTANCE)
 		{
 			velocityVector3 = carTransform.position + (Vector3) carRigidbody.velocity /
-				((carRigidbody.velocity.magnitude / MAX_VELOCITYPOINT_DISTANCE) * 1.5f);
+				((carRigidbody.velocity.magnitude / MAX_VELOCITYPOINT_DISTANCE) * VELOCITY_POINT_DISTANCE);
 		}
 		else
 		{
-			velocityVector3 = carTransform.position + (Vector3) carRigidbody.velocity / 1.5f;
+			velocityVector3 = carTransform.position + (Vector3) carRigidbody.velocity / VELOCITY_POINT_DISTANCE;
 		}
 
 		velocitypointTrans.position = velocityVector3;
@@ -1172,7 +1171,7 @@ public class PlayerControl : MonoBehaviour
 				// cap, then normalises by the speedometer maximum. Example: drift speed 30,
 				// current speed 8 of 10, meter max 40 gives 30*0.8/40 = 0.6, plus MinRPM, clamped
 				// to 1.
-				RPM = (carCurrentDriftSpeed * ((float) carCurrentSpeed / (float) DEF_NORMAL_SPEED)) / MaxSpeedMeterValue;
+				RPM = (carCurrentDriftSpeed * (carCurrentSpeed / DEF_NORMAL_SPEED)) / MaxSpeedMeterValue;
 				RPM += MinRPM;
 				if (RPM >= 1f)
 				{
