@@ -13,10 +13,10 @@ public class EditorMapData {
 		/// 196 cells per layer, presumably a 14 by 14 grid. The four arrays are indexed in parallel
 		/// by cell.
 		/// </summary>
-		public int[] TrackBlocks = new int[196];
-		public int[] TrackRotations = new int[196];
-		public int[] TrackTypes = new int[196];
-		public int[] TrackSpecials = new int[196];
+		public int[] TrackBlocks = new int[RaceCentral.Enums.TRACK_SIZE_MAX];
+		public int[] TrackRotations = new int[RaceCentral.Enums.TRACK_SIZE_MAX];
+		public int[] TrackTypes = new int[RaceCentral.Enums.TRACK_SIZE_MAX];
+		public int[] TrackSpecials = new int[RaceCentral.Enums.TRACK_SIZE_MAX];
 
 		public int Slot;
 		public string ghostData;

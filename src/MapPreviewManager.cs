@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using RaceCentral;
 using RaceCentral.Azure.Models;
 
 /// <summary>
@@ -32,7 +33,7 @@ public class MapPreviewManager : MonoBehaviour
     /// <summary>
     /// Always 14x14 here, matching the 196-cell block arrays.
     /// </summary>
-    private int[,] track = new int[14, 14];
+    private int[,] track = new int[Enums.TRACK_WIDTH_CELLS_MAX, Enums.TRACK_WIDTH_CELLS_MAX];
 
     private bool temp2 = true;
 
@@ -565,7 +566,7 @@ public class MapPreviewManager : MonoBehaviour
 
                     // A track with only empty (0), block 18 or type-2 cells counts as empty, and
                     // its saved PlayerPrefs keys are removed so it is not drawn.
-                    if (!trackBlocks[i].Equals(RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK0.ToString()) && !trackBlocks[i].Equals(RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1.ToString()) && trackBlocksType[i] != "2")
+                    if (!trackBlocks[i].Equals(Enums.DEFAULT_BACKGROUND_BLOCK0.ToString()) && !trackBlocks[i].Equals(Enums.DEFAULT_BACKGROUND_BLOCK1.ToString()) && trackBlocksType[i] != "2")
                     {
                      
                         delete = false;
@@ -674,32 +675,32 @@ public class MapPreviewManager : MonoBehaviour
     void CalculateGenerateTrackWidth()
     {
 
-        int firstRow = 14;
-        int firstColumn = 14;
+        int firstRow = Enums.TRACK_WIDTH_CELLS_MAX;
+        int firstColumn = Enums.TRACK_WIDTH_CELLS_MAX;
         int lastRow = 0;
         int lastColumn = 0;
         
         for (int i = 0; i < trackBlocks.Length; i++)
         {
-            if (int.Parse(trackBlocks[i]) != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK0
-                && int.Parse(trackBlocks[i]) != RaceCentral.Enums.DEFAULT_BACKGROUND_BLOCK1
+            if (int.Parse(trackBlocks[i]) != Enums.DEFAULT_BACKGROUND_BLOCK0
+                && int.Parse(trackBlocks[i]) != Enums.DEFAULT_BACKGROUND_BLOCK1
                 && int.Parse(trackBlocksType[i]) != 2)
             {
-                if ((i / 14) < firstRow)
+                if ((i / Enums.TRACK_WIDTH_CELLS_MAX) < firstRow)
                 {
-                    firstRow = i / 14;
+                    firstRow = i / Enums.TRACK_WIDTH_CELLS_MAX;
                 }
-                if ((i % 14) < firstColumn)
+                if ((i % Enums.TRACK_WIDTH_CELLS_MAX) < firstColumn)
                 {
-                    firstColumn = i % 14;
+                    firstColumn = i % Enums.TRACK_WIDTH_CELLS_MAX;
                 }
-                if ((i / 14) > lastRow)
+                if ((i / Enums.TRACK_WIDTH_CELLS_MAX) > lastRow)
                 {
-                    lastRow = i / 14;
+                    lastRow = i / Enums.TRACK_WIDTH_CELLS_MAX;
                 }
-                if ((i % 14) > lastColumn)
+                if ((i % Enums.TRACK_WIDTH_CELLS_MAX) > lastColumn)
                 {
-                    lastColumn = i % 14;
+                    lastColumn = i % Enums.TRACK_WIDTH_CELLS_MAX;
                 }
 
             }

@@ -43,10 +43,10 @@ public class TrackEditorManager : MonoBehaviour {
 	public TrackSlot[] TrackSlots;
 	public BlockUsingHandler BlockUsingHandler;
 
-	public int[] track = new int[196];
-	public int[] track_rotate = new int[196];
-	public int[] track_block_type = new int[196];
-	public int[] track_special = new int[196];
+	public int[] track = new int[TRACK_SIZE_MAX];
+	public int[] track_rotate = new int[TRACK_SIZE_MAX];
+	public int[] track_block_type = new int[TRACK_SIZE_MAX];
+	public int[] track_special = new int[TRACK_SIZE_MAX];
 
 	public int selectedBlock = -1;
 	public int selectedBlock_type;

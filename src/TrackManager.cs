@@ -36,8 +36,8 @@ public class TrackManager : MonoBehaviour {
     /// Starting values of 14 lie past the last index of 13, so the first occupied cell always
     /// lowers them. The end values start at 0.
     /// </summary>
-    int trackstartY = 14, trackendY;
-    int trackstartX = 14, trackendX;
+    int trackstartY = Enums.TRACK_WIDTH_CELLS_MAX, trackendY;
+    int trackstartX = Enums.TRACK_WIDTH_CELLS_MAX, trackendX;
     int checkPointsDriven;
 
     void Start ()
@@ -525,22 +525,22 @@ public class TrackManager : MonoBehaviour {
             // Begin -> downwards, width: 14 - length of grid up
             if (GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK0 && GameManager.Track[i] != Enums.DEFAULT_BACKGROUND_BLOCK1 && GameManager.Track_Block_Type[i] != 2)
             {
-                if (i / 14 < trackstartY)
+                if (i / Enums.TRACK_WIDTH_CELLS_MAX < trackstartY)
                 {
-                    trackstartY = i / 14;
+                    trackstartY = i / Enums.TRACK_WIDTH_CELLS_MAX;
                 }
-                if (i % 14 < trackstartX)
+                if (i % Enums.TRACK_WIDTH_CELLS_MAX < trackstartX)
                 {
-                    trackstartX = i % 14;
+                    trackstartX = i % Enums.TRACK_WIDTH_CELLS_MAX;
                 }
 
-                if (i / 14 > trackendY)
+                if (i / Enums.TRACK_WIDTH_CELLS_MAX > trackendY)
                 {
-                    trackendY = i / 14;
+                    trackendY = i / Enums.TRACK_WIDTH_CELLS_MAX;
                 }
-                if (i % 14 > trackendX)
+                if (i % Enums.TRACK_WIDTH_CELLS_MAX > trackendX)
                 {
-                    trackendX = i % 14;
+                    trackendX = i % Enums.TRACK_WIDTH_CELLS_MAX;
                 }
             }
         }
